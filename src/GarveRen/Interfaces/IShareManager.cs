@@ -1,0 +1,13 @@
+namespace GarveRen.Interfaces
+{
+    /// <summary>
+    /// Interface IShareManager
+    /// </summary>
+    public interface IShareManager
+    {
+        /// <summary>
+        /// Shares a screenshot of the current screen.
+        /// </summary>
+        void ShareScreenShot();
+    }
+}

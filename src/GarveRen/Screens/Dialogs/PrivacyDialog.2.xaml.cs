@@ -1,0 +1,19 @@
+using System;
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Refractored.XamForms.PullToRefresh;
+using GarveRen.Screens.Settings;
+using GarveRen.Classes;
+
+namespace GarveRen.Screens.Dialogs
+{
+    public partial class PrivacyDialog : PopupPage, IDisposable
+    {
+        /// <summary>
+        /// Parameterless callback, so handlers receive no sender or event arguments.
+        /// </summary>
+        public delegate void CancelledEventHandler();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using Rg.Plugins.Popup.Pages;
+
+namespace GarveRen.Screens.Dialogs
+{
+	public partial class WeatherDialog : PopupPage, IDisposable
+	{
+	}
+}

@@ -1,0 +1,62 @@
+using System;
+using GarveRen.Screens.Dialogs.Weather;
+using Xamarin.Forms;
+
+namespace GarveRen.Screens.Dialogs
+{
+    public partial class WeatherSafetyDialog : Rg.Plugins.Popup.Pages.PopupPage, IDisposable
+    {
+        /// <summary>
+        /// Builds the template for one hourly row; every binding is by property name, so the row's
+        /// BindingContext must expose SafetyIndexColor, WeatherImage, Summary,
+        /// SafetyIndexDescription and SafetyLongDescription, or those parts stay blank.
+        /// </summary>
+        private static ViewCell CreateSafetyItemCell()
+        {
+            var itemLayout = new StackLayout();
+            // Styles are set as dynamic resources, so they are looked up by key at runtime and
+            // change if the resource is replaced; a missing key leaves the default look.
+            itemLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_standard_horizontal_list_item");
+            // Binding the background colour on the outer layout lets the safety rating tint the
+            // whole row.
+            itemLayout.SetBinding(VisualElement.BackgroundColorProperty, "SafetyIndexColor");
+            itemLayout.Children.Add(new WeatherDayHourContentView());
+
+            var weatherImage = new Image();
+            weatherImage.SetDynamicResource(VisualElement.StyleProperty, "image_weather");
+            weatherImage.SetBinding(Image.SourceProperty, "WeatherImage");
+            itemLayout.Children.Add(weatherImage);
+
+            var masterLayout = new StackLayout();
+            masterLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_master");
+
+            var summaryLabel = new Label();
+            summaryLabel.SetDynamicResource(VisualElement.StyleProperty, "labelVeryTinyNoMargin");
+            summaryLabel.SetBinding(Label.TextProperty, "Summary");
+            masterLayout.Children.Add(summaryLabel);
+
+            var detailLayout = new StackLayout();
+            detailLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_detail");
+
+            var safetyIndexLabel = new Label();
+            safetyIndexLabel.SetDynamicResource(VisualElement.StyleProperty, "labelSmallNoMarginBoldStart");
+            safetyIndexLabel.SetBinding(Label.TextProperty, "SafetyIndexDescription");
+            // StartAndExpand lets the rating text take the spare width and pushes the rating
+            // picture to the end of the row.
+            safetyIndexLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
+            detailLayout.Children.Add(safetyIndexLabel);
+            detailLayout.Children.Add(new SafetyIndexAndImageContentView());
+            masterLayout.Children.Add(detailLayout);
+
+            var safetyDescriptionLabel = new Label();
+            safetyDescriptionLabel.SetDynamicResource(VisualElement.StyleProperty, "label_weather_grid_item_safety_description");
+            safetyDescriptionLabel.SetBinding(Label.TextProperty, "SafetyLongDescription");
+            masterLayout.Children.Add(safetyDescriptionLabel);
+
+            itemLayout.Children.Add(masterLayout);
+
+            // The cell is built fresh on each call, so every row gets its own views.
+            return new ViewCell { View = itemLayout };
+        }
+    }
+}
