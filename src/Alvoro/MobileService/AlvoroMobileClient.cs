@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Microsoft.Azure.Mobile.Client;
 
 //If the App is an offline-enabled application, add this namespace:
-using Microsoft.Azure.Mobile.Client.SQLiteStore;
 
 using Alvoro.Models;
 using System.Net.Http;

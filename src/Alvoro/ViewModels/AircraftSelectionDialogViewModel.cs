@@ -1,5 +1,4 @@
 using Alvoro.Models;
-using Alvoro.SharedFunctions;
 using GarveRen;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Alvoro.SharedFunctions;
 using GarveRen;
 namespace Alvoro.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Alvoro.Core;
 using Alvoro.Enumerations;
 using Alvoro.Helpers;
-using Alvoro.IoC;
 using Alvoro.Models;
 using Alvoro.ViewModels;
 using GarveRen.Screens.Dialogs;

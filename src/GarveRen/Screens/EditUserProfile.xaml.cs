@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Alvoro.Core;
 using Alvoro.Enumerations;
 using Alvoro.Helpers;
-using Alvoro.Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Alvoro.MobileService;

@@ -1,11 +1,9 @@
 using System;
-using Alvoro.Enum;
 using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.ViewModels;
 using GarveRen.Screens.Dialogs;
 using Rg.Plugins.Popup.Extensions;
-using Syncfusion.Pdf.Interactive;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

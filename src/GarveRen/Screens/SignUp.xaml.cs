@@ -8,7 +8,6 @@ using Alvoro.Models;
 using Alvoro.Validators;
 using Microsoft.WindowsAzure.MobileServices;
 using Alvoro.Helpers;
-using Alvoro.Screens;
 using GarveRen.Screens.Dialogs;
 using Rg.Plugins.Popup.Extensions;
 using Alvoro.ViewModels;

@@ -1,5 +1,4 @@
 using System;
-using Alvoro.Helpers.Interfaces;
 using Alvoro.ViewModels;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;

@@ -1,6 +1,5 @@
 using System;
 using Alvoro.DataObjects;
-using Alvoro.Extensions;
 using Alvoro.Helpers;
 using Alvoro.ViewModels;
 using GarveRen.DataObjects;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alvoro.Resx;
 using Alvoro.ViewModels;
 using Alvoro.DataObjects;
 using Alvoro.Helpers;

@@ -3,9 +3,6 @@ using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
-using Refractored.XamForms.PullToRefresh;
-using GarveRen.Screens.Settings;
-using GarveRen.Classes;
 
 namespace GarveRen.Screens.Dialogs
 {

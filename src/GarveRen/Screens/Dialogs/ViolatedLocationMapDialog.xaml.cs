@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Alvoro.Communications;
 using Alvoro.DataObjects;
 using Alvoro.Helpers;
 using Alvoro.ViewModels;

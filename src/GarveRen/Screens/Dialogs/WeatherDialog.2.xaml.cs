@@ -1,4 +1,3 @@
-using Refractored.XamForms.PullToRefresh;
 using Rg.Plugins.Popup.Pages;
 using System;
 

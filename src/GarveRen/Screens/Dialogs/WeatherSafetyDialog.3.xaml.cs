@@ -10,17 +10,13 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Services;
 using GarveRen.Helpers;
-using GarveRen.Screens.BaseScreens;
 using GarveRen.Screens.Dialogs.Weather;
 using GarveRen.Managers;
-using GarveRen.Resources;
 
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot.Annotations;
-using GarveRen.Screens.Popups.Weather;
-using GarveRen.ViewModels.Dialogs.Weather;
 
 namespace GarveRen.Screens.Dialogs
 {

@@ -1,9 +1,5 @@
-using Alvoro.Autofac;
-using Alvoro.Classes;
-using Alvoro.Factories;
 using Alvoro.Helpers;
 using Alvoro.Managers;
-using Alvoro.Screens;
 using Alvoro.ViewModels;
 using GarveRen.DataObjects;
 using GarveRen.Screens.Dialogs.Weather;

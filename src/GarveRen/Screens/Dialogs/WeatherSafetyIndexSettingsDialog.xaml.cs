@@ -1,10 +1,8 @@
 namespace GarveRen.Screens.Dialogs
 {
     using System;
-    using Alvoro.Diagnostics;
     using Alvoro.Helpers;
     using Alvoro.Models;
-    using Alvoro.Resources;
     using Alvoro.ViewModels;
     using GarveRen.DataObjects;
     using GarveRen.Screens.Dialogs.Weather;

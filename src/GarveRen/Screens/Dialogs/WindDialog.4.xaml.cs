@@ -1,11 +1,8 @@
-using Syncfusion.SfChart.XForms;
 using System.Runtime.CompilerServices;
 using Rg.Plugins.Popup.Pages;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
-using Syncfusion.Compression;
 using System.Net.Http;
-using GarveRen.Logic;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -8,8 +8,6 @@ using Rg.Plugins.Popup.Pages;
 
 using Alvoro.ViewModels;
 using Alvoro.Helpers;
-using Alvoro.Settings;
-using Alvoro.Weather;
 
 namespace GarveRen.Screens.Dialogs
 {
