@@ -20,7 +20,13 @@ namespace Alvoro.Enumerations
             Metres = 2,
             Miles = 3,
             NauticalMiles = 4,
-            Feet = 5
+            Feet = 5,
+            Yards = 6,
+            /// <summary>
+            /// Kilometres shown to a tenth (KilometresX10) or a hundredth (KilometresX100).
+            /// </summary>
+            KilometresX10 = 7,
+            KilometresX100 = 8
         }
 
         public enum Pressure
@@ -31,7 +37,9 @@ namespace Alvoro.Enumerations
             Pascal = 3,
             KiloPascal = 4,
             Torr = 5,
-            Psi = 6
+            Psi = 6,
+            HectoPascals = 7,
+            InchesOfMercury = 8
         }
 
         public enum Speed
@@ -46,7 +54,8 @@ namespace Alvoro.Enumerations
             /// Beaufort is a scale of bands, so it cannot be converted with a single factor like
             /// the others.
             /// </summary>
-            Beaufort = 6
+            Beaufort = 6,
+            CentimetresPerSecond = 7
         }
 
         public enum Temperature

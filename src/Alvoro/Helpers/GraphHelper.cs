@@ -45,7 +45,7 @@ namespace Alvoro.Helpers
             return new OxyPlot.Series.LineSeries
             {
                 Title = title,
-                Smooth = true,
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline,
                 Color = color,
                 StrokeThickness = GraphLineThickness(),
                 FontSize = GraphAxisFontSize(),
@@ -64,7 +64,7 @@ namespace Alvoro.Helpers
             return new RectangleAnnotation
             {
                 Text = text,
-                TextColor = OxyColor.FromAColor(alpha: 99, baseColor: OxyColors.White),
+                TextColor = OxyColor.FromAColor(99, OxyColors.White),
                 MinimumY = minimumY,
                 MaximumY = maximumY,
                 Fill = fillColor,

@@ -2,7 +2,6 @@ using Alvoro.ViewModels;
 using GarveRen;
 using GarveRen.Helpers;
 using GarveRen.Models;
-using Plugin.Geolocator.Abstractions;
 using Syncfusion.Drawing;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
@@ -45,11 +44,10 @@ namespace Alvoro.Helpers
             generator.AddTextCentre(user.Description, 70f, label1Font, drawBrush, null);
             generator.AddTextCentre("LOGBOOK", 120.0f, label0Font, drawBrush, null);
 
-            // The date range line is shown only when a date filter is active; both ends of the
-            // range are formatted from StartDate.
-            if (model.DateFilterType != DateFilterType.All)
+            // The date range line is shown only when a date filter is active.
+            if (model.DateFilterType != (short)Enumerations.FilterEnumerations.DateRangeFilter.AllTime)
             {
-                var dateString = model.StartDate.ToString("yyyy-MM-dd") + " to " + model.StartDate.ToString("yyyy-MM-dd");
+                var dateString = model.StartDate.ToString("yyyy-MM-dd") + " to " + model.StopDate.ToString("yyyy-MM-dd");
                 generator.AddTextCentre(dateString, 200f, embeddedLinkFont, drawBrush, null);
             }
 
@@ -167,11 +165,9 @@ namespace Alvoro.Helpers
 
 
             // Flushes the final partial batch; with an empty flight list no detail page is added.
-            // String concatenation makes the name "Details" + page followed by the digit 1, e.g.
-            // "Details21".
             if (tableData.Count > 0)
             {
-                generator.AddPage("Details" + page + 1);
+                generator.AddPage("Details" + page);
                 generator.AddGrid<LogbookPrintModel>(0, 0, detailColumns, tableData, 25, true);
             }
 
@@ -207,11 +203,11 @@ namespace Alvoro.Helpers
 
             generator.AddTextCentre("LOGBOOK", 170f, label0Font, drawBrush, null);
 
-            // Same as the all-flights version: both ends of the range come from StartDate, and the
-            // line is drawn at 200, just below "LOGBOOK" at 170.
-            if (model.FilterType != DateFilterType.All)
+            // Same as the all-flights version; the line is drawn at 200, just below "LOGBOOK" at
+            // 170.
+            if (model.FilterType != (short)Enumerations.FilterEnumerations.DateRangeFilter.AllTime)
             {
-                var dateString = model.StartDate.ToString("yyyy-MM-dd") + " to " + model.StartDate.ToString("yyyy-MM-dd");
+                var dateString = model.StartDate.ToString("yyyy-MM-dd") + " to " + model.StopDate.ToString("yyyy-MM-dd");
                 generator.AddTextCentre(dateString, 200f, embeddedLinkFont, drawBrush, null);
             }
 
@@ -306,7 +302,7 @@ namespace Alvoro.Helpers
 
             if (tableData.Count > 0)
             {
-                generator.AddPage("Details" + page + 1);
+                generator.AddPage("Details" + page);
                 generator.AddGrid<LogbookPrintModel>(0, 0, detailColumns, tableData, 25, true);
             }
 

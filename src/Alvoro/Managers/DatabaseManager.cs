@@ -832,31 +832,31 @@ namespace Alvoro.Managers
 
             if (!LoginUser.SpeedUnit.HasValue)
             {
-                LoginUser.SpeedUnit = (Int16)Enums.Speed.Kilometer_Per_Hour;
+                LoginUser.SpeedUnit = (Int16)Enumerations.UnitEnumerations.Speed.KilometresPerHour;
                 mustUpdate = true;
             }
 
             if (!LoginUser.AltitudeUnit.HasValue)
             {
-                LoginUser.AltitudeUnit = (Int16)Enums.Altitude.Meter;
+                LoginUser.AltitudeUnit = (Int16)Enumerations.UnitEnumerations.Altitude.Metres;
                 mustUpdate = true;
             }
 
             if (!LoginUser.VisibilityUnit.HasValue)
             {
-                LoginUser.VisibilityUnit = (Int16)Enums.Visibility.Kilometer;
+                LoginUser.VisibilityUnit = (Int16)Enumerations.UnitEnumerations.Distance.Kilometres;
                 mustUpdate = true;
             }
 
             if (!LoginUser.TemperatureUnit.HasValue)
             {
-                LoginUser.TemperatureUnit = (Int16)Enums.Temperature.Celsius;
+                LoginUser.TemperatureUnit = (Int16)Enumerations.UnitEnumerations.Temperature.Celsius;
                 mustUpdate = true;
             }
 
             if (!LoginUser.PressureUnit.HasValue)
             {
-                LoginUser.PressureUnit = (Int16)Enums.Pressure.Pascal;
+                LoginUser.PressureUnit = (Int16)Enumerations.UnitEnumerations.Pressure.Pascal;
                 mustUpdate = true;
             }
 

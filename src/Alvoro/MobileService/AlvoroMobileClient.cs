@@ -352,7 +352,7 @@ namespace Alvoro.MobileService
                 _iocContainer.LockManager.SetSynchronisationFlag(true);
 
                 SendProgressMessage("User Profile...");
-                var subResult_LoginUser = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(LoginUser), includePhotos, purgeIfErrors, SaveLoginUserPhotosToCloud, LoadLoginUserPhotoFromCloud);
+                var subResult_LoginUser = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(LoginUser), purgeIfErrors, includePhotos, SaveLoginUserPhotosToCloud, LoadLoginUserPhotoFromCloud);
                 // The user step's result is taken as is, even an error. Later steps only replace a
                 // result that is still Successful.
                 if(subResult_LoginUser != EngagementEnumerations.EngageResult.NothingPerformed)
@@ -366,15 +366,13 @@ namespace Alvoro.MobileService
                 {
 
                     SendProgressMessage($"{_iocContainer.AppContextManager.AircraftPluralText()}...");
-                    var subResult_Aircraft = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(Aircraft), includePhotos, purgeIfErrors, SaveAircraftPhotosToCloud, LoadAircraftPhotosFromCloud);
+                    var subResult_Aircraft = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(Aircraft), purgeIfErrors, includePhotos, SaveAircraftPhotosToCloud, LoadAircraftPhotosFromCloud);
                     if (subResult_Aircraft != EngagementEnumerations.EngageResult.NothingPerformed)
                     {
                         if (rvResult == EngagementEnumerations.EngageResult.Successful) rvResult = subResult_Aircraft;
                     }
 
                     SendProgressMessage($"Battery Cycle History...");
-                    // These calls pass purgeIfErrors in the includePhotos position and false in
-                    // the purge position, with no photo callbacks.
                     var subResult_BatteryCycleHistory = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(BatteryCycleHistory), purgeIfErrors, false, null, null);
                     if (subResult_BatteryCycleHistory != EngagementEnumerations.EngageResult.NothingPerformed)
                     {
@@ -382,7 +380,7 @@ namespace Alvoro.MobileService
                     }
 
                     SendProgressMessage($"Batteries...");
-                    var subResult_Battery = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(Battery), includePhotos, purgeIfErrors, SaveBatteryPhotosToCloud, LoadBatteryPhotosFromCloud);
+                    var subResult_Battery = await _iocContainer.ClientSyncManager.SyncWithCloud(typeof(Battery), purgeIfErrors, includePhotos, SaveBatteryPhotosToCloud, LoadBatteryPhotosFromCloud);
                     if (subResult_Battery != EngagementEnumerations.EngageResult.NothingPerformed)
                     {
                         if (rvResult == EngagementEnumerations.EngageResult.Successful) rvResult = subResult_Battery;
@@ -618,9 +616,7 @@ namespace Alvoro.MobileService
         }
         private void SendStopSubProgressMessage()
         {
-            // This message is sent with the message manager as its sender, not with the string
-            // that the other helpers use.
-            _iocContainer.MessageManager?.Send(_iocContainer.MessageManager, "StopSubProgress", "");
+            _iocContainer.MessageManager?.Send("StopSubProgress", "StopSubProgress", "");
             _currentOperationNumber++;
         }
         #endregion

@@ -62,9 +62,9 @@ namespace Alvoro.ViewModels
 
             // The kind switches are shown only in the general app. The single-kind apps force
             // their kind in LoadCurrentSettingsFromUserProfile.
-            IsFixedWingSelectionVisible = appSource != AppSource.MultiRotors && appSource != AppSource.RotaryWing;
-            IsRotaryWingSelectionVisible = appSource != AppSource.MultiRotors && appSource != AppSource.RotaryWing;
-            IsMultiRotorSelectionVisible = appSource != AppSource.MultiRotors && appSource != AppSource.RotaryWing;
+            IsFixedWingSelectionVisible = appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp && appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp;
+            IsRotaryWingSelectionVisible = appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp && appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp;
+            IsMultiRotorSelectionVisible = appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp && appSource != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp;
         }
 
         #endregion
@@ -81,14 +81,14 @@ namespace Alvoro.ViewModels
             Active = CurrentUser.ABF_Active;
             Retired = CurrentUser.ABF_Retired;
 
-            if (IocContainer.AppContextManager.AppSource() == AppSource.MultiRotors)
+            if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp)
             {
                 FixedWing = false;
                 RotaryWing = false;
                 MultiRotor = true;
             }
 
-            else if (IocContainer.AppContextManager.AppSource() == AppSource.RotaryWing)
+            else if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp)
             {
                 FixedWing = false;
                 RotaryWing = true;
@@ -111,13 +111,13 @@ namespace Alvoro.ViewModels
             }
             Active = true;
             Retired = true;
-            if (IocContainer.AppContextManager.AppSource() == AppSource.MultiRotors)
+            if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp)
             {
                 FixedWing = false;
                 RotaryWing = false;
                 MultiRotor = true;
             }
-            else if (IocContainer.AppContextManager.AppSource() == AppSource.RotaryWing)
+            else if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp)
             {
                 FixedWing = false;
                 RotaryWing = true;

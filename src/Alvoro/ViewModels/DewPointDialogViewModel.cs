@@ -343,39 +343,39 @@ namespace Alvoro.ViewModels
         {
             if (WeatherItem.DataPoint.TemperatureUnit == 0)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.Fahrenheit, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Fahrenheit, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.Fahrenheit)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Fahrenheit)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.Celsius, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Celsius, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.Celsius)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Celsius)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.HectoPascals, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Kelvin, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.HectoPascals)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Kelvin)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.HenrysOfMercury, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Rankine, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.HenrysOfMercury)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Rankine)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.KilometersPerHour, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Delisle, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.KilometersPerHour)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Delisle)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.Knots, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Newton, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.Knots)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Newton)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.MetersPerSecond, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Reaumur, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.MetersPerSecond)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Reaumur)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.MilesPerHour, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Romer, true);
             }
-            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Units.MilesPerHour)
+            else if (WeatherItem.DataPoint.TemperatureUnit == (short) Enumerations.UnitEnumerations.Temperature.Romer)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Units.Fahrenheit, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short) Enumerations.UnitEnumerations.Temperature.Fahrenheit, true);
             }
 
             // The day is refreshed first because the graph reads the newly converted values; only

@@ -112,7 +112,7 @@ namespace Alvoro.ViewModels
             DifferentAircraftText = "different " + IocContainer.AppContextManager.AircraftPluralText().ToLowerInvariant();
 
             // Accident rates are hidden only in the multi-rotor app.
-            AccidentRateIsVisible = (IocContainer.AppContextManager.AppSource() != AppSource.MultiRotors);
+            AccidentRateIsVisible = (IocContainer.AppContextManager.AppSource() != (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp);
             AircraftMetricsText = IocContainer.AppContextManager.AircraftSingularText().ToUpperInvariant() + " METRICS";
 
         }
@@ -585,7 +585,7 @@ namespace Alvoro.ViewModels
 
             // In the multi-rotor and rotary-wing apps the kind filter is forced to that app's
             // single kind, and the saved kind flags are ignored.
-            if (IocContainer.AppContextManager.AppSource() == AppSource.MultiRotors)
+            if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.MyDroneApp)
             {
                 IncludeAircraft = false;
                 IncludeRotaryWing = false;
@@ -593,7 +593,7 @@ namespace Alvoro.ViewModels
                 return;
             }
 
-            if (IocContainer.AppContextManager.AppSource() == AppSource.RotaryWing)
+            if (IocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp)
             {
                 IncludeAircraft = false;
                 IncludeRotaryWing = true;

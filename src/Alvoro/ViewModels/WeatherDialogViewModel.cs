@@ -1,9 +1,8 @@
 using Alvoro.DataObjects;
+using Alvoro.Enumerations;
 using Alvoro.Helpers;
 using GarveRen;
 using GarveRen.DataObjects;
-using Plugin.Share;
-using Plugin.Share.Abstractions;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -366,11 +365,11 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void SetMetricImperialButtonColor()
         {
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.KilometresPerHour &&
-                WeatherItem.DataPoint.AltitudeUnit == (short)WeatherHelper.AltitudeUnits.Metres &&
-                WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Metres &&
-                WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Celsius &&
-                WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.HectoPascals)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.KilometresPerHour &&
+                WeatherItem.DataPoint.AltitudeUnit == (short)UnitEnumerations.Altitude.Metres &&
+                WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Metres &&
+                WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Celsius &&
+                WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.HectoPascals)
             {
                 MetricButtonColor = "DodgerBlue";
                 MetricButtonTextColor = "White";
@@ -378,11 +377,11 @@ namespace Alvoro.ViewModels
                 ImperialButtonTextColor = "Black";
             }
             else
-                if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.MilesPerHour &&
-                    WeatherItem.DataPoint.AltitudeUnit == (short)WeatherHelper.AltitudeUnits.Feet &&
-                    WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Miles &&
-                    WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Fahrenheit &&
-                    WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.InchesOfMercury)
+                if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.MilesPerHour &&
+                    WeatherItem.DataPoint.AltitudeUnit == (short)UnitEnumerations.Altitude.Feet &&
+                    WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Miles &&
+                    WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Fahrenheit &&
+                    WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.InchesOfMercury)
             {
                 MetricButtonColor = "LightGray";
                 MetricButtonTextColor = "Black";
@@ -404,13 +403,13 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void SetUnitsToImperial()
         {
-            WeatherHelper.SetUnitSettings(WeatherItem, (short)WeatherHelper.SpeedUnits.MilesPerHour, (short)WeatherHelper.AltitudeUnits.Feet, (short)WeatherHelper.VisibilityUnits.Miles, (short)WeatherHelper.TemperatureUnits.Fahrenheit, (short)WeatherHelper.PressureUnits.InchesOfMercury, true);
+            WeatherHelper.SetUnitSettings(WeatherItem, (short)UnitEnumerations.Speed.MilesPerHour, (short)UnitEnumerations.Altitude.Feet, (short)UnitEnumerations.Distance.Miles, (short)UnitEnumerations.Temperature.Fahrenheit, (short)UnitEnumerations.Pressure.InchesOfMercury, true);
             SetMetricImperialButtonColor();
         }
 
         public void SetUnitsToMetric()
         {
-            WeatherHelper.SetUnitSettings(WeatherItem, (short)WeatherHelper.SpeedUnits.KilometresPerHour, (short)WeatherHelper.AltitudeUnits.Metres, (short)WeatherHelper.VisibilityUnits.Metres, (short)WeatherHelper.TemperatureUnits.Celsius, (short)WeatherHelper.PressureUnits.HectoPascals, true);
+            WeatherHelper.SetUnitSettings(WeatherItem, (short)UnitEnumerations.Speed.KilometresPerHour, (short)UnitEnumerations.Altitude.Metres, (short)UnitEnumerations.Distance.Metres, (short)UnitEnumerations.Temperature.Celsius, (short)UnitEnumerations.Pressure.HectoPascals, true);
             SetMetricImperialButtonColor();
         }
 
@@ -421,19 +420,19 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void ToggleAltitudeUnit()
         {
-            if (WeatherItem.DataPoint.AltitudeUnit == (short)WeatherHelper.AltitudeUnits.Unknown)
+            if (WeatherItem.DataPoint.AltitudeUnit == (short)UnitEnumerations.Altitude.Unknown)
             {
-                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)WeatherHelper.AltitudeUnits.Metres, true);
+                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)UnitEnumerations.Altitude.Metres, true);
                 return;
             }
-            if (WeatherItem.DataPoint.AltitudeUnit == (short)WeatherHelper.AltitudeUnits.Metres)
+            if (WeatherItem.DataPoint.AltitudeUnit == (short)UnitEnumerations.Altitude.Metres)
             {
-                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)WeatherHelper.AltitudeUnits.Feet, true);
+                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)UnitEnumerations.Altitude.Feet, true);
                 return;
             }
-            if (WeatherItem.DataPoint.AltitudeUnit == (short)WeatherHelper.AltitudeUnits.Feet)
+            if (WeatherItem.DataPoint.AltitudeUnit == (short)UnitEnumerations.Altitude.Feet)
             {
-                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)WeatherHelper.AltitudeUnits.Metres, true);
+                WeatherHelper.SetAltitudeUnit(WeatherItem, (short)UnitEnumerations.Altitude.Metres, true);
                 return;
             }
         }
@@ -443,39 +442,39 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void TogglePressureUnit()
         {
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.Unknown)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.Unknown)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.InchesOfMercury, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.InchesOfMercury, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.InchesOfMercury)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.InchesOfMercury)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.MillimetresOfMercury, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.Torr, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.MillimetresOfMercury)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.Torr)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.Millibars, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.Millibar, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.Millibars)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.Millibar)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.HectoPascals, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.HectoPascals, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.HectoPascals)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.HectoPascals)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.Kilopascals, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.KiloPascal, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.Kilopascals)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.KiloPascal)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.PSI, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.Psi, true);
                 return;
             }
-            if (WeatherItem.DataPoint.PressureUnit == (short)WeatherHelper.PressureUnits.PSI)
+            if (WeatherItem.DataPoint.PressureUnit == (short)UnitEnumerations.Pressure.Psi)
             {
-                WeatherHelper.SetPressureUnit(WeatherItem, (short)WeatherHelper.PressureUnits.InchesOfMercury, true);
+                WeatherHelper.SetPressureUnit(WeatherItem, (short)UnitEnumerations.Pressure.InchesOfMercury, true);
                 return;
             }
         }
@@ -486,49 +485,49 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void ToggleTemperatureUnit()
         {
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Unknown)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Unknown)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Celsius, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Celsius, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Celsius)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Celsius)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Fahrenheit, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Fahrenheit, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Fahrenheit)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Fahrenheit)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Kelvin, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Kelvin, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Kelvin)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Kelvin)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Rankine, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Rankine, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Rankine)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Rankine)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Delisle, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Delisle, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Delisle)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Delisle)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Newton, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Newton, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Newton)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Newton)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Réaumur, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Reaumur, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Réaumur)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Reaumur)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Rømer, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Romer, true);
                 return;
             }
-            if (WeatherItem.DataPoint.TemperatureUnit == (short)WeatherHelper.TemperatureUnits.Rømer)
+            if (WeatherItem.DataPoint.TemperatureUnit == (short)UnitEnumerations.Temperature.Romer)
             {
-                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)WeatherHelper.TemperatureUnits.Celsius, true);
+                WeatherHelper.SetTemperatureUnit(WeatherItem, (short)UnitEnumerations.Temperature.Celsius, true);
                 return;
             }
         }
@@ -538,34 +537,34 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void ToggleVisibilityUnit()
         {
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Unknown)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Unknown)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.Metres, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.Metres, true);
                 return;
             }
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Metres)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Metres)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.Yards, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.Yards, true);
                 return;
             }
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Yards)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Yards)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.Miles, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.Miles, true);
                 return;
             }
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.Miles)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.Miles)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.KilometresX10, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.KilometresX10, true);
                 return;
             }
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.KilometresX10)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.KilometresX10)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.KilometresX100, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.KilometresX100, true);
                 return;
             }
-            if (WeatherItem.DataPoint.VisibilityUnit == (short)WeatherHelper.VisibilityUnits.KilometresX100)
+            if (WeatherItem.DataPoint.VisibilityUnit == (short)UnitEnumerations.Distance.KilometresX100)
             {
-                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)WeatherHelper.VisibilityUnits.Metres, true);
+                WeatherHelper.SetVisibilityUnit(WeatherItem, (short)UnitEnumerations.Distance.Metres, true);
                 return;
             }
         }
@@ -575,39 +574,39 @@ namespace Alvoro.ViewModels
         /// </summary>
         public void ToggleWindSpeedUnit()
         {
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.Unknown)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.Unknown)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.MetresPerSecond, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.MetresPerSecond, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.MetresPerSecond)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.MetresPerSecond)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.CentimetresPerSecond, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.CentimetresPerSecond, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.CentimetresPerSecond)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.CentimetresPerSecond)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.KilometresPerHour, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.KilometresPerHour, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.KilometresPerHour)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.KilometresPerHour)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.MilesPerHour, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.MilesPerHour, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.MilesPerHour)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.MilesPerHour)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.Knots, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.Knots, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.Knots)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.Knots)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.FeetPerSecond, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.FeetPerSecond, true);
                 return;
             }
-            if (WeatherItem.DataPoint.WindSpeedUnit == (short)WeatherHelper.SpeedUnits.FeetPerSecond)
+            if (WeatherItem.DataPoint.WindSpeedUnit == (short)UnitEnumerations.Speed.FeetPerSecond)
             {
-                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)WeatherHelper.SpeedUnits.MetresPerSecond, true);
+                WeatherHelper.SetWindSpeedUnit(WeatherItem, (short)UnitEnumerations.Speed.MetresPerSecond, true);
                 return;
             }
         }

@@ -1,5 +1,4 @@
 using Syncfusion.Drawing;
-using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Grid;
 

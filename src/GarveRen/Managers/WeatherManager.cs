@@ -25,7 +25,20 @@ namespace GarveRen.Managers
 
         #region public properties
 
-        public WeatherItemExtended WeatherItemExtended { get; }
+        /// <summary>
+        /// Built on first use rather than at start, when no user may be signed in yet: its units, limits and flags
+        /// come from the signed-in user.
+        /// </summary>
+        public WeatherItemExtended WeatherItemExtended
+        {
+            get
+            {
+                if (_weatherItemExtended != null) return _weatherItemExtended;
+                _weatherItemExtended = new WeatherItemExtended(CurrentUser);
+                WeatherHelper.SetExtendedWeatherItem(Weather, _weatherItemExtended, CurrentUser);
+                return _weatherItemExtended;
+            }
+        }
 
         /// <summary>
         /// Holds a WeatherAvailability value stored as short; WeatherStatusChanged is raised only
@@ -69,6 +82,7 @@ namespace GarveRen.Managers
         private readonly IGpsManager _gpsManager;
         private readonly INetworkManager _networkManager;
         private WeatherItem _weather;
+        private WeatherItemExtended _weatherItemExtended;
         private short _weatherStatus;
 
         #endregion
@@ -81,11 +95,9 @@ namespace GarveRen.Managers
             _gpsManager = gpsManager;
             _networkManager = networkManager;
             _databaseManager = databaseManager;
-            WeatherItemExtended = new WeatherItemExtended(CurrentUser);
             // Setting Weather also sets WeatherStatus from the age of the stored report, so a
             // fresh cached report shows at once without a fetch.
             Weather = _fileManager.ReadLastKnownWeatherStatus() ?? new WeatherItem();
-            WeatherHelper.SetExtendedWeatherItem(Weather, WeatherItemExtended, CurrentUser);
             // The check runs every second, but a fetch happens only when the report is older than
             // 30 minutes.
             Device.StartTimer(new TimeSpan(0, 0, _availabilitySensitivitySeconds), CheckWeather);

@@ -3,7 +3,6 @@ using System.Linq;
 using Alvoro.Helpers;
 using Alvoro.Interfaces;
 using Alvoro.ViewModels;
-using Plugin.Share;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 
@@ -56,13 +55,13 @@ namespace GarveRen.Screens
             // Only active aircraft of the kind this variant handles are counted: fixed-wing for
             // DroneBrain, rotary multi for RotorBrain, every wing type otherwise.
             int count = 0;
-            if (_iocContainer.AppContextManager.AppSource() == (int)AppSource.DroneBrain)
+            if (_iocContainer.AppContextManager.AppSource() == (int)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcPilotApp)
             {
-                count = _iocContainer.DatabaseManager.FetchAircraftList().Count(x => !x.IsRetired && x.WingType == (int)AircraftWingMode.AircraftWingFixedWing);
+                count = _iocContainer.DatabaseManager.FetchAircraftList().Count(x => !x.IsRetired && x.WingType == (int)Alvoro.Common.Enumerations.AircraftEnumerations.WingType.FixedWing);
             }
-            else if (_iocContainer.AppContextManager.AppSource() == (int)AppSource.RotorBrain)
+            else if (_iocContainer.AppContextManager.AppSource() == (int)Alvoro.Common.Enumerations.UserEnumerations.SourceType.RcChopperApp)
             {
-                count = _iocContainer.DatabaseManager.FetchAircraftList().Count(x => !x.IsRetired && x.WingType == (int)AircraftWingMode.AircraftWingRotaryMulti);
+                count = _iocContainer.DatabaseManager.FetchAircraftList().Count(x => !x.IsRetired && x.WingType == (int)Alvoro.Common.Enumerations.AircraftEnumerations.WingType.RotaryWing);
             }
             else
             {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Alvoro.Helpers;
 using Rg.Plugins.Popup.Extensions;
-using Plugin.Share;
 using Alvoro.Interfaces;
 using Alvoro.ViewModels;
 using Xamarin.Forms;

@@ -262,7 +262,7 @@ namespace GarveRen.Screens
                 // Lower-cased for mid-sentence use, except in the GarveRen app, which keeps the text
                 // as returned.
                 var aircraftText = _iocContainer.AppContextManager.AircraftSingularText().ToLowerInvariant();
-                if (_iocContainer.AppContextManager.AppSource() == ApplicationSource.GarveRen)
+                if (_iocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.GarveRenApp)
                 {
                     aircraftText = _iocContainer.AppContextManager.AircraftSingularText();
                 }
@@ -283,7 +283,7 @@ namespace GarveRen.Screens
             {
                 // Same casing rule as the re-commission branch.
                 var aircraftText = _iocContainer.AppContextManager.AircraftSingularText().ToLowerInvariant();
-                if (_iocContainer.AppContextManager.AppSource() == ApplicationSource.GarveRen)
+                if (_iocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.GarveRenApp)
                 {
                     aircraftText = _iocContainer.AppContextManager.AircraftSingularText();
                 }
@@ -655,7 +655,7 @@ namespace GarveRen.Screens
                 // The aircraft word is lower-cased for use mid-sentence, except in the GarveRen app,
                 // which keeps its own casing.
                 var aircraftText = _iocContainer.AppContextManager.AircraftSingularText().ToLowerInvariant();
-                if (_iocContainer.AppContextManager.AppSource() == ApplicationSource.GarveRen)
+                if (_iocContainer.AppContextManager.AppSource() == (short)Alvoro.Common.Enumerations.UserEnumerations.SourceType.GarveRenApp)
                 {
                     aircraftText = _iocContainer.AppContextManager.AircraftSingularText();
                 }

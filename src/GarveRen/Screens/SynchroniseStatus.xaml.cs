@@ -77,7 +77,7 @@ namespace GarveRen.Screens
                 var fileManager = DependencyService.Get<IFileManager>();
                 fileManager.DestroyLocalDatabase();
 
-                _iocContainer.DatabaseManager.SetClientService(new Microsoft.WindowsAzure.MobileServices.MobileServiceClient("https://alvoro.azurewebsites.net/")
+                _iocContainer.DatabaseManager.SetClientService(new Microsoft.WindowsAzure.MobileServices.MobileServiceClient(Alvoro.Constants.ClientConstants.ServerUrl)
                 {
                     CurrentUser = user
                 }

@@ -5,7 +5,6 @@ using Alvoro.Helpers;
 using Alvoro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 

@@ -144,7 +144,8 @@ namespace GarveRen.Screens.Dialogs
                 _model.FlightLatitude,
                 _model.FlightLongitude,
                 _illegalLocations,
-                _model.AirportItem);
+                _model.AirportItem,
+                null);
             _violatedLocationMapDialog.Cancelled += ViolatedLocationMapDialogCancelled;
 
             Device.BeginInvokeOnMainThread(async () =>

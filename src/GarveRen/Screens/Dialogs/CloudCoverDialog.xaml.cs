@@ -173,7 +173,7 @@ namespace GarveRen.Screens.Dialogs
             // Stops at day 0. Together with the check on the right arrow, this keeps
             // CurrentWeatherDay within 0..6, which is seven days.
             if (_model.CurrentWeatherDay <= 0) return;
-            _model.CurrentWeatherDay = _model.CurrentWeatherDay - 1;
+            _model.CurrentWeatherDay = (short)(_model.CurrentWeatherDay - 1);
             // SetCurrentWeatherDay runs after the index changes so the model refreshes for the new
             // day.
             _model.SetCurrentWeatherDay();
@@ -183,7 +183,7 @@ namespace GarveRen.Screens.Dialogs
         {
             // Upper bound of the 0..6 day range.
             if (_model.CurrentWeatherDay >= 6) return;
-            _model.CurrentWeatherDay = _model.CurrentWeatherDay + 1;
+            _model.CurrentWeatherDay = (short)(_model.CurrentWeatherDay + 1);
             _model.SetCurrentWeatherDay();
         }
 

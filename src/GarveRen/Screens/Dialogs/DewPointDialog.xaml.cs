@@ -219,13 +219,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void DailyForecastGraphTapped()
         {
-            _model.CurrentLayout = WeatherLayout.Graph;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGraph;
             SetCurrentLayout(_layoutDailyForecastGraph);
         }
 
         private void DailyForecastGridTapped()
         {
-            _model.CurrentLayout = WeatherLayout.GridView;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGrid;
             SetCurrentLayout(_layoutDailyForecastGrid);
 
             // Only the daily grid sets SubHeading. Other layouts leave whatever value was there
@@ -302,13 +302,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void HourlyForecastGraphTapped()
         {
-            _model.CurrentLayout = WeatherLayout.Graph2;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGraph;
             SetCurrentLayout(_layoutHourlyForecastGraph);
         }
 
         private void HourlyForecastGridTapped()
         {
-            _model.CurrentLayout = WeatherLayout.GridView2;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGrid;
             SetCurrentLayout(_layoutHourlyForecastGrid);
         }
 
@@ -342,7 +342,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void SafetyIndexTapped()
         {
-            _model.CurrentLayout = WeatherLayout.SafetyIndex;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.SafetyIndex;
             SetCurrentLayout(_layoutSafetyIndex);
         }
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Alvoro.DataObjects;
-using Alvoro.Enums;
 using Alvoro.Helpers;
 using Alvoro.ViewModels;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GarveRen.Screens.Dialogs
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GeneralRegulationsDialog : PopupPage, IDisposable
 	{
         

@@ -2,7 +2,6 @@ using Alvoro.Helpers;
 using Alvoro.ViewModels;
 using JetBrains.Annotations;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Pages;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -197,7 +197,7 @@ namespace GarveRen.Screens.Dialogs
             int currentDay = _model.CurrentWeatherDay;
             if (currentDay > 0)
             {
-                _model.CurrentWeatherDay = currentDay - 1;
+                _model.CurrentWeatherDay = (short)(currentDay - 1);
                 // Changing CurrentWeatherDay alone does not refresh the view. SetCurrentWeatherDay
                 // has to follow it.
                 _model.SetCurrentWeatherDay();
@@ -211,7 +211,7 @@ namespace GarveRen.Screens.Dialogs
             // button stops at 0.
             if (currentDay < 6)
             {
-                _model.CurrentWeatherDay = currentDay + 1;
+                _model.CurrentWeatherDay = (short)(currentDay + 1);
                 _model.SetCurrentWeatherDay();
             }
         }

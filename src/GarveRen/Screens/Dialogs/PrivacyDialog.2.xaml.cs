@@ -1,7 +1,6 @@
 using System;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace GarveRen.Screens.Dialogs

@@ -1,11 +1,9 @@
 using System;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
 
 namespace GarveRen.Screens.Dialogs
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Screens\\Dialogs\\PrivacyDialog.xaml")]
     public partial class PrivacyDialog : Rg.Plugins.Popup.Pages.PopupPage, IDisposable
     {
         public PrivacyDialog()

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Alvoro.Helpers;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms.Xaml;

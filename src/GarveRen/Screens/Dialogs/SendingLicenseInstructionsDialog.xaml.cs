@@ -91,7 +91,7 @@ namespace GarveRen.Screens.Dialogs
             {
                 _isBusySending = true;
                 var contents = await _databaseManager.FetchClientService().InvokeApiAsync<string>("Auth/HowToPay",
-                    System.Net.Http.HttpMethod.Post, new System.Collections.Generic.Dictionary<string, string>() { { "userEmail", Alvoro.App.UserEmail } });
+                    System.Net.Http.HttpMethod.Post, new System.Collections.Generic.Dictionary<string, string>() { { "userEmail", App.UserEmail } });
                 _messageSent = true;
             }
             catch (Exception ex)

@@ -156,13 +156,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void DailyForecastGraphTapped()
         {
-            _model.CurrentLayout = LayoutSelected.DailyForecastGraph;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGraph;
             SetCurrentLayout(_layoutDailyForecastGraph);
         }
 
         private void DailyForecastGridTapped()
         {
-            _model.CurrentLayout = LayoutSelected.DailyForecastGrid;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGrid;
             SetCurrentLayout(_layoutDailyForecastGrid);
             // Only the daily list sets a sub-heading; the other layouts leave whatever value the
             // model already holds.
@@ -171,13 +171,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void HourlyForecastGraphTapped()
         {
-            _model.CurrentLayout = LayoutSelected.HourlyForecastGraph;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGraph;
             SetCurrentLayout(_layoutHourlyForecastGraph);
         }
 
         private void HourlyForecastGridTapped()
         {
-            _model.CurrentLayout = LayoutSelected.HourlyForecastGrid;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGrid;
             SetCurrentLayout(_layoutHourlyForecastGrid);
         }
 
@@ -217,7 +217,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void SafetyIndexTapped()
         {
-            _model.CurrentLayout = LayoutSelected.SafetyIndex;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.SafetyIndex;
             SetCurrentLayout(_layoutSafetyIndex);
         }
 

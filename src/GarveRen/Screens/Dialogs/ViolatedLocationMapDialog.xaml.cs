@@ -123,10 +123,10 @@ namespace GarveRen.Screens.Dialogs
             // Items whose type is neither Airport nor Nofly are ignored.
             switch (legalLocationItem.ItemType)
             {
-                case ItemTypeEnum.Airport:
+                case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.Airport:
                     AddAirportMapPin(legalLocationItem.AirportItem);
                     break;
-                case ItemTypeEnum.Nofly:
+                case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.NoFlyZone:
                     AddNoFlyZoneMapPin(legalLocationItem.NoFlyZoneItem);
                     break;
             }
@@ -136,7 +136,7 @@ namespace GarveRen.Screens.Dialogs
         {
             // Only circle zones have a single Position to pin; zones of any other type add
             // nothing.
-            if (noFlyZoneItem.ZoneType == ZoneTypeEnum.Circle)
+            if (noFlyZoneItem.ZoneType == (short)Alvoro.Enumerations.NoFlyZoneEnumerations.ZoneType.LatLonRange)
             {
                 var position = new Position(
                     MapHelper.CoordinateElementToInvariantMapCoordinate(

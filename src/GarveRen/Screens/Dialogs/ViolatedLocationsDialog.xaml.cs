@@ -298,7 +298,7 @@ namespace GarveRen.Screens.Dialogs
 
                 switch (illegalLocation.ItemType)
                 {
-                    case LocationType.Airport:
+                    case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.Airport:
                         var iconToUse = "menuAirport.png";
 
                         if (illegalLocation.AirportItem.HavePermission)
@@ -309,13 +309,13 @@ namespace GarveRen.Screens.Dialogs
                         // Airport types not listed keep the default airport icon.
                         switch (illegalLocation.AirportItem.AirportType)
                         {
-                            case AirportType.BalloonPort:
+                            case (short)Alvoro.Common.Enumerations.AirportEnumerations.AirportType.BalloonPort:
                                 iconToUse = "menuBalloonPort.png";
                                 break;
-                            case AirportType.Heliport:
+                            case (short)Alvoro.Common.Enumerations.AirportEnumerations.AirportType.Heliport:
                                 iconToUse = "menuHeliport.png";
                                 break;
-                            case AirportType.WaterPort:
+                            case (short)Alvoro.Common.Enumerations.AirportEnumerations.AirportType.SeaPlaneBase:
                                 iconToUse = "menuWaterPort.png";
                                 break;
                         }
@@ -349,7 +349,7 @@ namespace GarveRen.Screens.Dialogs
 
                         stackLayoutTap.Children.Add(stackLayoutDescription);
                         break;
-                    case LocationType.NoFlyZone:
+                    case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.NoFlyZone:
                         if (illegalLocation.NoFlyZoneItem.HavePermission)
                         {
                             stackLayoutTap.BackgroundColor = Color.Green;
@@ -359,25 +359,25 @@ namespace GarveRen.Screens.Dialogs
 
                         switch (illegalLocation.NoFlyZoneItem.ZoneCategory)
                         {
-                            case NoFlyZoneCategory.Closed:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.AbsoluteNoFlyZone:
                                 noFlyZoneIcon = "menuClosed.png";
                                 break;
-                            case NoFlyZoneCategory.Hospital:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.Hospital:
                                 noFlyZoneIcon = "menuHospital.png";
                                 break;
-                            case NoFlyZoneCategory.NationalKeyPoint:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.NationalKeyPoint:
                                 noFlyZoneIcon = "menuNationalKeyPoint.png";
                                 break;
-                            case NoFlyZoneCategory.MilitaryBase:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.MilitaryBase:
                                 noFlyZoneIcon = "menuMilitaryBase.png";
                                 break;
-                            case NoFlyZoneCategory.CorrectionalFacility:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.CorrectionalFacility:
                                 noFlyZoneIcon = "menuCorrectionalFacility.png";
                                 break;
-                            case NoFlyZoneCategory.CourtHouse:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.Courthouse:
                                 noFlyZoneIcon = "menuCourtHouse.png";
                                 break;
-                            case NoFlyZoneCategory.PowerStation:
+                            case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.PowerStation:
                                 noFlyZoneIcon = "menuPowerStation.png";
                                 break;
                             default:
@@ -485,7 +485,7 @@ namespace GarveRen.Screens.Dialogs
 
             switch (foundIllegalLocation.ItemType)
             {
-                case LocationType.Airport:
+                case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.Airport:
                     _airportDialog = new AirportDialog(_iocContainer, _model.FlightLatitude,
                         _model.FlightLongitude,
                         _model.IllegalLocations,
@@ -494,13 +494,13 @@ namespace GarveRen.Screens.Dialogs
 
                     Device.BeginInvokeOnMainThread(async () => await Navigation.PushPopupAsync(_airportDialog));
                     break;
-                case LocationType.NoFlyZone:
+                case (int)Alvoro.Enumerations.LegalLocationEnumerations.ItemType.NoFlyZone:
                     // Closed zones get their own dialog type with its own handler. Every other
                     // category goes through NoFlyZoneDialog with a title, icon and
                     // category-specific why/do/don't lists.
                     switch (foundIllegalLocation.NoFlyZoneItem.ZoneCategory)
                     {
-                        case NoFlyZoneCategory.Closed:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.AbsoluteNoFlyZone:
                             _absoluteNoFlyZoneDialog = new AbsoluteNoFlyZoneDialog(_iocContainer,
                                 _model.FlightLatitude,
                                 _model.FlightLongitude,
@@ -513,32 +513,32 @@ namespace GarveRen.Screens.Dialogs
                             Device.BeginInvokeOnMainThread(
                                 async () => await Navigation.PushPopupAsync(_absoluteNoFlyZoneDialog));
                             break;
-                        case NoFlyZoneCategory.Hospital:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.Hospital:
                             NoFlyZoneDialog("HOSPITAL", "menuHospital.png", foundIllegalLocation.NoFlyZoneItem,
                                 HospitalHelper.WhyList(), HospitalHelper.DoList(), HospitalHelper.DontList());
                             break;
-                        case NoFlyZoneCategory.NationalKeyPoint:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.NationalKeyPoint:
                             NoFlyZoneDialog("NATIONAL KEY POINT", "menuNationalKeyPoint.png",
                                 foundIllegalLocation.NoFlyZoneItem,
                                 NationalKeyPointHelper.WhyList(), NationalKeyPointHelper.DoList(),
                                 NationalKeyPointHelper.DontList());
                             break;
-                        case NoFlyZoneCategory.MilitaryBase:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.MilitaryBase:
                             NoFlyZoneDialog("MILITARY BASE", "menuMilitaryBase.png",
                                 foundIllegalLocation.NoFlyZoneItem, MilitaryBaseHelper.WhyList(),
                                 MilitaryBaseHelper.DoList(), MilitaryBaseHelper.DontList());
                             break;
-                        case NoFlyZoneCategory.CorrectionalFacility:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.CorrectionalFacility:
                             NoFlyZoneDialog("CORRECTIONAL FACILITY", "menuCorrectionalFacility.png",
                                 foundIllegalLocation.NoFlyZoneItem,
                                 CorrectionalFacilityHelper.WhyList(), CorrectionalFacilityHelper.DoList(),
                                 CorrectionalFacilityHelper.DontList());
                             break;
-                        case NoFlyZoneCategory.CourtHouse:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.Courthouse:
                             NoFlyZoneDialog("COURT HOUSE", "menuCourtHouse.png", foundIllegalLocation.NoFlyZoneItem,
                                 CourtHouseHelper.WhyList(), CourtHouseHelper.DoList(), CourtHouseHelper.DontList());
                             break;
-                        case NoFlyZoneCategory.PowerStation:
+                        case (short)Alvoro.Enumerations.NoFlyZoneEnumerations.NoFlyZoneType.PowerStation:
                             NoFlyZoneDialog("POWER STATION", "menuPowerStation.png",
                                 foundIllegalLocation.NoFlyZoneItem,
                                 PowerStationHelper.WhyList(), PowerStationHelper.DoList(),

@@ -2,9 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Enums;
 
 using GarveRen.DataObjects;
 using Alvoro.DataObjects;
@@ -191,7 +189,7 @@ namespace GarveRen.Screens.Dialogs
         {
             WeatherDataPointExtended selectedDataPoint = e.Item as WeatherDataPointExtended;
 
-			User currentuser = _iocContainer.DatabaseManager.CurrentUser();
+			Alvoro.Models.LoginUser currentuser = _iocContainer.DatabaseManager.CurrentUser();
 			WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(selectedDataPoint, currentuser);
             string heading = selectedDataPoint.DayShortDescription.ToUpperInvariant();
 
@@ -214,7 +212,7 @@ namespace GarveRen.Screens.Dialogs
         {
             WeatherDataPointExtended selectedDataPoint = e.Item as WeatherDataPointExtended;
 
-            User currentuser = _iocContainer.DatabaseManager.CurrentUser();
+            Alvoro.Models.LoginUser currentuser = _iocContainer.DatabaseManager.CurrentUser();
 			WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(selectedDataPoint, currentuser);
 
 			string heading = selectedDataPoint.DayShortDescription.ToUpperInvariant() + " " + selectedDataPoint.HourShortDescription.ToUpperInvariant();

@@ -4,13 +4,11 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Rg.Plugins.Popup.Services;
 
 using GarveRen.Screens.Dialogs.Weather;
 
 namespace GarveRen.Screens.Dialogs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WeatherDialog : PopupPage, IDisposable
     {
         /// <summary>

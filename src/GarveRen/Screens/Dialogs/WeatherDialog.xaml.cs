@@ -81,6 +81,7 @@ namespace GarveRen.Screens.Dialogs
 			_layoutDailyForecast = layoutDailyForecastGrid;
 			_layoutHourlyForecast = layoutHourlyForecastGrid;
 			_layoutUnits = layoutUnits;
+			listViewDailyForecastGrid.ItemTemplate = LoadDataTemplate();
 			controlTitleView.LeftArrowClicked += LeftArrowClicked;
 			controlTitleView.ShareClicked += ShareClicked;
 			controlWeatherNavigationBarView.LeftNavigationClicked += LeftNavigationClicked;
@@ -103,7 +104,7 @@ namespace GarveRen.Screens.Dialogs
 		{
 			// The image only turns while weather is missing and a fetch is running; otherwise the
 			// rotation holds its last value.
-			if (_model.IsWeatherNotAvailable && _iocContainer.WeatherManager.WeatherStatus == WeatherManager.EnumWeatherStatus.FetchingLatestWeather)
+			if (_model.IsWeatherNotAvailable && _iocContainer.WeatherManager.WeatherStatus == (short)WeatherManager.WeatherAvailability.FetchingWeather)
 			{
 				// Steps of 4 from a start of 180 stay on multiples of 4, so 356 is the last step
 				// before a full turn; 356 + 4 would be 360, so it wraps to 0. At 4 degrees per 50
@@ -122,11 +123,11 @@ namespace GarveRen.Screens.Dialogs
 
 		private void WeatherStatusChanged()
 		{
-			_model.IsWeatherAvailable = _iocContainer.WeatherManager.WeatherStatus == WeatherManager.EnumWeatherStatus.WeatherAvailable;
-			_model.IsProgressImageVisible = _iocContainer.WeatherManager.WeatherStatus == WeatherManager.EnumWeatherStatus.FetchingLatestWeather;
+			_model.IsWeatherAvailable = _iocContainer.WeatherManager.WeatherStatus == (short)WeatherManager.WeatherAvailability.HasWeather;
+			_model.IsProgressImageVisible = _iocContainer.WeatherManager.WeatherStatus == (short)WeatherManager.WeatherAvailability.FetchingWeather;
 			// The units page never shows the bottom heading; elsewhere it shows only for a
 			// top-level dialog with weather available.
-			if (_model.CurrentLayout == EnumWeatherDialogViewModel.Layout.Units)
+			if (_model.CurrentLayout == (short)WeatherDialogViewModel.WeatherDialogLayoutType.Units)
 			{
 				_model.BottomHeadingIsVisible = false;
 			}
@@ -136,22 +137,22 @@ namespace GarveRen.Screens.Dialogs
 			}
 			switch (_iocContainer.WeatherManager.WeatherStatus)
 			{
-				case WeatherManager.EnumWeatherStatus.None:
+				case (short)WeatherManager.WeatherAvailability.NotAvailable:
 					_model.WeatherStatusDescription = "No weather available";
 					break;
-				case WeatherManager.EnumWeatherStatus.NoConnectivity:
+				case (short)WeatherManager.WeatherAvailability.NoConnectivity:
 					_model.WeatherStatusDescription = "No connectivity";
 					break;
-				case WeatherManager.EnumWeatherStatus.NoLocationLock:
+				case (short)WeatherManager.WeatherAvailability.NoGpsLock:
 					_model.WeatherStatusDescription = "No GPS lock";
 					break;
-				case WeatherManager.EnumWeatherStatus.WeatherAvailable:
+				case (short)WeatherManager.WeatherAvailability.HasWeather:
 					_model.WeatherStatusDescription = "Weather available";
 					break;
-				case WeatherManager.EnumWeatherStatus.FetchingLatestWeather:
+				case (short)WeatherManager.WeatherAvailability.FetchingWeather:
 					_model.WeatherStatusDescription = "Fetching latest weather...";
 					break;
-				case WeatherManager.EnumWeatherStatus.NoWeatherAvailable:
+				case (short)WeatherManager.WeatherAvailability.ProblemFetchWeather:
 					_model.WeatherStatusDescription = "Problem fetching weather";
 					break;
 			}
@@ -303,13 +304,13 @@ namespace GarveRen.Screens.Dialogs
 
 		private void Conditions_OnClicked(object sender, EventArgs e)
 		{
-			_model.CurrentLayout = EnumWeatherDialogViewModel.Layout.WeatherConditions;
+			_model.CurrentLayout = (short)WeatherDialogViewModel.WeatherDialogLayoutType.Conditions;
 			SetCurrentLayout(_layoutConditions);
 		}
 
 		private void DailyForecast_OnClicked(object sender, EventArgs e)
 		{
-			_model.CurrentLayout = EnumWeatherDialogViewModel.Layout.DailyForecast;
+			_model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGrid;
 			SetCurrentLayout(_layoutDailyForecast);
 		}
 
@@ -327,7 +328,7 @@ namespace GarveRen.Screens.Dialogs
 
 		private void Flyability_OnClicked(object sender, EventArgs e)
 		{
-			_model.CurrentLayout = EnumWeatherDialogViewModel.Layout.Flyability;
+			_model.CurrentLayout = (short)WeatherDialogViewModel.WeatherDialogLayoutType.Flyability;
 			SetCurrentLayout(_layoutFlyability);
 		}
 
@@ -353,7 +354,7 @@ namespace GarveRen.Screens.Dialogs
 
 		private void HourlyForecast_OnClicked(object sender, EventArgs e)
 		{
-			_model.CurrentLayout = EnumWeatherDialogViewModel.Layout.HourlyForecast;
+			_model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGrid;
 			SetCurrentLayout(_layoutHourlyForecast);
 		}
 
@@ -504,7 +505,7 @@ namespace GarveRen.Screens.Dialogs
 
 		private void Units_OnClicked(object sender, EventArgs e)
 		{
-			_model.CurrentLayout = EnumWeatherDialogViewModel.Layout.Units;
+			_model.CurrentLayout = (short)WeatherDialogViewModel.WeatherDialogLayoutType.Units;
 			// Button colours are set before the page is shown so it opens with the current unit
 			// choices marked.
 			_model.SetMetricImperialButtonColor();

@@ -1,9 +1,5 @@
 using System;
 using GarveRen.Screens.Dialogs.Weather;
-using OxyPlot;
-using OxyPlot.Series;
-using Plugin.Share;
-using Plugin.Share.Abstractions;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Extensions;
@@ -14,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GarveRen.Screens.Dialogs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WeatherSafetyDialog : PopupPage, IDisposable
     {
         public enum PopupState
@@ -33,16 +28,6 @@ namespace GarveRen.Screens.Dialogs
         private StackLayout layoutHourlyForecastGraph;
         private StackLayout layoutHourlyForecastGrid;
         private ListView listViewHourlyForecastGrid;
-
-        /// <summary>
-        /// Controls must be built before UpdateControls runs, because it writes to the layout
-        /// fields and would hit null references otherwise.
-        /// </summary>
-        public WeatherSafetyDialog()
-        {
-            InitializeComponent();
-            UpdateControls();
-        }
 
         private void InitializeComponent()
         {
@@ -80,6 +65,7 @@ namespace GarveRen.Screens.Dialogs
 
             ListView listViewDailyForecastGrid = new ListView(ListViewCachingStrategy.RecycleElement);
             listViewDailyForecastGrid.SetDynamicResource(StyleProperty, "listview_standard");
+            listViewDailyForecastGrid.ItemTemplate = new DataTemplate(CreateDailySafetyItemCell);
             listViewDailyForecastGrid.SetBinding(ListView.ItemsSourceProperty, "WeatherItem.DailyForecast", BindingMode.OneWay);
             listViewDailyForecastGrid.ItemTapped += DailyForecastList_Tapped;
             layoutDailyForecastGrid.Children.Add(listViewDailyForecastGrid);
@@ -102,6 +88,7 @@ namespace GarveRen.Screens.Dialogs
 
             listViewHourlyForecastGrid = new ListView(ListViewCachingStrategy.RecycleElement);
             listViewHourlyForecastGrid.SetDynamicResource(StyleProperty, "listview_standard");
+            listViewHourlyForecastGrid.ItemTemplate = new DataTemplate(CreateSafetyItemCell);
             listViewHourlyForecastGrid.SetBinding(ListView.ItemsSourceProperty, "CurrentWeatherDayHours.HourlyDataPoints", BindingMode.OneWay);
             listViewHourlyForecastGrid.ItemTapped += HourlyForecastList_Tapped;
             listViewHourlyForecastGrid.SetBinding(IsVisibleProperty, "HourlyForecastIsAvailable");
@@ -177,102 +164,6 @@ namespace GarveRen.Screens.Dialogs
             button.Children.Add(labelSecondary);
 
             return button;
-        }
-
-        public void UpdateControls()
-        {
-            // With no daily series loaded, nothing is set up, including the back command on the
-            // navigation bar.
-            if (MainController?.WeatherController?.WeatherItem?.DailyForecast?.Series == null)
-                return;
-
-            controlWeatherNavigationBarView.PageTitle = "NOAA Forecast";
-            // Removes this popup with its animation; the command captures this page instance.
-            controlWeatherNavigationBarView.ButtonBackCommand = new Command(
-                async () => await PopupNavigation.Instance.RemovePageAsync(this, true));
-
-            layoutMaster.IsVisible = true;
-            layoutDailyForecastGraph.IsVisible = false;
-
-            layoutHourlyForecastGraph.IsVisible = false;
-            listViewHourlyForecastGrid.IsVisible = true;
-
-            // The null check above guarantees the series exists here at the time of the call.
-            DailyForecastPlotModel.Model = MainController?.WeatherController?.WeatherItem?.DailyForecast?.Series;
-        }
-
-        private void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
-        {
-            if (e.Item == null)
-                return;
-
-            // The cast throws if the list ever holds items of another type, since the daily list
-            // is bound to DailyForecast.
-            MainController?.WeatherController?.WeatherItem?.RefreshDailyForecast(
-                (WeatherDayGridItem) e.Item);
-
-            PlotModel model = MainController?.WeatherController?.WeatherItem?.DailyForecast?.Series;
-
-            // Clearing first makes the plot view see a change even when the refreshed series is
-            // the same PlotModel instance, because a bindable property raises no change for an
-            // equal value.
-            DailyForecastPlotModel.Model = null;
-            DailyForecastPlotModel.Model = model;
-        }
-
-        private void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
-        {
-            if (e.Item == null)
-                return;
-
-            // Same cast rule as the daily list, for items of
-            // CurrentWeatherDayHours.HourlyDataPoints.
-            MainController?.WeatherController?.WeatherItem?.RefreshHourlyForecast(
-                (WeatherDayHourGridItem) e.Item);
-
-            PlotModel model = MainController?.WeatherController?.WeatherItem?.CurrentWeatherDayHours?.CurrentHourlyForecast?.Series;
-
-            // Reset to null for the same reason as the daily chart, so a reused model is still
-            // redrawn.
-            HourlyForecastPlotModel.Model = null;
-            HourlyForecastPlotModel.Model = model;
-        }
-
-        private void DailyForecastGrid_OnClicked(object sender, EventArgs e)
-        {
-            layoutMain.IsVisible = true;
-            layoutDailyForecastGrid.IsVisible = false;
-
-            layoutDailyForecastGraph.IsVisible = true;
-        }
-
-        private void DailyForecastGraph_OnClicked(object sender, EventArgs e)
-        {
-            layoutMain.IsVisible = true;
-            layoutDailyForecastGrid.IsVisible = true;
-
-            layoutDailyForecastGraph.IsVisible = false;
-        }
-
-        private void HourlyForecastGrid_OnClicked(object sender, EventArgs e)
-        {
-            layoutMain.IsVisible = true;
-            layoutHourlyForecastGrid.IsVisible = false;
-
-            layoutHourlyForecastGraph.IsVisible = true;
-        }
-
-        private void HourlyForecastGraph_OnClicked(object sender, EventArgs e)
-        {
-            layoutMain.IsVisible = true;
-            layoutHourlyForecastGrid.IsVisible = true;
-
-            layoutHourlyForecastGraph.IsVisible = false;
-        }
-        
-        private void Settings_OnClicked(object sender, EventArgs e)
-        {
-
         }
     }
 }

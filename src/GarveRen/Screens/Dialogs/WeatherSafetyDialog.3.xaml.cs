@@ -3,12 +3,9 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using HockeyApp;
 
 
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Services;
 using GarveRen.Helpers;
 using GarveRen.Screens.Dialogs.Weather;
 using GarveRen.Managers;
@@ -20,14 +17,13 @@ using OxyPlot.Annotations;
 
 namespace GarveRen.Screens.Dialogs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class WeatherSafetyDialog : PopupPage, IDisposable
 	{
         #region Constructor
 
         /// <summary>
-        /// Popup dialog whose layout lives entirely in the XAML; this class adds no bindings or
-        /// items of its own, so the list and its cells are populated from outside.
+        /// Builds the page only (InitializeComponent in the .2 part); the dialog's callers use the
+        /// constructor that takes the container and the weather view model.
         /// </summary>
         public WeatherSafetyDialog ()
 		{

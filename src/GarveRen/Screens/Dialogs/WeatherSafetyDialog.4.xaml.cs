@@ -58,5 +58,53 @@ namespace GarveRen.Screens.Dialogs
             // The cell is built fresh on each call, so every row gets its own views.
             return new ViewCell { View = itemLayout };
         }
+
+        /// <summary>
+        /// Builds the template for one daily row: the day and its weather picture, then the same
+        /// summary and safety parts as the hourly row.
+        /// </summary>
+        private static ViewCell CreateDailySafetyItemCell()
+        {
+            var itemLayout = new StackLayout();
+            itemLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_standard_horizontal_list_item");
+            itemLayout.SetBinding(VisualElement.BackgroundColorProperty, "SafetyIndexColor");
+
+            var dayLayout = new StackLayout();
+            dayLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_day_shortDescription");
+            var dayLabel = new Label();
+            dayLabel.SetDynamicResource(VisualElement.StyleProperty, "label_dayShortDescription");
+            dayLayout.Children.Add(dayLabel);
+            var weatherImage = new Image { Margin = new Thickness(0, -10, 0, 0) };
+            weatherImage.SetDynamicResource(VisualElement.StyleProperty, "image_safety_index");
+            weatherImage.SetBinding(Image.SourceProperty, "WeatherImage");
+            dayLayout.Children.Add(weatherImage);
+            itemLayout.Children.Add(dayLayout);
+
+            var masterLayout = new StackLayout();
+            masterLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_master");
+
+            var summaryLabel = new Label();
+            summaryLabel.SetDynamicResource(VisualElement.StyleProperty, "labelVeryTinyNoMargin");
+            summaryLabel.SetBinding(Label.TextProperty, "Summary");
+            masterLayout.Children.Add(summaryLabel);
+
+            var detailLayout = new StackLayout();
+            detailLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_detail");
+            var safetyIndexLabel = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
+            safetyIndexLabel.SetDynamicResource(VisualElement.StyleProperty, "labelStandardNoMargin");
+            safetyIndexLabel.SetBinding(Label.TextProperty, "SafetyIndexDescription");
+            detailLayout.Children.Add(safetyIndexLabel);
+            detailLayout.Children.Add(new SafetyIndexAndImageContentView());
+            masterLayout.Children.Add(detailLayout);
+
+            var safetyDescriptionLabel = new Label();
+            safetyDescriptionLabel.SetDynamicResource(VisualElement.StyleProperty, "label_weather_grid_item_safety_description");
+            safetyDescriptionLabel.SetBinding(Label.TextProperty, "SafetyLongDescription");
+            masterLayout.Children.Add(safetyDescriptionLabel);
+
+            itemLayout.Children.Add(masterLayout);
+
+            return new ViewCell { View = itemLayout };
+        }
     }
 }

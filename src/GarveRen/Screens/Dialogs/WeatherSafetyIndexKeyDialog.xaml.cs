@@ -4,9 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Services;
 
 using GarveRen.Helpers;
 

@@ -6,7 +6,6 @@ namespace GarveRen.Screens.Dialogs
     using Alvoro.ViewModels;
     using GarveRen.DataObjects;
     using GarveRen.Screens.Dialogs.Weather;
-    using Plugin.Permissions.Abstractions;
     using Rg.Plugins.Popup.Extensions;
     using Rg.Plugins.Popup.Pages;
     using System.Runtime.CompilerServices;
@@ -281,7 +280,7 @@ namespace GarveRen.Screens.Dialogs
         {
             await _model.SaveUserSettingsIfNecessary();
             await Navigation.PopPopupAsync();
-            WindowClosed?.Invoke(this, EventArgs.Empty);
+            WindowClosed?.Invoke();
         }
     }
 }

@@ -6,7 +6,6 @@ using GarveRen.Screens.Dialogs.Weather;
 
 namespace GarveRen.Screens.Dialogs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WindDialog : PopupPage, IDisposable
     {
         /// <summary>

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Rg.Plugins.Popup.Pages;
-using Syncfusion.Pdf;
-using Syncfusion.Pdf.Graphics;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Xamarin.Forms;

@@ -47,6 +47,10 @@ namespace GarveRen.Screens.Dialogs
             _layoutAltitudeProfile = layoutAltitudeProfile;
             _layoutSafetyIndex = layoutSafetyIndex;
 
+            listViewDailyForecastGrid.ItemTemplate = new DataTemplate(new WindItemTemplate().LoadDataTemplate);
+            listViewHourlyForecastGrid.ItemTemplate = new DataTemplate(CreateWindItemCell);
+            listViewAltitudeProfile.ItemTemplate = new DataTemplate(CreateAltitudeProfileCell);
+
             // Both sliders share the same minimum and maximum, taken from the data point's km/h
             // limits. The min/max are set before any handler is attached, so setting them raises
             // nothing here.
@@ -221,7 +225,7 @@ namespace GarveRen.Screens.Dialogs
         {
             // Only this layout switch saves settings right away. The other switches rely on the
             // save in CloseDialog.
-            _model.CurrentLayout = (int) layoutenum.altitudeprofile;
+            _model.CurrentLayout = (short)WindDialogViewModel.WindDialogLayoutType.AltitudeProfile;
             SetCurrentLayout(_layoutAltitudeProfile);
 
             await _model.SaveUserSettingsIfNecessary();
@@ -229,13 +233,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void DailyForecastGraph_OnClicked(object sender, EventArgs e)
         {
-            _model.CurrentLayout = (int) layoutenum.dailyforecastgraph;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGraph;
             SetCurrentLayout(_layoutDailyForecastGraph);
         }
 
         private void DailyForecastGrid_OnClicked(object sender, EventArgs e)
         {
-            _model.CurrentLayout = (int) layoutenum.dailyforecastgrid;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.DailyForecastGrid;
             SetCurrentLayout(_layoutDailyForecastGrid);
         }
 
@@ -270,13 +274,13 @@ namespace GarveRen.Screens.Dialogs
 
         private void HourlyForecastGraph_OnClicked(object sender, EventArgs e)
         {
-            _model.CurrentLayout = (int) layoutenum.hourlyforecastgraph;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGraph;
             SetCurrentLayout(_layoutHourlyForecastGraph);
         }
 
         private void HourlyForecastGrid_OnClicked(object sender, EventArgs e)
         {
-            _model.CurrentLayout = (int) layoutenum.hourlyforecastgrid;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.HourlyForecastGrid;
             SetCurrentLayout(_layoutHourlyForecastGrid);
         }
 
@@ -296,7 +300,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void SafetyIndex_OnClicked(object sender, EventArgs e)
         {
-            _model.CurrentLayout = (int) layoutenum.safetyindex;
+            _model.CurrentLayout = (short)BaseWeatherDialogViewModel.LayoutType.SafetyIndex;
             SetCurrentLayout(_layoutSafetyIndex);
         }
 

@@ -1,0 +1,10 @@
+namespace Alvoro.Core
+{
+    /// <summary>
+    /// One message of a Notification.
+    /// </summary>
+    public class NotificationItem
+    {
+        public string Message { get; set; }
+    }
+}
