@@ -47,7 +47,7 @@ namespace GarveRen
             PhotoSyncManager = new PhotoSyncManager(PhotoManager, FileManager, cloudBlobManager, MessageManager);
             WeatherManager = new WeatherManager(FileManager, GpsManager, NetworkManager, DatabaseManager);
 
-            // The push runs off the main thread, so a save that waits for it does not block it.
+            // The push runs off the main thread: a save there waits for a running push, which must not need that thread.
             Device.StartTimer(TimeSpan.FromSeconds(ClientConstants.BackgroundSyncIntervalSeconds), () =>
             {
                 Task.Run(() => AlvoroMobileClient.PushToCloud());

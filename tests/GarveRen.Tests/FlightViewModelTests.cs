@@ -107,6 +107,7 @@ namespace GarveRen.Tests
             dialog.FindByName<Button>("StartFlightButton").SendClicked();
             Answer(true); // fly although it is not safe
             Assert.True(_platform.RunUntil(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is LiveFlightProgressDialog && model.Duration.TotalSeconds >= 2, Wait));
+            Assert.True(ioc.DatabaseManager.FetchUserLogbook().Single().FlightIsOpen);
             ButtonWithText(PopupNavigation.Instance.PopupStack.Last(), "End Flight").SendClicked();
             Answer(true); // keep a flight under a minute
             Assert.True(_platform.RunUntil(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is LandingSelectionDialog, Wait));

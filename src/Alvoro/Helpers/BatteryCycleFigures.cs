@@ -69,24 +69,54 @@ namespace Alvoro.Helpers
             PerYear = (count / (days / 365.25)).ToString("0.##", CultureInfo.InvariantCulture) + " " + noun + "s / year";
         }
 
+        /// <summary>
+        /// Mean voltage change per reading.
+        /// </summary>
         public string AverageVoltage { get; }
 
+        /// <summary>
+        /// Mean change as a share of the usable voltage span.
+        /// </summary>
         public string ExerciseRate { get; }
 
+        /// <summary>
+        /// Date of the first reading.
+        /// </summary>
         public string FirstOn { get; }
 
+        /// <summary>
+        /// Date of the last reading.
+        /// </summary>
         public string LastOn { get; }
 
+        /// <summary>
+        /// Readings per month between the first and the last.
+        /// </summary>
         public string PerMonth { get; }
 
+        /// <summary>
+        /// Readings per week between the first and the last.
+        /// </summary>
         public string PerWeek { get; }
 
+        /// <summary>
+        /// Readings per year between the first and the last.
+        /// </summary>
         public string PerYear { get; }
 
+        /// <summary>
+        /// Time since the first reading.
+        /// </summary>
         public string SinceFirst { get; }
 
+        /// <summary>
+        /// Time since the last reading.
+        /// </summary>
         public string SinceLast { get; }
 
+        /// <summary>
+        /// Number of readings.
+        /// </summary>
         public string Total { get; }
 
         private static string SinceDescription(DateTime date)

@@ -38,16 +38,34 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// Mean voltage gain per charge as a share of the usable span.
+        /// </summary>
         public string AverageChargeExerciseRate { get; }
 
+        /// <summary>
+        /// Mean voltage drop per discharge as a share of the usable span.
+        /// </summary>
         public string AverageDischargeExerciseRate { get; }
 
+        /// <summary>
+        /// Mean voltage change per cycle as a share of the usable span.
+        /// </summary>
         public string AverageExerciseRate { get; }
 
+        /// <summary>
+        /// Mean voltage gain per charge.
+        /// </summary>
         public string AverageVoltagePerCharge { get; }
 
+        /// <summary>
+        /// Mean voltage change per cycle.
+        /// </summary>
         public string AverageVoltagePerCycle { get; }
 
+        /// <summary>
+        /// Mean voltage drop per discharge.
+        /// </summary>
         public string AverageVoltagePerDischarge { get; }
 
         /// <summary>
@@ -55,14 +73,29 @@ namespace Alvoro.ViewModels
         /// </summary>
         public ObservableCollection<BatteryCycleListItem> BatteryCycles { get; }
 
+        /// <summary>
+        /// The battery's full voltage.
+        /// </summary>
         public decimal MaxVoltage { get; }
 
+        /// <summary>
+        /// The battery's empty voltage.
+        /// </summary>
         public decimal MinVoltage { get; }
 
+        /// <summary>
+        /// Number of charges.
+        /// </summary>
         public string TotalCharges { get; }
 
+        /// <summary>
+        /// Number of cycles.
+        /// </summary>
         public string TotalCycles { get; }
 
+        /// <summary>
+        /// Number of discharges.
+        /// </summary>
         public string TotalDischarges { get; }
 
         #endregion

@@ -35,14 +35,29 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// Cycles per month between the first and last reading.
+        /// </summary>
         public string AverageCyclesPerMonth { get; }
 
+        /// <summary>
+        /// Cycles per week between the first and last reading.
+        /// </summary>
         public string AverageCyclesPerWeek { get; }
 
+        /// <summary>
+        /// Cycles per year between the first and last reading.
+        /// </summary>
         public string AverageCyclesPerYear { get; }
 
+        /// <summary>
+        /// Mean voltage change per cycle as a share of the usable span.
+        /// </summary>
         public string AverageExerciseRate { get; }
 
+        /// <summary>
+        /// Mean voltage change per cycle.
+        /// </summary>
         public string AverageVoltagePerCycle { get; }
 
         /// <summary>
@@ -50,18 +65,39 @@ namespace Alvoro.ViewModels
         /// </summary>
         public ObservableCollection<BatteryCycleListItem> BatteryCycles { get; }
 
+        /// <summary>
+        /// Date of the first cycle.
+        /// </summary>
         public string FirstCycleOn { get; }
 
+        /// <summary>
+        /// Date of the last cycle.
+        /// </summary>
         public string LastCycleOn { get; }
 
+        /// <summary>
+        /// The battery's full voltage.
+        /// </summary>
         public decimal MaxVoltage { get; }
 
+        /// <summary>
+        /// The battery's empty voltage.
+        /// </summary>
         public decimal MinVoltage { get; }
 
+        /// <summary>
+        /// Time since the first cycle.
+        /// </summary>
         public string SinceFirstCycle { get; }
 
+        /// <summary>
+        /// Time since the last cycle.
+        /// </summary>
         public string SinceLastCycle { get; }
 
+        /// <summary>
+        /// Number of cycles.
+        /// </summary>
         public string TotalCycles { get; }
 
         #endregion

@@ -33,24 +33,54 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// Mean voltage drop per discharge as a share of the usable span.
+        /// </summary>
         public string AverageDischargeExerciseRate { get; }
 
+        /// <summary>
+        /// Discharges per month between the first and last discharge.
+        /// </summary>
         public string AverageDischargesPerMonth { get; }
 
+        /// <summary>
+        /// Discharges per week between the first and last discharge.
+        /// </summary>
         public string AverageDischargesPerWeek { get; }
 
+        /// <summary>
+        /// Discharges per year between the first and last discharge.
+        /// </summary>
         public string AverageDischargesPerYear { get; }
 
+        /// <summary>
+        /// Mean voltage drop per discharge.
+        /// </summary>
         public string AverageVoltagePerDischarge { get; }
 
+        /// <summary>
+        /// Date of the first discharge.
+        /// </summary>
         public string FirstDischargeOn { get; }
 
+        /// <summary>
+        /// Date of the last discharge.
+        /// </summary>
         public string LastDischargeOn { get; }
 
+        /// <summary>
+        /// Time since the first discharge.
+        /// </summary>
         public string SinceFirstDischarge { get; }
 
+        /// <summary>
+        /// Time since the last discharge.
+        /// </summary>
         public string SinceLastDischarge { get; }
 
+        /// <summary>
+        /// Number of discharges.
+        /// </summary>
         public string TotalDischarges { get; }
 
         #endregion

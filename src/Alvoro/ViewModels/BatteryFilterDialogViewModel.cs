@@ -31,6 +31,9 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// Show active batteries.
+        /// </summary>
         public bool Active
         {
             get => _active;
@@ -43,8 +46,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The active switch's image.
+        /// </summary>
         public string ActiveSwitchImage => SwitchImage(Active);
 
+        /// <summary>
+        /// Show graphene LiPo batteries.
+        /// </summary>
         public bool Graphene
         {
             get => _graphene;
@@ -57,8 +66,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The graphene switch's image.
+        /// </summary>
         public string GrapheneSwitchImage => SwitchImage(Graphene);
 
+        /// <summary>
+        /// Show LiFePo4 batteries.
+        /// </summary>
         public bool Life
         {
             get => _life;
@@ -71,8 +86,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The LiFePo4 switch's image.
+        /// </summary>
         public string LifeSwitchImage => SwitchImage(Life);
 
+        /// <summary>
+        /// Show LiPo batteries.
+        /// </summary>
         public bool Lipo
         {
             get => _lipo;
@@ -85,8 +106,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The LiPo switch's image.
+        /// </summary>
         public string LipoSwitchImage => SwitchImage(Lipo);
 
+        /// <summary>
+        /// Show NiCad batteries.
+        /// </summary>
         public bool Nicad
         {
             get => _nicad;
@@ -99,8 +126,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The NiCad switch's image.
+        /// </summary>
         public string NicadSwitchImage => SwitchImage(Nicad);
 
+        /// <summary>
+        /// Show NiMH batteries.
+        /// </summary>
         public bool NiMH
         {
             get => _niMH;
@@ -113,8 +146,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The NiMH switch's image.
+        /// </summary>
         public string NiMHSwitchImage => SwitchImage(NiMH);
 
+        /// <summary>
+        /// Show retired batteries.
+        /// </summary>
         public bool Retired
         {
             get => _retired;
@@ -127,6 +166,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The retired switch's image.
+        /// </summary>
         public string RetiredSwitchImage => SwitchImage(Retired);
 
         #endregion

@@ -29,8 +29,14 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// Charging do's.
+        /// </summary>
         public List<string> ChargingDoList { get; }
 
+        /// <summary>
+        /// Charging don'ts.
+        /// </summary>
         public List<string> ChargingDontList { get; }
 
         /// <summary>
@@ -38,18 +44,39 @@ namespace Alvoro.ViewModels
         /// </summary>
         public string Description { get; }
 
+        /// <summary>
+        /// Discharging do's.
+        /// </summary>
         public List<string> DischargingDoList { get; }
 
+        /// <summary>
+        /// Discharging don'ts.
+        /// </summary>
         public List<string> DischargingDontList { get; }
 
+        /// <summary>
+        /// Disposal do's.
+        /// </summary>
         public List<string> DisposalDoList { get; }
 
+        /// <summary>
+        /// Disposal don'ts.
+        /// </summary>
         public List<string> DisposalDontList { get; }
 
+        /// <summary>
+        /// General do's.
+        /// </summary>
         public List<string> GeneralDoList { get; }
 
+        /// <summary>
+        /// General don'ts.
+        /// </summary>
         public List<string> GeneralDontList { get; }
 
+        /// <summary>
+        /// General information about the chemistry.
+        /// </summary>
         public List<string> InformationList { get; }
 
         #endregion

@@ -85,6 +85,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The current the charge rate draws.
+        /// </summary>
         public string MaxChargeRateDescription => CurrentDescription(MaxChargeRate);
 
         /// <summary>
@@ -102,13 +105,25 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The current the discharge rate draws.
+        /// </summary>
         public string MaxDischargeRateDescription => CurrentDescription(MaxDischargeRate);
 
+        /// <summary>
+        /// The pack's full voltage.
+        /// </summary>
         public decimal MaxVoltage => _maxVoltage;
 
+        /// <summary>
+        /// The empty and full voltages as text.
+        /// </summary>
         public string MinMaxVoltageDescription =>
             MinVoltage.ToString("0.00", CultureInfo.InvariantCulture) + " / " + MaxVoltage.ToString("0.00", CultureInfo.InvariantCulture) + " V";
 
+        /// <summary>
+        /// The pack's empty voltage.
+        /// </summary>
         public decimal MinVoltage => _minVoltage;
 
         #endregion

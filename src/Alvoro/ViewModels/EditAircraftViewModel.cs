@@ -65,6 +65,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The application type's name.
+        /// </summary>
         public string ApplicationDescription => AircraftHelper.ApplicationDescription(Model.ApplicationType);
 
         /// <summary>
@@ -81,6 +84,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The engine type's name.
+        /// </summary>
         public string EngineTypeDescription => AircraftHelper.EngineTypeDescription(Model.EngineType);
 
         /// <summary>
@@ -94,6 +100,9 @@ namespace Alvoro.ViewModels
         /// </summary>
         public Aircraft Model { get; }
 
+        /// <summary>
+        /// The operation type's name.
+        /// </summary>
         public string OperationDescription => IocContainer.OperationHelper.OperationTypeDescription(Model.OperationType);
 
         /// <summary>
@@ -115,8 +124,14 @@ namespace Alvoro.ViewModels
         /// </summary>
         public string RecordId { get; private set; }
 
+        /// <summary>
+        /// First day of the logbook filter.
+        /// </summary>
         public DateTime StartDate { get; private set; }
 
+        /// <summary>
+        /// Last day of the logbook filter.
+        /// </summary>
         public DateTime StopDate { get; private set; }
 
         /// <summary>
@@ -133,6 +148,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The wing type's name.
+        /// </summary>
         public string WingTypeDescription => AircraftHelper.WingTypeDescription(Model.WingType);
 
         #endregion
@@ -199,12 +217,18 @@ namespace Alvoro.ViewModels
             return result;
         }
 
+        /// <summary>
+        /// Sets the application type picked by name.
+        /// </summary>
         public void SetApplication(string selection)
         {
             Model.ApplicationType = AircraftHelper.ApplicationTypes[selection];
             NotifyPropertyChanged(nameof(ApplicationDescription));
         }
 
+        /// <summary>
+        /// Sets the engine type picked by name.
+        /// </summary>
         public void SetEngineType(string selection)
         {
             Model.EngineType = AircraftHelper.EngineTypes[selection];
@@ -222,23 +246,35 @@ namespace Alvoro.ViewModels
             LoadLogbook();
         }
 
+        /// <summary>
+        /// Sets the flying weight.
+        /// </summary>
         public void SetFlyingWeight(long flyingWeight)
         {
             Model.FlyingWeight = flyingWeight;
         }
 
+        /// <summary>
+        /// Sets the manufacturer and model.
+        /// </summary>
         public void SetManufacturerAndModel(string manufacturer, string model)
         {
             Model.Manufacturer = manufacturer;
             Model.Model = model;
         }
 
+        /// <summary>
+        /// Sets the operation type picked by name.
+        /// </summary>
         public void SetOperation(string selection)
         {
             Model.OperationType = IocContainer.OperationHelper.OperationTypes()[selection];
             NotifyPropertyChanged(nameof(OperationDescription));
         }
 
+        /// <summary>
+        /// Sets the serial number, registration and unique identifier.
+        /// </summary>
         public void SetRegistration(string airframeSerialNumber, string registrationNumber, string uniqueIdentifier)
         {
             Model.AirframeSerialNumber = airframeSerialNumber;
@@ -246,6 +282,9 @@ namespace Alvoro.ViewModels
             Model.UniqueIdentifier = uniqueIdentifier;
         }
 
+        /// <summary>
+        /// Sets the wing type picked by name; the default picture follows it.
+        /// </summary>
         public void SetWingType(string selection)
         {
             Model.WingType = AircraftHelper.WingTypes[selection];
@@ -268,6 +307,9 @@ namespace Alvoro.ViewModels
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Stops listening for logbook changes.
+        /// </summary>
         public override void ReleaseUnmanagedResources()
         {
             base.ReleaseUnmanagedResources();

@@ -62,8 +62,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The charge icon for the current voltage.
+        /// </summary>
         public string BatteryImage => BatteryHelper.GetBatteryImage(CurrentVoltage, Model.MinVoltage, Model.MaxVoltage);
 
+        /// <summary>
+        /// The battery type's name.
+        /// </summary>
         public string BatteryTypeDescription => BatteryHelper.BatteryTypeDescription(Model.BatteryType);
 
         /// <summary>
@@ -81,8 +87,14 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// First day of the cycle filter.
+        /// </summary>
         public DateTime CyclesStartDate { get; private set; }
 
+        /// <summary>
+        /// Last day of the cycle filter.
+        /// </summary>
         public DateTime CyclesStopDate { get; private set; }
 
         /// <summary>
@@ -90,8 +102,14 @@ namespace Alvoro.ViewModels
         /// </summary>
         public bool IsNewModel => string.IsNullOrEmpty(Model.Id);
 
+        /// <summary>
+        /// First day of the logbook filter.
+        /// </summary>
         public DateTime LogbookStartDate { get; private set; }
 
+        /// <summary>
+        /// Last day of the logbook filter.
+        /// </summary>
         public DateTime LogbookStopDate { get; private set; }
 
         /// <summary>
@@ -215,6 +233,9 @@ namespace Alvoro.ViewModels
             LoadCycles();
         }
 
+        /// <summary>
+        /// Sets the cells, capacity, voltage limits and rates together.
+        /// </summary>
         public void SetCapacityAndRatesData(short cells, int capacity, decimal maxVoltage, decimal minVoltage, int maxChargeRate, int maxDischargeRate)
         {
             Model.Cells = cells;
@@ -260,11 +281,17 @@ namespace Alvoro.ViewModels
             LogbookStopDate = stopDate;
         }
 
+        /// <summary>
+        /// Sets the flying weight.
+        /// </summary>
         public void SetFlyingWeight(long flyingWeight)
         {
             Model.FlyingWeight = flyingWeight;
         }
 
+        /// <summary>
+        /// Sets the manufacturer and model.
+        /// </summary>
         public void SetManufacturerAndModel(string manufacturer, string model)
         {
             Model.Manufacturer = manufacturer;

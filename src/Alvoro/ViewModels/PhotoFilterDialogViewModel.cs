@@ -50,6 +50,9 @@ namespace Alvoro.ViewModels
         /// </summary>
         public string OnlyAircraftWithPhotosMenuImage { get; }
 
+        /// <summary>
+        /// The aircraft switch's image.
+        /// </summary>
         public string OnlyAircraftWithPhotosSwitchImage => OnlyAircraftWithPhotos ? "yes.png" : "noSubtle.png";
 
         /// <summary>
@@ -72,6 +75,9 @@ namespace Alvoro.ViewModels
             }
         }
 
+        /// <summary>
+        /// The pilot switch's image.
+        /// </summary>
         public string OnlyUsersWithPhotosSwitchImage => OnlyUsersWithPhotos ? "yes.png" : "noSubtle.png";
 
         #endregion

@@ -10,13 +10,13 @@ namespace Alvoro.ViewModels
     {
         #region Private variables
 
-        private String _userName;
+        private String _userName = String.Empty;
 
-        private String _email;
+        private String _email = String.Empty;
 
-        private String _password;
+        private String _password = String.Empty;
 
-        private String _confirmPassword;
+        private String _confirmPassword = String.Empty;
 
         #endregion
 

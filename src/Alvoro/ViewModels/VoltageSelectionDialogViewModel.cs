@@ -37,6 +37,9 @@ namespace Alvoro.ViewModels
 
         #region Public properties
 
+        /// <summary>
+        /// The charge icon for the reading.
+        /// </summary>
         public string BatteryImage => BatteryHelper.GetBatteryImage(CurrentVoltage, MinVoltage, MaxVoltage);
 
         /// <summary>
@@ -65,8 +68,14 @@ namespace Alvoro.ViewModels
         /// </summary>
         public string Id { get; }
 
+        /// <summary>
+        /// The battery's full voltage.
+        /// </summary>
         public decimal MaxVoltage { get; }
 
+        /// <summary>
+        /// The battery's empty voltage.
+        /// </summary>
         public decimal MinVoltage { get; }
 
         /// <summary>
@@ -102,6 +111,9 @@ namespace Alvoro.ViewModels
         /// </summary>
         public string SubTitle { get; }
 
+        /// <summary>
+        /// The reading's charge as a percentage.
+        /// </summary>
         public string VoltagePercentage =>
             BatteryHelper.GetVoltagePercentage(CurrentVoltage, MinVoltage, MaxVoltage).ToString("0", CultureInfo.InvariantCulture) + "%";
 
