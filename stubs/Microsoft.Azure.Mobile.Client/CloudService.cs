@@ -131,7 +131,7 @@ namespace Microsoft.WindowsAzure.MobileServices
             var token = Guid.NewGuid().ToString("N");
             var details = JObject.FromObject(p.Where(x => x.Key != "password").ToDictionary(x => x.Key, x => x.Value));
             var users = Load(UsersFile);
-            users.Add(new JObject
+            var user = new JObject
             {
                 ["Id"] = Guid.NewGuid().ToString("N"),
                 ["Email"] = email.Trim().ToLowerInvariant(),
@@ -140,8 +140,20 @@ namespace Microsoft.WindowsAzure.MobileServices
                 ["PasswordHash"] = Hash(password, salt),
                 ["Token"] = token,
                 ["SignUp"] = details
-            });
+            };
+            users.Add(user);
             Save(UsersFile, users);
+
+            // The account's profile row, holding what the sign-up sent (numbers and true/false); the app fills in the rest when it reads it.
+            var profile = new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Email"] = user["Email"], ["SignUpDate"] = DateTime.UtcNow };
+            foreach (var (parameter, column) in new[] { ("signUpSource", "SignUpSource"), ("signUpOs", "SignUpOs"), ("signUpDevice", "SignUpDeviceType"), ("exposePrivateInformation", "ExposePrivateInformation") })
+            {
+                if (p.TryGetValue(parameter, out var value))
+                {
+                    profile[column] = JToken.Parse(value);
+                }
+            }
+            Save(TableFile(user, "LoginUser"), new JArray(profile));
             return token;
         }
 

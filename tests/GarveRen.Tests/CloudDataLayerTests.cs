@@ -48,7 +48,11 @@ namespace GarveRen.Tests
         {
             var token = await SignUp("pilot@example.com");
             var first = await Device.SignedIn(_folder, "pilot@example.com", token);
-            await first.AlvoroMobileClient.InsertAsync(new LoginUser { Email = "pilot@example.com", Description = "0123" });
+            // The service made the user's profile row at sign-up: the first device takes it and changes it.
+            await first.Sync();
+            var user = first.DatabaseManager.CurrentUser();
+            user.Description = "0123";
+            await first.AlvoroMobileClient.SaveAsync(user);
             var aircraft = new Aircraft { Description = "Mavic", OwnerId = "pilot@example.com" };
             await first.AlvoroMobileClient.InsertAsync(aircraft);
 

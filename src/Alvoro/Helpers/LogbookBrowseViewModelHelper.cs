@@ -60,10 +60,9 @@ namespace Alvoro.Helpers
 
         public Collection<AircraftFlightListItem> FetchLogbook()
         {
-            // StartDate is compared with the flight's date only, so any time on the start day
-            // qualifies; StopDate is compared with the full start time.
+            // Whole days are compared, so any time on the start day and on the stop day qualifies.
             IEnumerable<AircraftFlight> flights = _model.IocContainer.DatabaseManager.FetchUserLogbook()
-                .Where(x => x.StartTime.Date >= _model.StartDate && x.StartTime <= _model.StopDate);
+                .Where(x => x.StartTime.Date >= _model.StartDate.Date && x.StartTime.Date <= _model.StopDate);
 
             Collection<AircraftFlightListItem> LogbookList = new Collection<AircraftFlightListItem>();
             foreach (AircraftFlight flight in flights)

@@ -71,9 +71,9 @@ namespace Alvoro.ViewModels
             // ReleaseUnmanagedResources checks the same condition before it unsubscribes.
             if (!String.IsNullOrEmpty(updateMessage))
             {
-                IocContainer.MessageManager.Subscribe<String>(updateMessage, updateMessage, LoadAfterUpdate);
+                IocContainer.MessageManager.Subscribe<String>(this, updateMessage, LoadAfterUpdate);
             }
-            IocContainer.MessageManager.Subscribe<String>("PhotoDownloaded", "PhotoDownloaded", PhotoDownloaded);
+            IocContainer.MessageManager.Subscribe<String>(this, "PhotoDownloaded", PhotoDownloaded);
             // Load runs inside this constructor, before any derived constructor body. A subclass
             // that needs its own state first must pass false and load itself.
             if (automaticallyLoad)
@@ -153,10 +153,10 @@ namespace Alvoro.ViewModels
         public override void ReleaseUnmanagedResources()
         {
             base.ReleaseUnmanagedResources();   
-            IocContainer.MessageManager.Unsubscribe<String>("PhotoDownloaded", "PhotoDownloaded");
+            IocContainer.MessageManager.Unsubscribe<String>(this, "PhotoDownloaded");
             if (!String.IsNullOrEmpty(_updateMessage))
             {
-                IocContainer.MessageManager.Unsubscribe<String>(_updateMessage, _updateMessage);
+                IocContainer.MessageManager.Unsubscribe<String>(this, _updateMessage);
             }
             // The list is cleared and dropped so bound views release their items. The MasterList
             // setter is bypassed, so no change notification is raised here.

@@ -100,7 +100,7 @@ namespace Alvoro.ViewModels
 
             // The base class already reloads on "AircraftUpdated". This adds a reload when a
             // flight changes, and ReleaseUnmanagedResources removes it.
-            IocContainer.MessageManager.Subscribe<string>("AircraftFlightUpdated", "AircraftFlightUpdated", LoadAfterUpdate);
+            IocContainer.MessageManager.Subscribe<string>(this, "AircraftFlightUpdated", LoadAfterUpdate);
 
             // This must run before Load so the first query uses the saved filter, not the field
             // defaults.
@@ -196,9 +196,9 @@ namespace Alvoro.ViewModels
             get => _dateFilterType;
             set
             {
-                // The helper is called before the new value is stored, and it is called even when
-                // the value is unchanged.
-                LogbookBrowseViewModelHelper.SetFilterDescription(_dateFilterType);
+                // The helper is called even when the value is unchanged, so the first load labels
+                // the stored filter.
+                LogbookBrowseViewModelHelper.SetFilterDescription(value);
                 if (value == _dateFilterType) return;
                 _dateFilterType = value;
                 NotifyPropertyChanged();
@@ -562,7 +562,7 @@ namespace Alvoro.ViewModels
         public override void ReleaseUnmanagedResources()
         {
             base.ReleaseUnmanagedResources();      
-            IocContainer.MessageManager.Unsubscribe<string>("AircraftFlightUpdated", "AircraftFlightUpdated");
+            IocContainer.MessageManager.Unsubscribe<string>(this, "AircraftFlightUpdated");
         }
 
 

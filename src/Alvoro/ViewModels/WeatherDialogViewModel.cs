@@ -332,6 +332,9 @@ namespace Alvoro.ViewModels
         /// </summary>
         public override async Task SaveUserSettingsIfNecessary()
         {
+            // The dialog outlives the settings and detail dialogs opened over it, which save the
+            // user themselves: start from the stored user so their limits are not written back.
+            CurrentUser = IocContainer.DatabaseManager.CurrentUser();
             if (CurrentUser != null)
                 if (!(CurrentUser.SpeedUnit == WeatherItem.DataPoint.WindSpeedUnit &&
                     CurrentUser.AltitudeUnit == WeatherItem.DataPoint.AltitudeUnit &&

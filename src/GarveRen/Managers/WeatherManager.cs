@@ -76,7 +76,6 @@ namespace GarveRen.Managers
 
         #region private fields
 
-        private LoginUser _currentUser;
         private readonly IDatabaseManager _databaseManager;
         private readonly IFileManager _fileManager;
         private readonly IGpsManager _gpsManager;
@@ -184,9 +183,9 @@ namespace GarveRen.Managers
         {
             get
             {
-                // Cached after the first non-null result; a null user is fetched again on each
-                // access.
-                return _currentUser ?? (_currentUser = _databaseManager.CurrentUser());
+                // Read afresh: the stored user is replaced on every save, and a fetch builds the
+                // forecast points with the units and limits the user has now.
+                return _databaseManager.CurrentUser();
             }
         }
 

@@ -74,8 +74,9 @@ namespace GarveRen.Screens
                 {
                     this._alreadyTriedToAutomaticallyInsertAircraft = true;
                     this.AddAircraft();
-                    // Returning here keeps the AutomaticallyInsert path below from pushing a
-                    // second edit screen in the same appearance.
+                    // This insert also answers a requested one, so the AutomaticallyInsert path
+                    // below pushes no second edit screen, now or when the page appears again.
+                    this._model.AutomaticallyInsert = false;
                     return;
                 }
             }

@@ -109,9 +109,9 @@ namespace GarveRen.Screens.Dialogs
                 if (_model.WingType == 1)
                 {
                     await Navigation.PopPopupAsync();
-                    // Two pops for wing type 1: this dialog and the popup beneath it both close
-                    // once the flight is saved.
-                    await Navigation.PopPopupAsync();
+                    // No landing to ask for: the flight's end is reported and the live flight
+                    // dialog closes as after a landing.
+                    LandingSelected?.Invoke();
                 }
                 else
                 {

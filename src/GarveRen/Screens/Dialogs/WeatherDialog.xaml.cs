@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Alvoro.DataObjects;
 using Alvoro.Helpers;
 using Alvoro.ViewModels;
@@ -92,6 +93,7 @@ namespace GarveRen.Screens.Dialogs
 			}
 			else
 			{
+				_model.CurrentLayout = (short)WeatherDialogViewModel.WeatherDialogLayoutType.Conditions;
 				SetCurrentLayout(_layoutConditions);
 			}
 			progressImage.Rotation = 180;
@@ -148,6 +150,8 @@ namespace GarveRen.Screens.Dialogs
 					break;
 				case (short)WeatherManager.WeatherAvailability.HasWeather:
 					_model.WeatherStatusDescription = "Weather available";
+					// A fetch replaces the forecast's hours, so the shown day is taken from it again.
+					_model.SetCurrentWeatherDay();
 					break;
 				case (short)WeatherManager.WeatherAvailability.FetchingWeather:
 					_model.WeatherStatusDescription = "Fetching latest weather...";
@@ -335,15 +339,17 @@ namespace GarveRen.Screens.Dialogs
 		private void FlyabilityItem_Tapped(object sender, EventArgs e)
 		{
 			var layout = (StackLayout)sender;
-			// ClassId must hold two integers joined by '_', hour first and day second: "3_1"
-			// selects hour 3 of day 1. Without a '_' the Substring call throws.
+			// ClassId must hold two integers joined by '_', hour of the day first and day second:
+			// "9_1" selects 9:00 of day 1, as SetupFlyability coloured it. Without a '_' the
+			// Substring call throws; an hour the day has no forecast for opens nothing.
 			int separatorIndex = layout.ClassId.IndexOf('_');
 			string first = layout.ClassId.Substring(0, separatorIndex);
 			string second = layout.ClassId.Substring(separatorIndex + 1);
 			int hourIndex = Convert.ToInt32(first);
 			int dayIndex = Convert.ToInt32(second);
 			WeatherDayHoursExtended weatherDayHours = _weatherItem.WeatherDayHours[dayIndex];
-			WeatherDataPointExtended weatherDataPointExtended = weatherDayHours.HourlyDataPoints[hourIndex];
+			WeatherDataPointExtended weatherDataPointExtended = weatherDayHours.HourlyDataPoints.FirstOrDefault(point => point.Time.Hour == hourIndex);
+			if (weatherDataPointExtended == null) return;
 			WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 			_weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _location, weatherDataPointExtended.DayShortDescription.ToUpperInvariant(), true);
 			Device.BeginInvokeOnMainThread(async () =>
