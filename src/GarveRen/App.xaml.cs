@@ -61,13 +61,18 @@ namespace GarveRen
         #region Methods
 
         /// <summary>
-        /// Signs the user out: forgets the stored token and the e-mail and shows Login.
+        /// Signs the user out: forgets the stored token and the e-mail, drops the local store with its unsynchronised
+        /// changes (the next sign-in, perhaps of another account, would push them) and shows Login.
         /// </summary>
         public static Task Login()
         {
+            var iocContainer = ((App)Current).IocContainer;
             DependencyService.Get<IVaultManager>().DeleteMobileServiceToken();
             UserEmail = null;
-            Current.MainPage = new Screens.Login(((App)Current).IocContainer);
+            DependencyService.Get<IFileManager>().DestroyLocalDatabase();
+            iocContainer.DatabaseManager.SetClientService(new MobileServiceClient(ClientConstants.ServerUrl));
+            iocContainer.DatabaseManager.SetIsInitialised(false);
+            Current.MainPage = new Screens.Login(iocContainer);
             return Task.CompletedTask;
         }
 

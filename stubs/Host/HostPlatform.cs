@@ -34,6 +34,7 @@ namespace GarveRen.Host
         private Queue<Action> _queue = new Queue<Action>();
         private List<Timer> _timers = new List<Timer>();
         private HostTicker _ticker;
+        private MainThreadContext _context;
         private TextWriter _output;
         private int _mainThreadId;
 
@@ -53,7 +54,8 @@ namespace GarveRen.Host
 
         /// <summary>
         /// Makes the calling thread the main thread of a fresh platform, as a new process would have: queued work,
-        /// timers, open popups and alerts of an earlier start are dropped. The first call sets up Xamarin.Forms.
+        /// timers, open popups, alerts, the app and MessagingCenter subscriptions of an earlier start are dropped, and so
+        /// is the work its awaits hand back to the main thread later. The first call sets up Xamarin.Forms.
         /// </summary>
         public static HostPlatform Start(TextWriter output)
         {
@@ -67,7 +69,6 @@ namespace GarveRen.Host
                 DependencyService.Register<IDeserializer, HostPropertyStore>();
                 DependencyService.Register<IToastManager, HostToastManager>();
                 DependencyService.Register<IShareManager, HostShareManager>();
-                MessagingCenter.Subscribe<Page, AlertArguments>(Current, Page.AlertSignalName, (page, alert) => Current.ShowAlert(alert));
                 PopupNavigation.Instance.Pushing += (sender, popup) =>
                 {
                     popup.IsPlatformEnabled = true;
@@ -103,9 +104,13 @@ namespace GarveRen.Host
                 _shown.Clear();
                 _shownPages.Clear();
                 _output = output;
+                _context = new MainThreadContext(this);
             }
+            Application.Current = null;
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => ShowAlert(alert));
             _mainThreadId = Environment.CurrentManagedThreadId;
-            SynchronizationContext.SetSynchronizationContext(new MainThreadContext(this));
+            SynchronizationContext.SetSynchronizationContext(_context);
         }
 
         #endregion
@@ -316,7 +321,8 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// Sends await continuations of main-thread code back to the main thread.
+        /// Sends await continuations of main-thread code back to the main thread, while it is the context of the
+        /// platform's current start.
         /// </summary>
         private sealed class MainThreadContext : SynchronizationContext
         {
@@ -327,7 +333,13 @@ namespace GarveRen.Host
                 _platform = platform;
             }
 
-            public override void Post(SendOrPostCallback d, object state) => _platform.Post(() => d(state));
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                if (_platform._context == this)
+                {
+                    _platform.Post(() => d(state));
+                }
+            }
 
             public override void Send(SendOrPostCallback d, object state)
             {

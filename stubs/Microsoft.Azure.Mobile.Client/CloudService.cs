@@ -37,7 +37,7 @@ namespace Microsoft.WindowsAzure.MobileServices
             var folder = Environment.GetEnvironmentVariable("GARVEREN_SERVICE_DIR");
             if (string.IsNullOrEmpty(folder))
             {
-                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GarveRenService");
+                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "GarveRenService");
             }
             return new CloudService(folder);
         }

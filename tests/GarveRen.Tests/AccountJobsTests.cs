@@ -1,17 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.Managers;
 using Alvoro.Models;
-using GarveRen.Host;
 using GarveRen.Screens;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json.Linq;
-using Rg.Plugins.Popup.Services;
 using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
@@ -23,30 +18,22 @@ namespace GarveRen.Tests
     /// would: views found on the shown pages, text typed, buttons clicked, menu entries tapped and alerts answered.
     /// </summary>
     [Collection("Cloud service")]
-    public class AccountJobsTests : IDisposable
+    public class AccountJobsTests : AppDriver
     {
-        private const string Email = "jane.pilot@example.com";
-        private const string Password = "secret";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-jobs-" + Guid.NewGuid().ToString("N"));
+        private new const string Email = "jane.pilot@example.com";
         private readonly StringWriter _browser = new StringWriter();
         private readonly TextWriter _console = Console.Out;
-        private HostPlatform _platform;
-        private App _app;
 
-        public AccountJobsTests()
+        public AccountJobsTests() : base(Email)
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            Environment.SetEnvironmentVariable("GARVEREN_PHOTO", null);
             // The browser stand-in prints the addresses it opens.
             Console.SetOut(_browser);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(_console);
-            Environment.SetEnvironmentVariable("GARVEREN_PHOTO", null);
+            base.Dispose();
         }
 
         [Theory]
@@ -55,7 +42,7 @@ namespace GarveRen.Tests
         public void SignUpCreatesTheAccountAndOpensRootPageKeepingPrivateTheDetailsOfAChildUnder13(bool under13, bool exposesPrivateInformation)
         {
             Start();
-            SignUp("Jane Pilot", Password);
+            FillSignUp("Jane Pilot", Password);
             Alert("Age Consent", under13);
             Alert("Terms & Conditions / Privacy", true);
             Alert("Disclaimer", true);
@@ -79,7 +66,7 @@ namespace GarveRen.Tests
                 Register(Email);
             }
             Start();
-            SignUp(name, confirmPassword);
+            FillSignUp(name, confirmPassword);
             if (duplicate)
             {
                 Alert("Age Consent", false);
@@ -140,35 +127,35 @@ namespace GarveRen.Tests
                 foreach (var (button, dialog) in new[] { ("TERMS", "TermsDialog"), ("PRIVACY", "PrivacyDialog") })
                 {
                     Click(_app.MainPage, button);
-                    Until(() => Popup()?.GetType().Name == dialog);
-                    Popup().Descendants().OfType<Button>().Last().SendClicked();
-                    Until(() => Popup() == null);
+                    Until(() => Top()?.GetType().Name == dialog);
+                    Top().Descendants().OfType<Button>().Last().SendClicked();
+                    Until(() => Top() == null);
                 }
                 Click(_app.MainPage, "SIGN UP");
             }
 
-            SignIn();
+            RegisterAndSignIn();
             foreach (var (entry, dialog) in new[] { ("Terms & Conditions", "TermsDialog"), ("Privacy Statement", "PrivacyDialog") })
             {
                 Menu("More...", entry);
-                Until(() => Popup()?.GetType().Name == dialog);
-                Popup().SendBackButtonPressed();
-                Until(() => Popup() == null);
+                Until(() => Top()?.GetType().Name == dialog);
+                Top().SendBackButtonPressed();
+                Until(() => Top() == null);
             }
         }
 
         [Fact]
         public void StartAsASignedInUserShowsTheCommunityCountsAndAsksForAPhotoAndAnAircraft()
         {
-            SignIn();
+            RegisterAndSignIn();
             Register("other.pilot@example.com");
-            ServiceRows("other.pilot@example.com", "Aircraft", rows => rows.Add(new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Description"] = "Mavic" }));
+            ServiceRows("Aircraft", rows => rows.Add(new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Description"] = "Mavic" }), "other.pilot@example.com");
 
             Start();
             Assert.StartsWith("You have not set a photo", Alert("Confirmation", false));
             Assert.EndsWith("defined - would you like to define one now?", Alert("Confirmation", false));
             Assert.IsType<RootPage>(_app.MainPage);
-            Assert.Contains(((RootPage)_app.MainPage).Master.Descendants().OfType<Label>(), label => label.Text == "2 pilots, 1 aircraft, 0 flights");
+            Assert.Contains(Root.Master.Descendants().OfType<Label>(), label => label.Text == "2 pilots, 1 aircraft, 0 flights");
         }
 
         [Theory]
@@ -176,10 +163,10 @@ namespace GarveRen.Tests
         [InlineData("02", "Description Not long enough")]
         public void ProfileEditedFromTheMenuIsSavedAndSyncedOrRefusedWithTheValidatorsMessage(string phone, string error)
         {
-            SignIn();
-            Tap(((RootPage)_app.MainPage).Master, "Profile");
-            Until(() => CurrentDetail() is EditUserProfile);
-            var profile = (EditUserProfile)CurrentDetail();
+            RegisterAndSignIn();
+            TapLabelled(Root.Master, "Profile");
+            Until(() => Current is EditUserProfile);
+            var profile = (EditUserProfile)Current;
             Type(profile, phone);
             ((IMenuItemController)profile.CurrentPage.ToolbarItems.Single(item => item.Text == "Save")).Activate();
 
@@ -193,13 +180,13 @@ namespace GarveRen.Tests
                 Until(() => _platform.Shown.Contains("Toast: Profile was saved"));
             }
             Assert.Equal(error == null ? phone : "New User", StoredUser().Description);
-            Assert.Equal(error == null, (string)ServiceRows(Email, "LoginUser").Single()["Description"] == phone);
+            Assert.Equal(error == null, (string)ServiceRows("LoginUser").Single()["Description"] == phone);
         }
 
         [Fact]
         public void ProfilePhotoFromTheCameraIsResizedStoredAndUploadedOnTheNextPush()
         {
-            Environment.SetEnvironmentVariable("GARVEREN_PHOTO", WritePhoto(300, 200));
+            Environment.SetEnvironmentVariable("GARVEREN_PHOTO", PhotoFile());
             var sas = Azurite.ContainerSas().GetAwaiter().GetResult();
             Register(Email);
             Start();
@@ -216,17 +203,17 @@ namespace GarveRen.Tests
             }
             var blobs = new CloudBlobManager(sas, _app.IocContainer.NetworkManager);
             Assert.True(_platform.RunUntil(() => Run(blobs.BlobExistsInCloud(guid)), TimeSpan.FromSeconds(ClientConstants.BackgroundSyncIntervalSeconds * 3)), string.Join(Environment.NewLine, _platform.Shown));
-            Assert.Equal(guid, (string)ServiceRows(Email, "LoginUser").Single()["PhotoGuid"]);
+            Assert.Equal(guid, (string)ServiceRows("LoginUser").Single()["PhotoGuid"]);
         }
 
         [Fact]
         public void NoPhotoChosenChangesNothing()
         {
-            SignIn();
+            RegisterAndSignIn();
             var pending = _app.IocContainer.DatabaseManager.PendingOperations();
-            Tap(((RootPage)_app.MainPage).Master, "Profile");
-            Until(() => CurrentDetail() is EditUserProfile);
-            var photo = CurrentDetail().Descendants().OfType<ImageCircle.Forms.Plugin.Abstractions.CircleImage>().First();
+            TapLabelled(Root.Master, "Profile");
+            Until(() => Current is EditUserProfile);
+            var photo = Current.Descendants().OfType<ImageCircle.Forms.Plugin.Abstractions.CircleImage>().First();
             photo.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(photo);
             Alert("Photo Source", false);
             _platform.RunUntil(() => false, TimeSpan.FromSeconds(1));
@@ -239,7 +226,7 @@ namespace GarveRen.Tests
         [Fact]
         public void SynchroniseFromTheMenuPushesPendingChangesOrRebuildsTheStoreFromTheService()
         {
-            SignIn();
+            RegisterAndSignIn();
             var ioc = _app.IocContainer;
             Run(ioc.AlvoroMobileClient.InsertAsync(new Aircraft { Description = "Pending drone" }));
 
@@ -247,11 +234,11 @@ namespace GarveRen.Tests
             Alert("Warning!", true);
             Alert("Complete", true);
             UntilRootPageAsked("You have not set a photo");
-            Assert.Contains(ServiceRows(Email, "Aircraft"), row => (string)row["Description"] == "Pending drone");
+            Assert.Contains(ServiceRows("Aircraft"), row => (string)row["Description"] == "Pending drone");
 
             // RootPage's start wrote the usage date; the background push takes it to the service.
             Assert.True(_platform.RunUntil(() => ioc.DatabaseManager.PendingOperations() == 0, TimeSpan.FromSeconds(ClientConstants.BackgroundSyncIntervalSeconds * 2 + 5)));
-            ServiceRows(Email, "Aircraft", rows => rows.Add(new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Description"] = "Other device drone" }));
+            ServiceRows("Aircraft", rows => rows.Add(new JObject { ["Id"] = Guid.NewGuid().ToString(), ["Description"] = "Other device drone" }));
             Menu("Synchronise");
             Alert("Confirmation", true);
             Alert("Complete", true);
@@ -262,7 +249,7 @@ namespace GarveRen.Tests
         [Fact]
         public void SignOutFromTheMenuShowsLoginAlsoAfterARestart()
         {
-            SignIn();
+            RegisterAndSignIn();
             Menu("Sign Out");
             Assert.StartsWith("There are still pending updates", Alert("Confirmation", true));
             Until(() => _app.MainPage is Login);
@@ -278,7 +265,7 @@ namespace GarveRen.Tests
         public void LicenceAtTheStartIsCheckedAgainstTheStoredDate(int? expiresInDays, string shown)
         {
             Register(Email);
-            ServiceRows(Email, "LoginUser", rows =>
+            ServiceRows("LoginUser", rows =>
             {
                 rows[0]["Description"] = "021 555 0100";
                 rows[0]["SubscriptionExpiresOn"] = expiresInDays.HasValue ? DateTime.UtcNow.AddDays(expiresInDays.Value) : (DateTime?)null;
@@ -291,22 +278,22 @@ namespace GarveRen.Tests
 
             Assert.Equal(expected, _platform.Shown.Where(line => line.StartsWith("Popup:") || line.StartsWith("Alert: License")));
             Assert.Equal(expiresInDays == 3 ? 1 : 0, Records("Auth/HowToPay").Count);
-            if (Popup() is Screens.Dialogs.LicenseExpiredDialog expired)
+            if (Top() is Screens.Dialogs.LicenseExpiredDialog expired)
             {
                 Click(expired, "RENEW LICENSE");
                 Until(() => _browser.ToString().Contains("OpenBrowser: https://client.example/Charge/Charge?email=jane.pilot%40example.com"));
                 Click(expired, "NOT NOW THANKS");
-                Until(() => Popup() == null);
+                Until(() => Top() == null);
             }
         }
 
         [Fact]
         public void AboutShowsTheVersionAndCountsAndTheInformationEntriesOpenWhatTheyName()
         {
-            SignIn();
+            RegisterAndSignIn();
             Menu("About");
-            Until(() => CurrentDetail() is About);
-            var about = CurrentDetail();
+            Until(() => Current is About);
+            var about = Current;
             var labels = about.Descendants().OfType<Label>().Select(label => label.Text).ToList();
             Assert.Contains(typeof(App).Assembly.GetName().Version.ToString(), labels);
             Assert.Contains("1 pilots, 0 aircraft, 0 flights", labels);
@@ -317,12 +304,12 @@ namespace GarveRen.Tests
             }
 
             Menu("Release Notes");
-            Until(() => Popup() is Screens.Dialogs.ReleaseNotesDialog);
-            Click(Popup(), "Rate This App");
-            Popup().SendBackButtonPressed();
+            Until(() => Top() is Screens.Dialogs.ReleaseNotesDialog);
+            Click(Top(), "Rate This App");
+            Top().SendBackButtonPressed();
             Menu("Regulations");
-            Until(() => Popup() is Screens.Dialogs.GeneralRegulationsDialog);
-            Popup().SendBackButtonPressed();
+            Until(() => Top() is Screens.Dialogs.GeneralRegulationsDialog);
+            Top().SendBackButtonPressed();
             Menu("Rate This App");
             Menu("More...", "Website");
             _platform.Pump();
@@ -336,41 +323,9 @@ namespace GarveRen.Tests
         }
 
         /// <summary>
-        /// Starts the app as a new process would: no e-mail in memory, only what the device folder keeps.
+        /// Waits until RootPage has started and asked the given first-run question from now on, declining the questions.
         /// </summary>
-        private void Start()
-        {
-            App.UserEmail = null;
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _app = _platform.StartApp();
-        }
-
-        /// <summary>
-        /// Registers a user at the service, as an earlier sign-up would have.
-        /// </summary>
-        private void Register(string email)
-        {
-            var answer = new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get,
-                new Dictionary<string, string> { { "email", email }, { "password", Password }, { "username", "JANE PILOT" } }).GetAwaiter().GetResult();
-            Assert.Matches("^[0-9a-f]{32}$", answer);
-        }
-
-        /// <summary>
-        /// Signs the registered user in through Login and declines the first-run prompts.
-        /// </summary>
-        private void SignIn()
-        {
-            Register(Email);
-            Start();
-            Type(_app.MainPage, Email, Password);
-            Click(_app.MainPage, "SIGN IN");
-            UntilRootPageAsked();
-        }
-
-        /// <summary>
-        /// Waits until RootPage has started and asked its last first-run question from now on, declining the questions.
-        /// </summary>
-        private void UntilRootPageAsked(string lastQuestion = "defined - would you like to define one now?")
+        private void UntilRootPageAsked(string lastQuestion)
         {
             var shown = _platform.Shown.Count;
             Until(() => _app.MainPage is RootPage && _platform.Shown.Skip(shown).Any(line => line.Contains(lastQuestion)) && _platform.OpenAlerts.Count == 0, true);
@@ -379,7 +334,7 @@ namespace GarveRen.Tests
         /// <summary>
         /// Opens SignUp from Login, fills it in for the test e-mail and, where the page asks, confirms that e-mail.
         /// </summary>
-        private void SignUp(string name, string confirmPassword)
+        private void FillSignUp(string name, string confirmPassword)
         {
             Click(_app.MainPage, "SIGN UP");
             Until(() => _app.MainPage is SignUp);
@@ -396,139 +351,24 @@ namespace GarveRen.Tests
         /// </summary>
         private void Menu(params string[] entries)
         {
-            Tap(((RootPage)_app.MainPage).Master, "More...");
+            TapLabelled(Root.Master, "More...");
             foreach (var entry in entries)
             {
-                Until(() => Popup() != null);
-                var menu = Popup();
-                Tap(menu, entry);
-                Until(() => Popup() != menu);
+                Until(() => Top() != null);
+                var menu = Top();
+                TapLabelled(menu, entry);
+                Until(() => Top() != menu);
             }
-        }
-
-        private static Page Popup()
-        {
-            return PopupNavigation.Instance.PopupStack.LastOrDefault();
-        }
-
-        private Page CurrentDetail()
-        {
-            return ((NavigationPage)((RootPage)_app.MainPage).Detail).CurrentPage;
-        }
-
-        /// <summary>
-        /// The signed-in user's row as the local store holds it, read afresh.
-        /// </summary>
-        private LoginUser StoredUser()
-        {
-            return Run(_app.IocContainer.DatabaseManager.FetchClientService().GetSyncTable<LoginUser>().ToCollectionAsync()).Single();
-        }
-
-        private List<JObject> ServiceUsers()
-        {
-            var users = Path.Combine(_folder, "service", "users.json");
-            return File.Exists(users) ? JArray.Parse(File.ReadAllText(users)).Cast<JObject>().ToList() : new List<JObject>();
-        }
-
-        /// <summary>
-        /// A user's rows of a table at the service; with a change, the rows are changed there first.
-        /// </summary>
-        private List<JObject> ServiceRows(string email, string table, Action<List<JObject>> change = null)
-        {
-            var file = Path.Combine(_folder, "service", "tables", (string)ServiceUsers().Single(user => (string)user["Email"] == email)["Id"], table + ".json");
-            var rows = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).Cast<JObject>().ToList() : new List<JObject>();
-            if (change != null)
-            {
-                change(rows);
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllText(file, new JArray(rows).ToString());
-            }
-            return rows;
-        }
-
-        /// <summary>
-        /// The calls to the API that the service recorded.
-        /// </summary>
-        private List<JObject> Records(string api)
-        {
-            var log = Path.Combine(_folder, "service", "records.log");
-            return (File.Exists(log) ? File.ReadAllLines(log) : new string[0]).Select(JObject.Parse).Where(line => (string)line["Api"] == api).ToList();
-        }
-
-        private string WritePhoto(int width, int height)
-        {
-            var path = Path.Combine(_folder, "camera.png");
-            Directory.CreateDirectory(_folder);
-            using (var bitmap = new SKBitmap(width, height))
-            using (var canvas = new SKCanvas(bitmap))
-            {
-                canvas.Clear(SKColors.SkyBlue);
-                using (var data = bitmap.Encode(SKEncodedImageFormat.Png, 100))
-                {
-                    File.WriteAllBytes(path, data.ToArray());
-                }
-            }
-            return path;
-        }
-
-        private T Run<T>(Task<T> task)
-        {
-            Until(() => task.IsCompleted);
-            return task.GetAwaiter().GetResult();
         }
 
         /// <summary>
         /// Taps the entry (a view with a tap gesture) that shows the text.
         /// </summary>
-        private static void Tap(Element root, string text)
+        private static void TapLabelled(Element root, string text)
         {
             var view = root.Descendants().OfType<View>().Last(candidate => candidate.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
                 && candidate.Descendants().OfType<Label>().Any(label => label.Text == text));
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-        }
-
-        /// <summary>
-        /// Types the texts into the page's entries, in their order on the page.
-        /// </summary>
-        private static void Type(Page page, params string[] texts)
-        {
-            foreach (var (entry, text) in page.Descendants().OfType<Entry>().Zip(texts))
-            {
-                entry.Text = text;
-            }
-        }
-
-        private static void Click(Element root, string text)
-        {
-            root.Descendants().OfType<Button>().First(button => button.Text == text && button.IsVisible).SendClicked();
-        }
-
-        /// <summary>
-        /// Waits for the next alert, checks its title, answers it and returns its message.
-        /// </summary>
-        private string Alert(string title, bool accept)
-        {
-            Until(() => _platform.OpenAlerts.Count > 0);
-            var alert = _platform.OpenAlerts[0];
-            Assert.Equal(title, alert.Title);
-            _platform.Answer(accept);
-            return alert.Message;
-        }
-
-        /// <summary>
-        /// Pumps the main thread until the condition holds. With answerAlerts, alerts on the way are answered: those
-        /// titled accepting with their accept button, the others with cancel.
-        /// </summary>
-        private void Until(Func<bool> condition, bool answerAlerts = false, string accepting = null)
-        {
-            Assert.True(_platform.RunUntil(() =>
-            {
-                while (answerAlerts && _platform.OpenAlerts.Count > 0)
-                {
-                    _platform.Answer(_platform.OpenAlerts[0].Title == accepting);
-                }
-                return condition();
-            }, Wait), string.Join(Environment.NewLine, _platform.Shown));
         }
     }
 }

@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.Models;
-using GarveRen.Host;
 using GarveRen.Screens;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json.Linq;
-using PdfSharpCore.Pdf.Content;
 using PdfSharpCore.Pdf.Content.Objects;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -28,37 +24,8 @@ namespace GarveRen.Tests
     /// their pickers as a user would.
     /// </summary>
     [Collection("Cloud service")]
-    public class AircraftBatteryJobsTests : IDisposable
+    public class AircraftBatteryJobsTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
-        private const string Password = "secret";
-        private const string Phone = "021 555 0100";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-jobs12-" + Guid.NewGuid().ToString("N"));
-        private HostPlatform _platform;
-        private App _app;
-        private string _userId;
-        private string _ownerId;
-
-        public AircraftBatteryJobsTests()
-        {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GARVEREN_PHOTO", null);
-            try
-            {
-                Directory.Delete(_folder, true);
-            }
-            catch (IOException)
-            {
-                // A background push still writing to the folder; it is a temporary folder.
-            }
-        }
-
         #region Aircraft
 
         [Fact]
@@ -386,13 +353,13 @@ namespace GarveRen.Tests
 
             Tap(Open<EditBattery>(browse, "Pack A"), "CycleAnalytics_OnClicked");
             var analytics = Popup<GarveRen.Screens.Dialogs.BatteryCycleAnalyticsDialog>();
-            Assert.Subset(Texts(analytics), new HashSet<string> { "4 cycles", "2 charges", "2 discharges", "3.15 volts / charge", "62.5% of capacity / discharge" });
+            Assert.Subset(new HashSet<string>(Texts(analytics, false)), new HashSet<string> { "4 cycles", "2 charges", "2 discharges", "3.15 volts / charge", "62.5% of capacity / discharge" });
             foreach (var (handler, figure) in new[] { ("Cycles_OnClicked", "4 cycles / week"), ("Charges_OnClicked", "2 charges"), ("Discharges_OnClicked", "2.8 discharges / week") })
             {
                 Tap(analytics, handler);
                 Until(() => PopupNavigation.Instance.PopupStack.Last() != analytics);
                 var figures = PopupNavigation.Instance.PopupStack.Last();
-                Assert.Contains(figure, Texts(figures));
+                Assert.Contains(figure, Texts(figures, false));
                 Tap(figures, "Cancel_OnClicked");
                 Until(() => PopupNavigation.Instance.PopupStack.Last() == analytics);
             }
@@ -423,7 +390,7 @@ namespace GarveRen.Tests
                 else
                 {
                     var advice = Popup<GarveRen.Screens.Dialogs.BatterySafetyDialog>();
-                    Assert.Contains(title, Texts(advice));
+                    Assert.Contains(title, Texts(advice, false));
                     Tap(advice, "Cancel_OnClicked");
                     Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
                 }
@@ -477,106 +444,6 @@ namespace GarveRen.Tests
         #region Driving the app
 
         /// <summary>
-        /// Registers the user at the service and stores the profile an earlier session would have left there: the
-        /// contact number filled in and a licence that runs for another half year.
-        /// </summary>
-        private void SignUp()
-        {
-            Start();
-            var registered = Run(new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get,
-                new Dictionary<string, string> { { "email", Email }, { "password", Password }, { "username", "JANE PILOT" } }));
-            Assert.NotEqual(ClientConstants.UserAlreadyExists, registered);
-            _userId = (string)JArray.Parse(File.ReadAllText(ServiceFile("users.json"))).Single()["Id"];
-            var profile = (JObject)ServiceRows("LoginUser").Single();
-            _ownerId = (string)profile["Id"];
-            profile["Description"] = Phone;
-            profile["SubscriptionExpiresOn"] = DateTime.Now.AddDays(180);
-            Seed("LoginUser", profile);
-        }
-
-        /// <summary>
-        /// Signs in through the Login page and answers the first-run questions until the menu is ready.
-        /// </summary>
-        private void SignIn(bool defineAircraftNow = false)
-        {
-            var login = (Login)_app.MainPage;
-            var entries = login.Descendants().OfType<Entry>().ToList();
-            entries.Single(entry => !entry.IsPassword).Text = Email;
-            entries.Single(entry => entry.IsPassword).Text = Password;
-            login.FindByName<Button>("SignIn").SendClicked();
-            Until(() => _app.MainPage is RootPage);
-            AnswerFirstRunPrompts(defineAircraftNow);
-        }
-
-        /// <summary>
-        /// No photo for the user now and, when the user has no aircraft, whether to define one now.
-        /// </summary>
-        private void AnswerFirstRunPrompts(bool defineAircraftNow = false)
-        {
-            Answer("not set a photo for yourself", false);
-            if (_app.IocContainer.DatabaseManager.FetchAircraftList().Count == 0)
-            {
-                Answer("no drones defined", defineAircraftNow);
-            }
-            _platform.Pump();
-        }
-
-        private void Start()
-        {
-            App.UserEmail = null;
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _app = _platform.StartApp();
-        }
-
-        private RootPage Root => (RootPage)_app.MainPage;
-
-        /// <summary>
-        /// The page on top of the detail pane's navigation.
-        /// </summary>
-        private Page Current => ((NavigationPage)Root.Detail).CurrentPage;
-
-        /// <summary>
-        /// Taps the menu entry whose handler has the given name and waits for the page it opens.
-        /// </summary>
-        private T Menu<T>(string handler) where T : Page
-        {
-            Tap(Root.Master, handler);
-            return Until<T>();
-        }
-
-        /// <summary>
-        /// Taps the button, tappable view or toolbar item of the page whose handler in the code-behind has the given
-        /// name (or, for a toolbar item built in code, whose text it is).
-        /// </summary>
-        private void Tap(Element page, string handler)
-        {
-            var toolbarItem = page.Descendants().Prepend(page).OfType<Page>().SelectMany(x => x.ToolbarItems)
-                .FirstOrDefault(item => item.Text == handler || Handles(item, typeof(MenuItem), "Clicked", handler));
-            if (toolbarItem != null)
-            {
-                ((IMenuItemController)toolbarItem).Activate();
-            }
-            else if (page.Descendants().OfType<Button>().FirstOrDefault(button => Handles(button, typeof(Button), "Clicked", handler)) is Button button)
-            {
-                button.SendClicked();
-            }
-            else
-            {
-                var view = page.Descendants().OfType<View>().First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>()
-                    .Any(tap => Handles(tap, typeof(TapGestureRecognizer), "Tapped", handler)));
-                view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            }
-            _platform.Pump();
-        }
-
-        private static bool Handles(object source, Type type, string eventName, string handler)
-        {
-            var field = type.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
-            var wired = (Delegate)field?.GetValue(source);
-            return wired != null && wired.GetInvocationList().Any(target => target.Method.Name == handler);
-        }
-
-        /// <summary>
         /// Opens the list page's filter, taps the choices and OK, and waits for the list to show what is expected
         /// and the profile to be stored.
         /// </summary>
@@ -592,22 +459,6 @@ namespace GarveRen.Tests
         }
 
         /// <summary>
-        /// Taps the list row with the description and waits for the page it opens.
-        /// </summary>
-        private T Open<T>(Page page, string description) where T : Page
-        {
-            TapRow(page, "Description", description);
-            return Until<T>();
-        }
-
-        private static void TapRow(Page page, string property, string value)
-        {
-            var list = page.Descendants().OfType<ListView>().Single();
-            var items = list.ItemsSource.Cast<object>().ToList();
-            list.NotifyRowTapped(items.FindIndex(item => (string)item.GetType().GetProperty(property).GetValue(item) == value), null);
-        }
-
-        /// <summary>
         /// Opens the voltage dialog and sets the reading's date and the typed voltage.
         /// </summary>
         private PopupPage Reading(Page page, string handler, DateTime date, string voltage)
@@ -620,28 +471,12 @@ namespace GarveRen.Tests
         }
 
         /// <summary>
-        /// Opens the date range dialog, picks the start and stop dates and taps OK.
-        /// </summary>
-        private void DateRange(Page page, string handler, DateTime start, DateTime stop)
-        {
-            Tap(page, handler);
-            var dialog = Popup<GarveRen.Screens.Dialogs.DateRangeDialog>();
-            var pickers = dialog.Descendants().OfType<DatePicker>().ToList();
-            pickers[0].Date = start;
-            pickers[1].Date = stop;
-            Tap(dialog, "OK_OnClicked");
-        }
-
-        /// <summary>
         /// Opens a list picker and taps the entry with the text.
         /// </summary>
         private void Pick(Page page, string handler, string choice)
         {
             Tap(page, handler);
-            var list = Popup<GarveRen.Screens.Dialogs.ListDialog>();
-            var entry = list.Descendants().OfType<StackLayout>().Single(layout => layout.Children.FirstOrDefault() is Label label && label.Text == choice);
-            entry.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(entry);
-            Until(() => !PopupNavigation.Instance.PopupStack.Contains(list));
+            Pick(choice);
         }
 
         /// <summary>
@@ -650,38 +485,11 @@ namespace GarveRen.Tests
         private void Fill(Page page, string handler, params string[] texts)
         {
             Tap(page, handler);
-            Until(() => PopupNavigation.Instance.PopupStack.Count > 0);
-            var dialog = PopupNavigation.Instance.PopupStack.Last();
-            foreach (var (entry, text) in dialog.Descendants().OfType<Entry>().Zip(texts))
-            {
-                entry.Text = text;
-            }
+            Until(() => Top() != null);
+            var dialog = Top();
+            Type(dialog, texts);
             Tap(dialog, "OK_OnClicked");
             Until(() => !PopupNavigation.Instance.PopupStack.Contains(dialog));
-        }
-
-        /// <summary>
-        /// A photo on the device for the camera and gallery to return.
-        /// </summary>
-        private string PhotoFile()
-        {
-            var path = Path.Combine(_folder, "photo.png");
-            using (var bitmap = new SkiaSharp.SKBitmap(300, 200))
-            using (var stream = File.Create(path))
-            {
-                bitmap.Erase(SkiaSharp.SKColors.SteelBlue);
-                bitmap.Encode(stream, SkiaSharp.SKEncodedImageFormat.Png, 100);
-            }
-            return path;
-        }
-
-        /// <summary>
-        /// Waits for a popup of the type to be on top of the popup stack.
-        /// </summary>
-        private T Popup<T>() where T : PopupPage
-        {
-            Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is T);
-            return (T)PopupNavigation.Instance.PopupStack.Last();
         }
 
         /// <summary>
@@ -689,54 +497,12 @@ namespace GarveRen.Tests
         /// </summary>
         private static IEnumerable<string> Listed(Page page, string property = "Description")
         {
-            var items = page.Descendants().OfType<ListView>().Single().ItemsSource;
-            return items?.Cast<object>().Select(item => (string)item.GetType().GetProperty(property).GetValue(item)).OrderBy(x => x).ToList() ?? new List<string>();
-        }
-
-        private static HashSet<string> Texts(Element page)
-        {
-            return new HashSet<string>(page.Descendants().OfType<Label>().Select(label => label.Text).Where(text => text != null));
-        }
-
-        /// <summary>
-        /// Waits for the oldest open alert, checks its message and answers it.
-        /// </summary>
-        private void Answer(string messagePart, bool accept)
-        {
-            Until(() => _platform.OpenAlerts.Count > 0);
-            Assert.Contains(messagePart, _platform.OpenAlerts[0].Message);
-            _platform.Answer(accept);
-            _platform.Pump();
-        }
-
-        /// <summary>
-        /// Waits for a page of the type on top of the detail pane.
-        /// </summary>
-        private T Until<T>() where T : Page
-        {
-            Until(() => Current is T);
-            return (T)Current;
-        }
-
-        private void Until(Func<bool> condition)
-        {
-            Assert.True(_platform.RunUntil(condition, Wait), string.Join(Environment.NewLine, _platform.Shown));
-        }
-
-        private T Run<T>(Task<T> task)
-        {
-            Until(() => task.IsCompleted);
-            return task.GetAwaiter().GetResult();
+            return Column(page, property).OrderBy(x => x).ToList();
         }
 
         #endregion
 
         #region The service's data
-
-        private JObject Aircraft(string description, short wingType, bool retired)
-        {
-            return new JObject { ["Id"] = Guid.NewGuid().ToString(), ["OwnerId"] = _ownerId, ["Description"] = description, ["WingType"] = wingType, ["IsRetired"] = retired, ["IsActive"] = true };
-        }
 
         /// <summary>
         /// A battery of the type with the cells' voltage limits (LiPo 3.0 to 4.2 V a cell), 2200 mAh, 5 C and 25 C.
@@ -764,75 +530,6 @@ namespace GarveRen.Tests
                 ["Description"] = description, ["StartTime"] = start, ["StopTime"] = start.AddMinutes(10), ["HobbsMeter"] = 600, ["OperationType"] = 1,
                 ["LandingType"] = 1, ["Location"] = "Home Field", ["IsDeletedByUser"] = deleted
             };
-        }
-
-        /// <summary>
-        /// The texts a PDF page shows, in the order they are drawn: each string's two-byte glyph codes read back
-        /// through its font's ToUnicode map (the ranges PdfSharpCore writes).
-        /// </summary>
-        private static List<string> PageText(PdfSharpCore.Pdf.PdfPage page)
-        {
-            var fonts = page.Resources.Elements.GetDictionary("/Font");
-            var maps = fonts.Elements.Keys.ToDictionary(name => name, name =>
-            {
-                var cmap = Encoding.ASCII.GetString(fonts.Elements.GetDictionary(name).Elements.GetDictionary("/ToUnicode").Stream.UnfilteredValue);
-                var map = new Dictionary<int, char>();
-                foreach (Match range in Regex.Matches(cmap.Substring(cmap.IndexOf("beginbfrange")), @"<([0-9A-Fa-f]+)><([0-9A-Fa-f]+)><([0-9A-Fa-f]+)>"))
-                {
-                    var (first, last, unicode) = (Convert.ToInt32(range.Groups[1].Value, 16), Convert.ToInt32(range.Groups[2].Value, 16), Convert.ToInt32(range.Groups[3].Value, 16));
-                    for (var code = first; code <= last; code++)
-                    {
-                        map[code] = (char)(unicode + code - first);
-                    }
-                }
-                return map;
-            });
-
-            var texts = new List<string>();
-            var font = "";
-            void Read(CObject item)
-            {
-                if (item is CSequence sequence)
-                {
-                    foreach (var child in sequence)
-                    {
-                        Read(child);
-                    }
-                }
-                else if (item is COperator op && op.OpCode.Name == "Tf")
-                {
-                    font = ((CName)op.Operands[0]).Name;
-                }
-                else if (item is COperator text && text.OpCode.Name == "Tj")
-                {
-                    var codes = ((CString)text.Operands[0]).Value;
-                    texts.Add(new string(Enumerable.Range(0, codes.Length / 2).Select(i => maps[font][codes[2 * i] * 256 + codes[2 * i + 1]]).ToArray()));
-                }
-            }
-            Read(ContentReader.ReadContent(page));
-            return texts;
-        }
-
-        /// <summary>
-        /// Adds the rows to (or replaces them in) the user's table at the service.
-        /// </summary>
-        private void Seed(string table, params JObject[] rows)
-        {
-            var kept = ServiceRows(table).Where(row => rows.All(x => (string)x["Id"] != (string)row["Id"]));
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, new JArray(kept.Concat(rows)).ToString());
-        }
-
-        private List<JObject> ServiceRows(string table)
-        {
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).Cast<JObject>().ToList() : new List<JObject>();
-        }
-
-        private string ServiceFile(string name)
-        {
-            return Path.Combine(_folder, "service", name);
         }
 
         #endregion

@@ -1,11 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using Alvoro.Core;
 using Alvoro.Models;
 using Alvoro.ViewModels;
-using GarveRen.Host;
 using Xunit;
 
 namespace GarveRen.Tests
@@ -16,31 +13,14 @@ namespace GarveRen.Tests
     /// in DialogRulesTests.)
     /// </summary>
     [Collection("Cloud service")]
-    public class AircraftBatteryViewModelTests : IDisposable
+    public class AircraftBatteryViewModelTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
         private static readonly DateTime Day0 = new DateTime(2024, 1, 1, 10, 0, 0);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-aircraft-" + Guid.NewGuid().ToString("N"));
         private readonly IIocContainer _ioc;
-        private readonly HostPlatform _platform;
 
         public AircraftBatteryViewModelTests()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _ioc = _platform.StartApp().IocContainer;
-            Run(_ioc.DatabaseManager.Initialise());
-            Run(_ioc.AlvoroMobileClient.InsertAsync(new LoginUser { Id = Email, Email = Email }));
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+            _ioc = StartSignedIn();
         }
 
         [Theory]
@@ -67,7 +47,7 @@ namespace GarveRen.Tests
 
             Assert.False(string.IsNullOrEmpty(id));
             Assert.Equal(pending + 1, _ioc.DatabaseManager.PendingOperations());
-            Assert.Equal(description, kind == "aircraft" ? StoredAircraft(id).Description : StoredBattery(id).Description);
+            Assert.Equal(description, kind == "aircraft" ? Stored<Aircraft>().Single(x => x.Id == id).Description : Stored<Battery>().Single(x => x.Id == id).Description);
         }
 
         [Theory]
@@ -80,14 +60,14 @@ namespace GarveRen.Tests
                 var model = new EditAircraftViewModel(_ioc, SaveNewAircraft("Mavic 3").Id);
                 model.Model.IsRetired = !model.Model.IsRetired;
                 Assert.True(Run(model.Save()).IsValid());
-                Assert.True(StoredAircraft(model.RecordId).IsRetired);
+                Assert.True(Stored<Aircraft>().Single(x => x.Id == model.RecordId).IsRetired);
             }
             else
             {
                 var model = new EditBatteryViewModel(_ioc, SaveNewBattery("Pack A", 3).Id);
                 model.Model.IsRetired = !model.Model.IsRetired;
                 Assert.True(Run(model.Save()).IsValid());
-                Assert.True(StoredBattery(model.Model.Id).IsRetired);
+                Assert.True(Stored<Battery>().Single(x => x.Id == model.Model.Id).IsRetired);
             }
         }
 
@@ -203,34 +183,6 @@ namespace GarveRen.Tests
             Run(model.Validate(validation));
             var saved = Run(model.Save());
             return (validation, saved, model.Model.Id);
-        }
-
-        /// <summary>
-        /// The aircraft's row as the local store holds it, read afresh.
-        /// </summary>
-        private Aircraft StoredAircraft(string id)
-        {
-            return Run(_ioc.DatabaseManager.FetchClientService().GetSyncTable<Aircraft>().ToCollectionAsync()).Single(x => x.Id == id);
-        }
-
-        private Battery StoredBattery(string id)
-        {
-            return Run(_ioc.DatabaseManager.FetchClientService().GetSyncTable<Battery>().ToCollectionAsync()).Single(x => x.Id == id);
-        }
-
-        /// <summary>
-        /// Pumps the main thread, where the app's awaits continue, until the task is done.
-        /// </summary>
-        private T Run<T>(Task<T> task)
-        {
-            Run((Task)task);
-            return task.Result;
-        }
-
-        private void Run(Task task)
-        {
-            Assert.True(_platform.RunUntil(() => task.IsCompleted, Wait));
-            task.GetAwaiter().GetResult();
         }
     }
 }

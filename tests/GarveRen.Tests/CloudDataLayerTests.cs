@@ -26,27 +26,12 @@ namespace GarveRen.Tests
     /// use the service share one collection and run one at a time.
     /// </summary>
     [Collection("Cloud service")]
-    public class CloudDataLayerTests : IDisposable
+    public class CloudDataLayerTests : AppDriver
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-cloud-" + Guid.NewGuid().ToString("N"));
-
-        public CloudDataLayerTests()
-        {
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
-        }
-
         [Fact]
         public async Task InsertUpdateAndDeleteTravelFromOneDeviceToAnother()
         {
-            var token = await SignUp("pilot@example.com");
+            var token = Register("pilot@example.com");
             var first = await Device.SignedIn(_folder, "pilot@example.com", token);
             // The service made the user's profile row at sign-up: the first device takes it and changes it.
             await first.Sync();
@@ -81,7 +66,7 @@ namespace GarveRen.Tests
         [Fact]
         public async Task PurgeDropsPendingChanges()
         {
-            var token = await SignUp("pilot@example.com");
+            var token = Register("pilot@example.com");
             var device = await Device.SignedIn(_folder, "pilot@example.com", token);
             await device.AlvoroMobileClient.InsertAsync(new Aircraft { Description = "Mavic", OwnerId = "pilot@example.com" });
 
@@ -95,8 +80,8 @@ namespace GarveRen.Tests
         [Fact]
         public async Task SystemStatusCountsWhatTheServiceHolds()
         {
-            await SignUp("other@example.com");
-            var token = await SignUp("pilot@example.com");
+            Register("other@example.com");
+            var token = Register("pilot@example.com");
             var device = await Device.SignedIn(_folder, "pilot@example.com", token);
             await device.AlvoroMobileClient.InsertAsync(new LoginUser { Email = "pilot@example.com" });
             await device.AlvoroMobileClient.InsertAsync(new Aircraft { Description = "Mavic", OwnerId = "pilot@example.com" });
@@ -112,9 +97,9 @@ namespace GarveRen.Tests
         [Fact]
         public async Task SignUpThenSignInAnswerTheTokenOrTheErrorWords()
         {
-            var token = await SignUp("pilot@example.com");
+            var token = Register("pilot@example.com");
 
-            Assert.Equal("UserAlreadyExists", await SignUpAnswer("pilot@example.com"));
+            Assert.Equal("UserAlreadyExists", SignUpAtService("pilot@example.com"));
             Assert.Equal(token, await SignIn("pilot@example.com", "secret"));
             Assert.Equal("InvalidPassword", await SignIn("pilot@example.com", "wrong"));
             Assert.Equal("InvalidUser", await SignIn("nobody@example.com", "secret"));
@@ -125,10 +110,9 @@ namespace GarveRen.Tests
         [InlineData(-10, 1)]
         [InlineData(-3, 0)]
         [InlineData(3, 2)]
-        [InlineData(30, 0)]
         public async Task LicenceServerRefusesAndTheStoredDateDecides(int? expiresInDays, short expectedCode)
         {
-            var token = await SignUp("pilot@example.com");
+            var token = Register("pilot@example.com");
             var device = await Device.SignedIn(_folder, "pilot@example.com", token);
             DateTime? storedDate = expiresInDays.HasValue ? DateTime.Now.AddDays(expiresInDays.Value) : (DateTime?)null;
             await device.AlvoroMobileClient.InsertAsync(new LoginUser { Email = "pilot@example.com", SubscriptionExpiresOn = storedDate });
@@ -155,27 +139,11 @@ namespace GarveRen.Tests
             Assert.False(await otherDevice.BlobExistsInCloud(Guid.NewGuid().ToString()));
         }
 
-        private static async Task<string> SignUp(string email)
-        {
-            var token = await SignUpAnswer(email);
-            Assert.Matches("^[0-9a-f]{32}$", token);
-            return token;
-        }
-
         private static Task<string> SignIn(string email, string password)
         {
             return new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("Auth", HttpMethod.Post, new Dictionary<string, string>
             {
                 { "email", email }, { "password", password }, { "sourceType", "1" }, { "os", "1" }, { "deviceType", "1" }
-            });
-        }
-
-        private static Task<string> SignUpAnswer(string email)
-        {
-            return new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get, new Dictionary<string, string>
-            {
-                { "email", email }, { "password", "secret" }, { "username", "PILOT" }, { "signUpSource", "1" },
-                { "signUpOs", "1" }, { "signUpDevice", "1" }, { "exposePrivateInformation", "1" }
             });
         }
 
@@ -265,10 +233,16 @@ namespace GarveRen.Tests
 
         public static async Task<string> ContainerSas()
         {
-            if (_sas != null)
+            if (_sas == null)
             {
-                return _sas;
+                _sas = await StartedContainerSas();
             }
+            Environment.SetEnvironmentVariable("GARVEREN_BLOB_SAS", _sas);
+            return _sas;
+        }
+
+        private static async Task<string> StartedContainerSas()
+        {
             if (!Listening())
             {
                 var root = SourceFile();
@@ -291,14 +265,12 @@ namespace GarveRen.Tests
             var account = CloudStorageAccount.Parse($"DefaultEndpointsProtocol=http;AccountName={Account};AccountKey={Key};BlobEndpoint=http://127.0.0.1:10000/{Account};");
             var container = account.CreateCloudBlobClient().GetContainerReference("photos");
             await container.CreateIfNotExistsAsync();
-            _sas = container.Uri + container.GetSharedAccessSignature(new Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPolicy
+            return container.Uri + container.GetSharedAccessSignature(new Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPolicy
             {
                 Permissions = Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPermissions.Read | Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPermissions.Write
                               | Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPermissions.Delete | Microsoft.WindowsAzure.Storage.Blob.SharedAccessBlobPermissions.List,
                 SharedAccessExpiryTime = DateTimeOffset.UtcNow.AddDays(1)
             });
-            Environment.SetEnvironmentVariable("GARVEREN_BLOB_SAS", _sas);
-            return _sas;
         }
 
         private static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = null)

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GarveRen.Host;
 using GarveRen.Screens.Dialogs;
 using Rg.Plugins.Popup.Pages;
@@ -18,25 +16,11 @@ namespace GarveRen.Tests
     /// and hands the choice to the caller.
     /// </summary>
     [Collection("Cloud service")]
-    public class DialogRulesTests : IDisposable
+    public class DialogRulesTests : AppDriver
     {
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-dialogs-" + Guid.NewGuid().ToString("N"));
-        private readonly HostPlatform _platform;
-
         public DialogRulesTests()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            _platform = HostPlatform.Start(TextWriter.Null);
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+            StartPlatform();
         }
 
         /// <summary>
@@ -133,7 +117,7 @@ namespace GarveRen.Tests
         [Fact]
         public void MapChoiceNeedsATappedLocationBeforeOk()
         {
-            var ioc = _platform.StartApp().IocContainer;
+            var ioc = Start().IocContainer;
             var dialog = new CanIFlyHereMapChoiceDialog(ioc, null, null);
             string chosen = null;
             dialog.Selected += (latitude, longitude) => chosen = latitude + "," + longitude;
@@ -155,22 +139,6 @@ namespace GarveRen.Tests
         {
             var pushed = PopupNavigation.Instance.PushAsync(dialog);
             Assert.True(_platform.RunUntil(() => pushed.IsCompleted, Wait));
-        }
-
-        /// <summary>
-        /// Taps the button or tappable view whose handler in the dialog's code-behind has the given name.
-        /// </summary>
-        private static void Tap(Page dialog, string handler)
-        {
-            var button = dialog.Descendants().OfType<Button>().Single(view => Handles(view, typeof(Button), "Clicked", handler));
-            button.SendClicked();
-        }
-
-        private static bool Handles(object source, Type type, string eventName, string handler)
-        {
-            var field = type.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
-            var wired = (Delegate)field?.GetValue(source);
-            return wired != null && wired.GetInvocationList().Any(target => target.Method.Name == handler);
         }
 
         /// <summary>

@@ -2,12 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using Alvoro.Interfaces;
 using Alvoro.Managers;
 using Alvoro.Models;
 using Alvoro.ViewModels;
-using GarveRen.Host;
 using GarveRen.Managers;
 using GarveRen.Screens.Dialogs;
 using Rg.Plugins.Popup.Services;
@@ -22,32 +20,14 @@ namespace GarveRen.Tests
     /// zone (2 km around -33.9, 18.4).
     /// </summary>
     [Collection("Cloud service")]
-    public class FlightViewModelTests : IDisposable
+    public class FlightViewModelTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
         private const string InsideZone = "-33.9000000,18.4000000";
         private const string OutsideZone = "-33.8000000,18.4000000";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-flight-" + Guid.NewGuid().ToString("N"));
-        private HostPlatform _platform;
 
         public FlightViewModelTests()
         {
-            var service = Path.Combine(_folder, "service");
-            Directory.CreateDirectory(service);
-            File.WriteAllText(Path.Combine(service, "legality.json"),
-                "[{\"ItemType\":2,\"NoFlyZoneItem\":{\"Description\":\"Groote Schuur Hospital\",\"Authority\":\"CAA\",\"ZoneType\":0,\"ZoneCategory\":1,\"RangeAllowed\":2000,\"Position\":{\"Latitude\":\"-33.9000\",\"Longitude\":\"18.4000\"}}}]");
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", service);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "data"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+            WriteLegality(Zone("Groote Schuur Hospital", 1, -33.9, 18.4, 2000));
         }
 
         [Theory]
@@ -108,7 +88,7 @@ namespace GarveRen.Tests
             Answer(true); // fly although it is not safe
             Assert.True(_platform.RunUntil(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is LiveFlightProgressDialog && model.Duration.TotalSeconds >= 2, Wait));
             Assert.True(ioc.DatabaseManager.FetchUserLogbook().Single().FlightIsOpen);
-            ButtonWithText(PopupNavigation.Instance.PopupStack.Last(), "End Flight").SendClicked();
+            Click(PopupNavigation.Instance.PopupStack.Last(), "End Flight");
             Answer(true); // keep a flight under a minute
             Assert.True(_platform.RunUntil(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is LandingSelectionDialog, Wait));
             PopupNavigation.Instance.PopupStack.Last().SendBackButtonPressed();
@@ -168,12 +148,7 @@ namespace GarveRen.Tests
         private IIocContainer SignedIn(string gps)
         {
             Environment.SetEnvironmentVariable("GARVEREN_GPS", gps);
-            _platform = HostPlatform.Start(TextWriter.Null);
-            var ioc = _platform.StartApp().IocContainer;
-            Run(ioc.DatabaseManager.Initialise());
-            Run(ioc.AlvoroMobileClient.InsertAsync(new LoginUser { Id = Email, Email = Email }));
-            App.UserEmail = Email;
-            return ioc;
+            return StartSignedIn();
         }
 
         private string AddAircraft(IIocContainer ioc, short wingType)
@@ -183,39 +158,9 @@ namespace GarveRen.Tests
             return aircraft.Id;
         }
 
-        /// <summary>
-        /// Pumps the main thread, where the app's awaits continue, until the task is done.
-        /// </summary>
-        private T Run<T>(Task<T> task)
-        {
-            Run((Task)task);
-            return task.Result;
-        }
-
-        private void Run(Task task)
-        {
-            Assert.True(_platform.RunUntil(() => task.IsCompleted, Wait));
-            task.GetAwaiter().GetResult();
-        }
-
-        private static Button ButtonWithText(Element element, string text)
-        {
-            if (element is Button button && button.Text == text)
-            {
-                return button;
-            }
-            return ((IElementController)element).LogicalChildren.Select(child => ButtonWithText(child, text)).FirstOrDefault(found => found != null);
-        }
-
-        private void Answer(bool accept)
-        {
-            Assert.True(_platform.RunUntil(() => _platform.OpenAlerts.Count > 0, Wait));
-            _platform.Answer(accept);
-        }
-
         private string Records()
         {
-            var file = Path.Combine(_folder, "service", "records.log");
+            var file = ServiceFile("records.log");
             return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
         }
 

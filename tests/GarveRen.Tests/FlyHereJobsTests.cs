@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
-using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.Interfaces;
 using Alvoro.ViewModels;
-using GarveRen.Host;
 using GarveRen.Managers;
 using GarveRen.Screens;
 using GarveRen.Screens.Dialogs;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json.Linq;
-using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -28,10 +22,8 @@ namespace GarveRen.Tests
     /// at the position GARVEREN_GPS names and the zones and airports in the service's legality.json.
     /// </summary>
     [Collection("Cloud service")]
-    public class FlyHereJobsTests : IDisposable
+    public class FlyHereJobsTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
-        private const string Password = "secret";
         private const string Hospital = "Groote Schuur Hospital";
         private const string Airport = "Cape Town International";
         private const string Parliament = "Parliament";
@@ -43,23 +35,9 @@ namespace GarveRen.Tests
         // Within the hospital zone, the parliament's absolute no-fly zone and the airport's range at once.
         private const string InsideAll = "-33.9030000,18.4030000";
 
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-jobs15-" + Guid.NewGuid().ToString("N"));
-        private HostPlatform _platform;
-        private App _app;
-        private string _userId;
-        private string _ownerId;
-
         public FlyHereJobsTests()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-            // As in a new process, no map dialog of an earlier test listens for the maps.
-            MessagingCenter.Unsubscribe<string, string>("MapReady", "MapReady");
-            MessagingCenter.Unsubscribe<string, string>("MapCoordinatesSelected", "MapCoordinatesSelected");
-            Directory.CreateDirectory(ServiceFile(""));
-            File.WriteAllText(ServiceFile("legality.json"), new JArray(
+            WriteLegality(
                 Zone(Hospital, 1, -33.9, 18.4, 2000),
                 Zone(Parliament, 0, -33.905, 18.405, 1000),
                 new JObject
@@ -70,16 +48,7 @@ namespace GarveRen.Tests
                         ["Description"] = Airport, ["Identifier"] = "FACT", ["AirportType"] = 4, ["Latitude"] = "-33.9200", ["Longitude"] = "18.4500",
                         ["RangeAllowedKilometres"] = 5, ["AirportFrequencies"] = new JArray(new JObject { ["Description"] = "TOWER", ["FrequencyMhz"] = 118.1 })
                     }
-                }).ToString());
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+                });
         }
 
         #region Jobs
@@ -230,7 +199,7 @@ namespace GarveRen.Tests
             Tap(live, "SafetyIndex_OnClicked");
             Tap(Popup<SafetyDialog>(), "FlightPlan_OnClicked");
             Tap(Popup<FlightPlanDialog>(), "Operation_OnClicked");
-            TapListItem(Popup<ListDialog>(), _app.IocContainer.OperationHelper.OperationTypes().ElementAt(1).Key);
+            Pick(_app.IocContainer.OperationHelper.OperationTypes().ElementAt(1).Key);
             Tap(Popup<FlightPlanDialog>(), "Location_OnClicked");
             Popup<LocationSelectionDialog>().Descendants().OfType<Entry>().Single().Text = "SIGNAL HILL";
             Tap(Popup<LocationSelectionDialog>(), "OK_OnClicked");
@@ -243,10 +212,10 @@ namespace GarveRen.Tests
             Assert.False(flight.FlightIsOpen);
             Assert.Equal(("SIGNAL HILL", _app.IocContainer.OperationHelper.OperationTypes().ElementAt(1).Value, 100), (flight.Location, flight.OperationType, (int)flight.CompliancePercentage));
             Assert.Equal(flight.StartTime.AddSeconds(flight.HobbsMeter), flight.StopTime);
-            var start = Records("Lf/S").Single();
+            var start = Records("Lf/S").Single()["Parameters"];
             Assert.Equal(("-33.8819236", "18.4000000", "120", flight.Id), ((string)start["c"], (string)start["d"], (string)start["e"], (string)start["f"]));
             Assert.Single(Records("Lf/F"));
-            Assert.Contains(flight.Id, Listed(Menu<LogbookBrowse>("OnLogbookTapped")));
+            Assert.Contains(flight.Id, Column(Menu<LogbookBrowse>("OnLogbookTapped"), "Id"));
         }
 
         [Theory]
@@ -345,75 +314,13 @@ namespace GarveRen.Tests
         #region Driving the app
 
         /// <summary>
-        /// Registers the user at the service and stores the profile an earlier session would have left there: the
-        /// contact number filled in and a licence that runs for another half year.
-        /// </summary>
-        private void SignUp()
-        {
-            Start();
-            var registered = Run(new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get,
-                new Dictionary<string, string> { { "email", Email }, { "password", Password }, { "username", "JANE PILOT" } }));
-            Assert.NotEqual(ClientConstants.UserAlreadyExists, registered);
-            _userId = (string)JArray.Parse(File.ReadAllText(ServiceFile("users.json"))).Single()["Id"];
-            var profile = ServiceRows("LoginUser").Single();
-            _ownerId = (string)profile["Id"];
-            profile["Description"] = "021 555 0100";
-            profile["SubscriptionExpiresOn"] = DateTime.Now.AddDays(180);
-            Seed("LoginUser", profile);
-        }
-
-        /// <summary>
-        /// Signs in through the Login page and answers the first-run questions until the menu is ready.
-        /// </summary>
-        private void SignIn()
-        {
-            var login = (Login)_app.MainPage;
-            var entries = login.Descendants().OfType<Entry>().ToList();
-            entries.Single(entry => !entry.IsPassword).Text = Email;
-            entries.Single(entry => entry.IsPassword).Text = Password;
-            login.FindByName<Button>("SignIn").SendClicked();
-            Until(() => _app.MainPage is RootPage);
-            Until(() => _platform.OpenAlerts.Count > 0);
-            if (_platform.OpenAlerts[0].Message.Contains("license"))
-            {
-                Answer("problem validating your license", true);
-            }
-            Answer("not set a photo for yourself", false);
-            if (_app.IocContainer.DatabaseManager.FetchAircraftList().Count == 0)
-            {
-                Answer("no drones defined", false);
-            }
-            _platform.Pump();
-        }
-
-        private void Start()
-        {
-            App.UserEmail = null;
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _app = _platform.StartApp();
-        }
-
-        private RootPage Root => (RootPage)_app.MainPage;
-
-        private Page Current => ((NavigationPage)Root.Detail).CurrentPage;
-
-        private T Menu<T>(string handler) where T : Page
-        {
-            Tap(Root.Master, handler);
-            Until(() => Current is T);
-            return (T)Current;
-        }
-
-        /// <summary>
         /// Fly Now from the menu: the aircraft picker opens by itself (no aircraft was flown before) and the aircraft
         /// is chosen.
         /// </summary>
         private LiveFlightDialog OpenLiveFlight(string aircraft)
         {
             Tap(Root.Master, "OnFlyNowTapped");
-            var picker = Popup<AircraftSelectionDialog>();
-            var list = picker.Descendants().OfType<ListView>().Single();
-            list.NotifyRowTapped(list.ItemsSource.Cast<Alvoro.Models.Aircraft>().ToList().FindIndex(x => x.Description == aircraft), null);
+            TapRow(Popup<AircraftSelectionDialog>(), "Description", aircraft);
             var live = Popup<LiveFlightDialog>();
             Until(() => ((LiveFlightDialogViewModel)live.BindingContext).AircraftDescription == aircraft);
             return live;
@@ -440,37 +347,6 @@ namespace GarveRen.Tests
                 Tap(Popup<LandingSelectionDialog>(), "OK_OnClicked");
             }
             Until(() => PopupNavigation.Instance.PopupStack.Count == 0 && Records("Lf/F").Any());
-        }
-
-        /// <summary>
-        /// Taps the button or tappable view whose handler in the code-behind has the given name.
-        /// </summary>
-        private void Tap(Element page, string handler)
-        {
-            if (page.Descendants().OfType<Button>().FirstOrDefault(button => Handles(button, typeof(Button), "Clicked", handler)) is Button button)
-            {
-                button.SendClicked();
-            }
-            else
-            {
-                var view = page.Descendants().OfType<View>().First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>()
-                    .Any(tap => Handles(tap, typeof(TapGestureRecognizer), "Tapped", handler)));
-                view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            }
-            _platform.Pump();
-        }
-
-        private static bool Handles(object source, Type type, string eventName, string handler)
-        {
-            var wired = (Delegate)type.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(source);
-            return wired != null && wired.GetInvocationList().Any(target => target.Method.Name == handler);
-        }
-
-        private void TapListItem(Page dialog, string text)
-        {
-            var row = dialog.Descendants().OfType<Label>().First(label => label.Text == text).Parent as View;
-            row.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(row);
-            _platform.Pump();
         }
 
         private void TapRow(ViolatedLocationsDialog dialog, string description)
@@ -503,94 +379,7 @@ namespace GarveRen.Tests
 
         private static bool Shows(Element page, string text)
         {
-            return page.Descendants().OfType<Label>().Any(label => label.Text?.Contains(text) == true);
-        }
-
-        private static IEnumerable<string> Listed(Page page)
-        {
-            return page.Descendants().OfType<ListView>().Single().ItemsSource.Cast<object>().Select(item => (string)item.GetType().GetProperty("Id").GetValue(item)).ToList();
-        }
-
-        private T Popup<T>() where T : PopupPage
-        {
-            Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is T);
-            return (T)PopupNavigation.Instance.PopupStack.Last();
-        }
-
-        /// <summary>
-        /// Waits for the oldest open alert, checks its message and answers it.
-        /// </summary>
-        private void Answer(string messagePart, bool accept)
-        {
-            Until(() => _platform.OpenAlerts.Count > 0);
-            Assert.True(_platform.OpenAlerts[0].Message.Contains(messagePart), string.Join(Environment.NewLine, _platform.Shown));
-            _platform.Answer(accept);
-            _platform.Pump();
-        }
-
-        private void Until(Func<bool> condition)
-        {
-            Assert.True(_platform.RunUntil(condition, Wait), string.Join(Environment.NewLine, _platform.Shown));
-        }
-
-        private T Run<T>(Task<T> task)
-        {
-            Until(() => task.IsCompleted);
-            return task.GetAwaiter().GetResult();
-        }
-
-        #endregion
-
-        #region The service's data
-
-        private static JObject Zone(string description, short category, double latitude, double longitude, int metres)
-        {
-            return new JObject
-            {
-                ["ItemType"] = 2,
-                ["NoFlyZoneItem"] = new JObject
-                {
-                    ["Description"] = description, ["Authority"] = "CAA", ["ZoneType"] = 0, ["ZoneCategory"] = category, ["AbsolutelyNoFly"] = category == 0, ["RangeAllowed"] = metres,
-                    ["Position"] = new JObject { ["Latitude"] = latitude.ToString(System.Globalization.CultureInfo.InvariantCulture), ["Longitude"] = longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) }
-                }
-            };
-        }
-
-        private JObject Aircraft(string description, short wingType, bool retired)
-        {
-            return new JObject { ["Id"] = Guid.NewGuid().ToString(), ["OwnerId"] = _ownerId, ["Description"] = description, ["WingType"] = wingType, ["IsRetired"] = retired, ["IsActive"] = true };
-        }
-
-        /// <summary>
-        /// Adds the rows to the user's table at the service.
-        /// </summary>
-        private void Seed(string table, params JObject[] rows)
-        {
-            var kept = ServiceRows(table).Where(row => rows.All(x => (string)x["Id"] != (string)row["Id"]));
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, new JArray(kept.Concat(rows)).ToString());
-        }
-
-        private List<JObject> ServiceRows(string table)
-        {
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).Cast<JObject>().ToList() : new List<JObject>();
-        }
-
-        /// <summary>
-        /// The parameters of each call of the API the service recorded.
-        /// </summary>
-        private List<JObject> Records(string api)
-        {
-            var file = ServiceFile("records.log");
-            return !File.Exists(file) ? new List<JObject>() : File.ReadAllLines(file).Select(JObject.Parse)
-                .Where(line => (string)line["Api"] == api).Select(line => (JObject)line["Parameters"]).ToList();
-        }
-
-        private string ServiceFile(string name)
-        {
-            return Path.Combine(_folder, "service", name);
+            return Texts(page, false).Any(label => label.Contains(text));
         }
 
         #endregion

@@ -2,20 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.ViewModels;
-using GarveRen.Host;
 using GarveRen.Screens;
 using GarveRen.Screens.Dialogs;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json.Linq;
 using PdfSharpCore.Pdf;
-using PdfSharpCore.Pdf.Content;
 using PdfSharpCore.Pdf.Content.Objects;
 using PdfSharpCore.Pdf.IO;
 using Rg.Plugins.Popup.Pages;
@@ -31,33 +27,8 @@ namespace GarveRen.Tests
     /// dialogs as a user would.
     /// </summary>
     [Collection("Cloud service")]
-    public class LogbookJobsTests : IDisposable
+    public class LogbookJobsTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
-        private const string Password = "secret";
-        private const string Phone = "021 555 0100";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-jobs13-" + Guid.NewGuid().ToString("N"));
-        private HostPlatform _platform;
-        private App _app;
-        private string _userId;
-        private string _ownerId;
-
-        public LogbookJobsTests()
-        {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
-        }
-
         #region Jobs
 
         [Fact]
@@ -113,12 +84,7 @@ namespace GarveRen.Tests
 
             Tap(logbook, "Filter_OnClicked");
             var filter = Popup<FlightFilterDialog>();
-            Tap(filter, "DateRangeOnClicked_OnClicked");
-            var range = Popup<DateRangeDialog>();
-            var pickers = range.Descendants().OfType<DatePicker>().ToList();
-            pickers[0].Date = DateTime.Today.AddDays(-10);
-            pickers[1].Date = DateTime.Today;
-            Tap(range, "OK_OnClicked");
+            DateRange(filter, "DateRangeOnClicked_OnClicked", DateTime.Today.AddDays(-10), DateTime.Today);
             Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() == filter);
             Tap(filter, "OK_OnClicked");
             Until(() => Column(logbook, "AircraftDescription").Count == 21);
@@ -153,7 +119,7 @@ namespace GarveRen.Tests
             if (pickAircraft)
             {
                 Tap(page, "AircraftLookup_OnClicked");
-                TapRow(Popup<AircraftSelectionDialog>(), "Cessna 150");
+                Choose(Popup<AircraftSelectionDialog>(), "Description", "Cessna 150");
                 // The landing types offered follow the aircraft's wing type.
                 Tap(page, "Landing_OnClicked");
                 var landing = Popup<LandingSelectionDialog>();
@@ -167,7 +133,7 @@ namespace GarveRen.Tests
             if (typedLocation == null)
             {
                 Tap(location, "LocationLookup_OnClicked");
-                TapRow(Popup<LocationListDialog>(), "TABLE MOUNTAIN");
+                Choose(Popup<LocationListDialog>(), "Location", "TABLE MOUNTAIN");
             }
             else
             {
@@ -218,7 +184,7 @@ namespace GarveRen.Tests
             SignIn();
             var logbook = Menu<LogbookBrowse>("OnLogbookTapped");
 
-            var page = OpenFlight(logbook, "LIONS HEAD");
+            var page = Open<EditAircraftFlight>(logbook, "LIONS HEAD", "Location");
             Assert.Equal(new[] { "Mavic 3", "LIONS HEAD", "VLOS - Visual Line of Sight", "Normal" }, Texts(page, "Mavic 3", "LIONS HEAD", "VLOS", "Normal"));
             Assert.Equal(2, page.Children.Count);
             var map = page.FindByName<Xamarin.Forms.Maps.Map>("MapDisplay");
@@ -238,7 +204,7 @@ namespace GarveRen.Tests
             Tap(page, "Cancel_OnClicked");
             Until(() => Current == logbook);
 
-            page = OpenFlight(logbook, "TABLE MOUNTAIN");
+            page = Open<EditAircraftFlight>(logbook, "TABLE MOUNTAIN", "Location");
             Assert.Single(page.Children);
             Tap(page, "LocationLookup_OnClicked");
             var location = Popup<LocationSelectionDialog>();
@@ -267,11 +233,11 @@ namespace GarveRen.Tests
             var logbook = Menu<LogbookBrowse>("OnLogbookTapped");
             Assert.Equal(new[] { "OPEN", "" }, Column(logbook, "FlightOpenDescription"));
 
-            var page = OpenFlight(logbook, "RUNWAY TWO");
+            var page = Open<EditAircraftFlight>(logbook, "RUNWAY TWO", "Location");
             Assert.DoesNotContain(page.ToolbarItems, item => item.Text == "Close");
             Tap(page, "Cancel_OnClicked");
             Until(() => Current == logbook);
-            page = OpenFlight(logbook, "RUNWAY ONE");
+            page = Open<EditAircraftFlight>(logbook, "RUNWAY ONE", "Location");
             Assert.Contains("FLIGHT IS OPEN", Texts(page, "FLIGHT IS OPEN"));
             Tap(page, "Close");
             Answer("Are you sure you would like to close this flight?", true);
@@ -294,7 +260,7 @@ namespace GarveRen.Tests
             SignIn();
             var logbook = Menu<LogbookBrowse>("OnLogbookTapped");
 
-            var page = OpenFlight(logbook, "RUNWAY ONE");
+            var page = Open<EditAircraftFlight>(logbook, "RUNWAY ONE", "Location");
             Tap(page, "Delete_OnClicked");
             Answer("Are you sure you would like to delete the flight?", confirm);
 
@@ -337,7 +303,7 @@ namespace GarveRen.Tests
                 });
             }
             SignIn();
-            var page = OpenFlight(Menu<LogbookBrowse>("OnLogbookTapped"), "RONDEBOSCH");
+            var page = Open<EditAircraftFlight>(Menu<LogbookBrowse>("OnLogbookTapped"), "RONDEBOSCH", "Location");
 
             Tap(page, "Compliance_OnClicked");
             var compliance = Popup<ComplianceDialog>();
@@ -431,7 +397,7 @@ namespace GarveRen.Tests
             open["FlightIsOpen"] = true;
             Seed("AircraftFlight", open);
             SignIn();
-            var page = OpenFlight(Menu<LogbookBrowse>("OnLogbookTapped"), "RUNWAY ONE");
+            var page = Open<EditAircraftFlight>(Menu<LogbookBrowse>("OnLogbookTapped"), "RUNWAY ONE", "Location");
 
             _app.IocContainer.LockManager.SetSynchronisationFlag(true);
             Tap(page, handler);
@@ -448,171 +414,20 @@ namespace GarveRen.Tests
         #region Driving the app
 
         /// <summary>
-        /// Registers the user at the service and stores the profile an earlier session would have left there: the
-        /// contact number filled in and a licence that runs for another half year.
+        /// Taps the row of the popup's list whose item has the value in the property and waits for the popup to close.
         /// </summary>
-        private void SignUp()
+        private void Choose(PopupPage popup, string property, string value)
         {
-            Start();
-            var registered = Run(new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get,
-                new Dictionary<string, string> { { "email", Email }, { "password", Password }, { "username", "JANE PILOT" } }));
-            Assert.NotEqual(ClientConstants.UserAlreadyExists, registered);
-            _userId = (string)JArray.Parse(File.ReadAllText(ServiceFile("users.json"))).Single()["Id"];
-            var profile = ServiceRows("LoginUser").Single();
-            _ownerId = (string)profile["Id"];
-            profile["Description"] = Phone;
-            profile["SubscriptionExpiresOn"] = DateTime.Now.AddDays(180);
-            Seed("LoginUser", profile);
-        }
-
-        /// <summary>
-        /// Signs in through the Login page and answers the first-run questions until the menu is ready.
-        /// </summary>
-        private void SignIn()
-        {
-            var login = (Login)_app.MainPage;
-            var entries = login.Descendants().OfType<Entry>().ToList();
-            entries.Single(entry => !entry.IsPassword).Text = Email;
-            entries.Single(entry => entry.IsPassword).Text = Password;
-            login.FindByName<Button>("SignIn").SendClicked();
-            Until(() => _app.MainPage is RootPage);
-            AnswerFirstRunPrompts();
-        }
-
-        /// <summary>
-        /// Answers the first-run questions up to the photo prompt: the licence server refuses (where the start says
-        /// so, the stored licence date stands) and no photo for the user now.
-        /// </summary>
-        private void AnswerFirstRunPrompts()
-        {
-            while (true)
-            {
-                Until(() => _platform.OpenAlerts.Count > 0);
-                var photoPrompt = _platform.OpenAlerts[0].Message.Contains("not set a photo for yourself");
-                _platform.Answer(!photoPrompt);
-                _platform.Pump();
-                if (photoPrompt)
-                {
-                    return;
-                }
-            }
-        }
-
-        private void Start()
-        {
-            App.UserEmail = null;
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _app = _platform.StartApp();
-        }
-
-        private RootPage Root => (RootPage)_app.MainPage;
-
-        /// <summary>
-        /// The page on top of the detail pane's navigation.
-        /// </summary>
-        private Page Current => ((NavigationPage)Root.Detail).CurrentPage;
-
-        /// <summary>
-        /// Taps the menu entry whose handler has the given name and waits for the page it opens.
-        /// </summary>
-        private T Menu<T>(string handler) where T : Page
-        {
-            Tap(Root.Master, handler);
-            Until(() => Current is T);
-            return (T)Current;
-        }
-
-        /// <summary>
-        /// Taps the button, tappable view or toolbar item of the page whose handler in the code-behind has the given
-        /// name (or, for a toolbar item built in code, whose text it is).
-        /// </summary>
-        private void Tap(Element page, string handler)
-        {
-            var toolbarItem = page.Descendants().Prepend(page).OfType<Page>().SelectMany(x => x.ToolbarItems)
-                .FirstOrDefault(item => item.Text == handler || Handles(item, typeof(MenuItem), "Clicked", handler));
-            if (toolbarItem != null)
-            {
-                ((IMenuItemController)toolbarItem).Activate();
-            }
-            else if (page.Descendants().OfType<Button>().FirstOrDefault(button => Handles(button, typeof(Button), "Clicked", handler)) is Button button)
-            {
-                button.SendClicked();
-            }
-            else
-            {
-                var view = page.Descendants().OfType<View>().First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>()
-                    .Any(tap => Handles(tap, typeof(TapGestureRecognizer), "Tapped", handler)));
-                view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            }
-            _platform.Pump();
-        }
-
-        private static bool Handles(object source, Type type, string eventName, string handler)
-        {
-            var field = type.GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
-            var wired = (Delegate)field?.GetValue(source);
-            return wired != null && wired.GetInvocationList().Any(target => target.Method.Name == handler);
-        }
-
-        /// <summary>
-        /// Waits for a popup of the type to be on top of the popup stack.
-        /// </summary>
-        private T Popup<T>() where T : PopupPage
-        {
-            Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is T);
-            return (T)PopupNavigation.Instance.PopupStack.Last();
-        }
-
-        /// <summary>
-        /// Taps the logbook's row of the flight at the location and waits for the flight's page.
-        /// </summary>
-        private EditAircraftFlight OpenFlight(LogbookBrowse logbook, string location)
-        {
-            var list = logbook.Descendants().OfType<ListView>().Single();
-            list.NotifyRowTapped(Column(logbook, "Location").IndexOf(location), null);
-            Until(() => Current is EditAircraftFlight);
-            return (EditAircraftFlight)Current;
-        }
-
-        /// <summary>
-        /// Taps the row of the popup's list whose item shows the text (as description or location) and waits for the
-        /// popup to close.
-        /// </summary>
-        private void TapRow(PopupPage popup, string text)
-        {
-            var list = popup.Descendants().OfType<ListView>().Single();
-            var items = list.ItemsSource.Cast<dynamic>().ToList();
-            list.NotifyRowTapped(items.FindIndex(item => (item is Alvoro.Models.Aircraft ? item.Description : item.Location) == text), null);
+            TapRow(popup, property, value);
             Until(() => !PopupNavigation.Instance.PopupStack.Contains(popup));
         }
 
         /// <summary>
-        /// Taps the entry with the text in the list picker on top and waits for it to close.
-        /// </summary>
-        private void Pick(string choice)
-        {
-            var list = Popup<ListDialog>();
-            var entry = list.Descendants().OfType<StackLayout>().Single(layout => layout.Children.FirstOrDefault() is Label label && label.Text == choice);
-            entry.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(entry);
-            Until(() => !PopupNavigation.Instance.PopupStack.Contains(list));
-        }
-
-        /// <summary>
-        /// The given property of the flights the page's list shows, in its order.
-        /// </summary>
-        private static List<string> Column(Page page, string property)
-        {
-            var items = page.Descendants().OfType<ListView>().Single().ItemsSource;
-            return items?.Cast<object>().Select(item => (string)item.GetType().GetProperty(property).GetValue(item)).ToList() ?? new List<string>();
-        }
-
-        /// <summary>
-        /// The texts of the visible labels of the page that start with (or are) one of the given texts.
+        /// The texts of the labels of the page that start with (or are, or end with) one of the given texts.
         /// </summary>
         private static List<string> Texts(Element page, params string[] starts)
         {
-            return page.Descendants().OfType<Label>().Select(label => label.Text)
-                .Where(text => text != null && starts.Any(start => text.StartsWith(start) || text.EndsWith(start))).ToList();
+            return Texts(page, false).Where(text => starts.Any(start => text.StartsWith(start) || text.EndsWith(start))).ToList();
         }
 
         /// <summary>
@@ -629,75 +444,12 @@ namespace GarveRen.Tests
         /// </summary>
         private static List<string> PdfTexts(string file)
         {
-            var document = PdfReader.Open(file, PdfDocumentOpenMode.ReadOnly);
-            return document.Pages.Cast<PdfPage>().Select(PageText).ToList();
-        }
-
-        /// <summary>
-        /// The page's strings, each two-byte glyph code read through the ToUnicode map of the font it is shown in.
-        /// </summary>
-        private static string PageText(PdfPage page)
-        {
-            var fonts = page.Resources.Elements.GetDictionary("/Font");
-            var map = new Dictionary<int, char>();
-            var texts = new List<string>();
-            foreach (var op in Operators(ContentReader.ReadContent(page)))
-            {
-                if (op.OpCode.Name == "Tf")
-                {
-                    var toUnicode = fonts.Elements.GetDictionary(((CName)op.Operands[0]).Name).Elements.GetDictionary("/ToUnicode").Stream;
-                    map = new Dictionary<int, char>();
-                    foreach (Match range in Regex.Matches(Encoding.ASCII.GetString(toUnicode.UnfilteredValue), "<([0-9A-Fa-f]{4})>\\s*<([0-9A-Fa-f]{4})>\\s*<([0-9A-Fa-f]{4})>"))
-                    {
-                        int first = Convert.ToInt32(range.Groups[1].Value, 16), last = Convert.ToInt32(range.Groups[2].Value, 16), unicode = Convert.ToInt32(range.Groups[3].Value, 16);
-                        for (var code = first; code <= last; code++)
-                            map[code] = (char)(unicode + code - first);
-                    }
-                }
-                else if (op.Operands.Count > 0 && op.Operands[0] is CString text)
-                {
-                    texts.Add(new string(Enumerable.Range(0, text.Value.Length / 2).Select(i => map[text.Value[2 * i] * 256 + text.Value[2 * i + 1]]).ToArray()));
-                }
-            }
-            return string.Join(" ", texts);
-        }
-
-        private static IEnumerable<COperator> Operators(CObject content)
-        {
-            return content is CSequence sequence ? Enumerable.Range(0, sequence.Count).SelectMany(i => Operators(sequence[i]))
-                : content is COperator op ? new[] { op } : Enumerable.Empty<COperator>();
-        }
-
-        /// <summary>
-        /// Waits for the oldest open alert, checks its message and answers it.
-        /// </summary>
-        private void Answer(string messagePart, bool accept)
-        {
-            Until(() => _platform.OpenAlerts.Count > 0);
-            Assert.Contains(messagePart, _platform.OpenAlerts[0].Message);
-            _platform.Answer(accept);
-            _platform.Pump();
-        }
-
-        private void Until(Func<bool> condition)
-        {
-            Assert.True(_platform.RunUntil(condition, Wait), string.Join(Environment.NewLine, _platform.Shown));
-        }
-
-        private T Run<T>(Task<T> task)
-        {
-            Until(() => task.IsCompleted);
-            return task.GetAwaiter().GetResult();
+            return PdfReader.Open(file, PdfDocumentOpenMode.ReadOnly).Pages.Cast<PdfPage>().Select(page => string.Join(" ", PageText(page))).ToList();
         }
 
         #endregion
 
         #region The service's data
-
-        private JObject Aircraft(string description, short wingType)
-        {
-            return new JObject { ["Id"] = Guid.NewGuid().ToString(), ["OwnerId"] = _ownerId, ["Description"] = description, ["WingType"] = wingType, ["IsActive"] = true };
-        }
 
         /// <summary>
         /// A closed flight of the aircraft, the given days ago, lasting the given seconds, with the landing type.
@@ -712,28 +464,6 @@ namespace GarveRen.Tests
                 ["StopTime"] = start.AddSeconds(seconds), ["HobbsMeter"] = seconds, ["LandingType"] = landingType, ["OperationType"] = 1,
                 ["Location"] = location ?? "FIELD " + daysAgo
             };
-        }
-
-        /// <summary>
-        /// Adds the rows to (or replaces them in) the user's table at the service.
-        /// </summary>
-        private void Seed(string table, params JObject[] rows)
-        {
-            var kept = ServiceRows(table).Where(row => rows.All(x => (string)x["Id"] != (string)row["Id"]));
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, new JArray(kept.Concat(rows)).ToString());
-        }
-
-        private List<JObject> ServiceRows(string table)
-        {
-            var file = ServiceFile(Path.Combine("tables", _userId, table + ".json"));
-            return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).Cast<JObject>().ToList() : new List<JObject>();
-        }
-
-        private string ServiceFile(string name)
-        {
-            return Path.Combine(_folder, "service", name);
         }
 
         #endregion

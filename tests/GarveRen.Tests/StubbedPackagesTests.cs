@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.ViewModels;
-using GarveRen.Host;
 using GarveRen.Managers;
 using GarveRen.Screens.Dialogs;
 using PdfSharpCore.Pdf.IO;
@@ -21,25 +19,11 @@ namespace GarveRen.Tests
     /// dialog that closes itself through PopPopupAsync before it reports, and the printed logbook.
     /// </summary>
     [Collection("Cloud service")]
-    public class StubbedPackagesTests : IDisposable
+    public class StubbedPackagesTests : AppDriver
     {
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-stubbed-" + Guid.NewGuid().ToString("N"));
-        private readonly HostPlatform _platform;
-
         public StubbedPackagesTests()
         {
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-            _platform = HostPlatform.Start(TextWriter.Null);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+            StartPlatform();
         }
 
         [Fact]
@@ -116,12 +100,8 @@ namespace GarveRen.Tests
         [InlineData(21, "Title Details1 Details2")]
         public void PrintedAircraftLogbookPutsTwentyFlightsOnEachDetailPage(int flights, string pages)
         {
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "data"));
-            var ioc = _platform.StartApp().IocContainer;
-            Run(ioc.DatabaseManager.Initialise());
-            Run(ioc.AlvoroMobileClient.InsertAsync(new LoginUser { Id = "pilot@example.com", Email = "pilot@example.com", Description = "JANE PILOT" }));
-            var aircraft = new Aircraft { Description = "Cessna 150", OwnerId = "pilot@example.com" };
+            var ioc = StartSignedIn("JANE PILOT");
+            var aircraft = new Aircraft { Description = "Cessna 150", OwnerId = Email };
             Run(ioc.AlvoroMobileClient.InsertAsync(aircraft));
             for (var i = 0; i < flights; i++)
             {
@@ -136,15 +116,6 @@ namespace GarveRen.Tests
             var pdf = PdfReader.Open(Directory.GetFiles(_folder, "logbook.pdf", SearchOption.AllDirectories).Single(), PdfDocumentOpenMode.ReadOnly);
             Assert.Equal(pages, string.Join(" ", pdf.Outlines.Select(page => page.Title)));
             Assert.Equal(pages.Split(' ').Length, pdf.PageCount);
-        }
-
-        /// <summary>
-        /// Pumps the main thread, where the app's awaits continue, until the task is done.
-        /// </summary>
-        private void Run(Task task)
-        {
-            Assert.True(_platform.RunUntil(() => task.IsCompleted, Wait));
-            task.GetAwaiter().GetResult();
         }
 
         /// <summary>

@@ -2,19 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.DataObjects;
 using Alvoro.Helpers;
 using Alvoro.Interfaces;
 using Alvoro.Models;
-using GarveRen.Host;
 using GarveRen.Managers;
-using GarveRen.Screens;
 using GarveRen.Screens.Dialogs;
 using GarveRen.Screens.Dialogs.Weather;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OxyPlot.Series;
@@ -32,37 +28,24 @@ namespace GarveRen.Tests
     /// index settings and the units, as the user sees them and as the profile keeps them.
     /// </summary>
     [Collection("Cloud service")]
-    public class WeatherJobsTests : IDisposable
+    public class WeatherJobsTests : AppDriver
     {
-        private const string Email = "pilot@example.com";
-        private const string Password = "secret";
         private const string Gps = "-33.92,18.42";
         private const string Green = "#FF43A047";
         private const string Amber = "#FFFB8C00";
         private const string Red = "#FFE53935";
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
-
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garveren-weather-" + Guid.NewGuid().ToString("N"));
-        private HostPlatform _platform;
-        private App _app;
 
         public WeatherJobsTests()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "device"));
-            Environment.SetEnvironmentVariable("GARVEREN_SERVICE_DIR", Path.Combine(_folder, "service"));
             Environment.SetEnvironmentVariable("GARVEREN_GPS", Gps);
             Network.Online = true;
             DependencyService.Register<IConnectivityManager, Network>();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Environment.SetEnvironmentVariable("GARVEREN_GPS", null);
             DependencyService.Register<IConnectivityManager, ConnectivityManager>();
-            if (Directory.Exists(_folder))
-            {
-                Directory.Delete(_folder, true);
-            }
+            base.Dispose();
         }
 
         #region Jobs
@@ -117,14 +100,14 @@ namespace GarveRen.Tests
             if (missing == "network")
             {
                 Network.Online = false;
-                Until(() => !_app.IocContainer.NetworkManager.IsNetworkAvailable);
+                Until(() => !_app.IocContainer.NetworkManager.IsNetworkAvailable, true);
                 Environment.SetEnvironmentVariable("GARVEREN_GPS", Gps);
             }
 
-            TapText(Menu(), "Weather");
-            Until(() => Top() is WeatherDialog);
+            TapText(Root.Master, "Weather");
+            Until(() => Top() is WeatherDialog, true);
             var weather = (WeatherDialog)Top();
-            Until(() => StatusText(weather) == status);
+            Until(() => StatusText(weather) == status, true);
 
             Assert.True(weather.FindByName<Image>("progressImage").Parent is StackLayout statusRow && statusRow.IsVisible);
             Assert.Equal(Color.Default.ToHex(), Cell(weather, "12_0"));
@@ -136,13 +119,13 @@ namespace GarveRen.Tests
         {
             WriteForecast();
             SignIn(-30);
-            Until(() => Top() is LicenseExpiredDialog);
+            Until(() => Top() is LicenseExpiredDialog, true);
             Click(Top(), "NOT NOW THANKS");
-            Until(() => Top() == null);
+            Until(() => Top() == null, true);
 
-            TapText(Menu(), "Weather");
+            TapText(Root.Master, "Weather");
 
-            Until(() => Top() is LicenseExpiredDialog);
+            Until(() => Top() is LicenseExpiredDialog, true);
             Assert.DoesNotContain(PopupNavigation.Instance.PopupStack, popup => popup is WeatherDialog);
         }
 
@@ -225,7 +208,7 @@ namespace GarveRen.Tests
             Close(settings);
             Assert.Equal((Green, Amber), (Cell(weather, "9_0"), Cell(weather, "12_0")));
             Assert.Equal((15, 30), (Profile().WeatherWindSpeedGreenLimitKmh, Profile().WeatherWindSpeedAmberLimitKmh));
-            Until(() => (int?)ServiceProfile()["WeatherWindSpeedAmberLimitKmh"] == 30);
+            Until(() => (int?)ServiceProfile()["WeatherWindSpeedAmberLimitKmh"] == 30, true);
 
             // The wind ignored: nothing counts against any hour.
             settings = OpenSettings(weather);
@@ -280,7 +263,7 @@ namespace GarveRen.Tests
             WriteForecast(10);
             var pull = weather.Descendants().OfType<RefreshView>().Single();
             ((IElementController)pull).SetValueFromRenderer(RefreshView.IsRefreshingProperty, true);
-            Until(() => !pull.IsRefreshing && StatusText(weather) == "Weather available");
+            Until(() => !pull.IsRefreshing && StatusText(weather) == "Weather available", true);
             TapText(weather, "Daily");
             Assert.Contains(" | 4 - 5 kn | ", Cells(weather.FindByName<ListView>("listViewDailyForecastGrid"))[0].Text);
             TapText(weather, "Hourly");
@@ -310,7 +293,7 @@ namespace GarveRen.Tests
             database.SetIsInitialised(false);
             Run(database.Initialise());
 
-            var stored = Run(database.FetchClientService().GetSyncTable<LoginUser>().ToCollectionAsync()).Single();
+            var stored = StoredUser();
             Assert.Equal((expectedLower, expectedUpper), ((int)typeof(LoginUser).GetProperty(lower).GetValue(stored), (int)typeof(LoginUser).GetProperty(upper).GetValue(stored)));
         }
 
@@ -346,57 +329,36 @@ namespace GarveRen.Tests
                     hourlyDataPoints = Enumerable.Range(6, 13).Select(hour => point(today.AddDays(day).AddHours(hour), day > 0 ? 2 : hour == 9 ? 4 : hour == 12 ? 8 : 2))
                 })
             };
-            Directory.CreateDirectory(Path.Combine(_folder, "service"));
-            File.WriteAllText(Path.Combine(_folder, "service", "weather.json"),
+            Directory.CreateDirectory(ServiceFile(""));
+            File.WriteAllText(ServiceFile("weather.json"),
                 JsonConvert.SerializeObject(new[] { new { Latitude = -33.92, Longitude = 18.42, RangeKilometres = 10, Forecast = forecast } }));
         }
 
         /// <summary>
-        /// Registers the user at the service with the profile an earlier session left there (contact number, metric
-        /// units, the licence date), signs in through Login and answers the first-run questions with no.
+        /// Signs up with the profile an earlier session left at the service (contact number, the licence date, metric
+        /// units), signs in through Login and answers the first-run questions with no.
         /// </summary>
         private void SignIn(int licenceDaysLeft)
         {
-            Start();
-            Run(new MobileServiceClient(ClientConstants.ServerUrl).InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get,
-                new Dictionary<string, string> { { "email", Email }, { "password", Password }, { "username", "JANE PILOT" } }));
-            var profileFile = ServiceProfileFile();
-            var profile = (JObject)JArray.Parse(File.ReadAllText(profileFile)).Single();
-            profile["Description"] = "021 555 0100";
-            profile["SubscriptionExpiresOn"] = DateTime.UtcNow.AddDays(licenceDaysLeft);
-            profile["SpeedUnit"] = 3;
-            profile["AltitudeUnit"] = 1;
-            profile["VisibilityUnit"] = 1;
-            profile["TemperatureUnit"] = 1;
-            profile["PressureUnit"] = 7;
-            File.WriteAllText(profileFile, new JArray(profile).ToString());
-
-            var login = (Login)_app.MainPage;
-            var entries = login.Descendants().OfType<Entry>().ToList();
-            entries.Single(entry => !entry.IsPassword).Text = Email;
-            entries.Single(entry => entry.IsPassword).Text = Password;
-            login.FindByName<Button>("SignIn").SendClicked();
-            Until(() => _app.MainPage is RootPage && _platform.Shown.Any(line => line.Contains("defined - would you like to define one now?")));
+            SignUp(licenceDaysLeft);
+            ServiceRows("LoginUser", rows =>
+            {
+                rows[0]["SpeedUnit"] = 3;
+                rows[0]["AltitudeUnit"] = 1;
+                rows[0]["VisibilityUnit"] = 1;
+                rows[0]["TemperatureUnit"] = 1;
+                rows[0]["PressureUnit"] = 7;
+            });
+            SignIn();
         }
-
-        private void Start()
-        {
-            App.UserEmail = null;
-            _platform = HostPlatform.Start(TextWriter.Null);
-            _app = _platform.StartApp();
-        }
-
-        private MainMenu Menu() => (MainMenu)((RootPage)_app.MainPage).Master;
-
-        private static PopupPage Top() => PopupNavigation.Instance.PopupStack.LastOrDefault();
 
         /// <summary>
         /// Weather from the menu, once the forecast has arrived.
         /// </summary>
         private WeatherDialog OpenWeather()
         {
-            TapText(Menu(), "Weather");
-            Until(() => Top() is WeatherDialog weather && StatusText(weather) == "Weather available");
+            TapText(Root.Master, "Weather");
+            Until(() => Top() is WeatherDialog weather && StatusText(weather) == "Weather available", true);
             return (WeatherDialog)Top();
         }
 
@@ -413,22 +375,6 @@ namespace GarveRen.Tests
                 TapText(weather, "Flyability");
             }
             return weather.FindByName<StackLayout>("layoutFlyability").Descendants().OfType<StackLayout>().Single(cell => cell.ClassId == hourAndDay).BackgroundColor.ToHex();
-        }
-
-        /// <summary>
-        /// The texts of the labels the user can see, in order.
-        /// </summary>
-        private static List<string> Texts(Element root) =>
-            root.Descendants().OfType<Label>().Where(label => Shown(label) && !string.IsNullOrEmpty(label.Text)).Select(label => label.Text).ToList();
-
-        private static bool Shown(Element element)
-        {
-            for (; element != null; element = element.Parent)
-            {
-                if (element is VisualElement visual && !visual.IsVisible)
-                    return false;
-            }
-            return true;
         }
 
         /// <summary>
@@ -466,7 +412,7 @@ namespace GarveRen.Tests
             Settle();
         }
 
-        private void Click(Element root, string text)
+        private new void Click(Element root, string text)
         {
             Button(root, text).SendClicked();
             Settle();
@@ -491,7 +437,7 @@ namespace GarveRen.Tests
         private void Settle()
         {
             _platform.Pump();
-            Until(() => !_app.IocContainer.LockManager.IsLocked());
+            Until(() => !_app.IocContainer.LockManager.IsLocked(), true);
         }
 
         /// <summary>
@@ -518,7 +464,7 @@ namespace GarveRen.Tests
         /// </summary>
         private LoginUser Profile() => _app.IocContainer.DatabaseManager.CurrentUser();
 
-        private JObject ServiceProfile() => (JObject)JArray.Parse(File.ReadAllText(ServiceProfileFile())).Single();
+        private JObject ServiceProfile() => ServiceRows("LoginUser").Single();
 
         /// <summary>
         /// The back arrow of the dialog's title bar, which saves and closes it.
@@ -526,36 +472,7 @@ namespace GarveRen.Tests
         private void Close(PopupPage dialog)
         {
             TapView(dialog.Descendants().OfType<TitleContentView>().First().Descendants().OfType<Image>().First());
-            Until(() => !PopupNavigation.Instance.PopupStack.Contains(dialog));
-        }
-
-        private string ServiceProfileFile() => Directory.GetFiles(Path.Combine(_folder, "service", "tables"), "LoginUser.json", SearchOption.AllDirectories).Single();
-
-        /// <summary>
-        /// Pumps the main thread until the condition holds, answering each alert with its cancel button.
-        /// </summary>
-        private void Until(Func<bool> condition)
-        {
-            Assert.True(_platform.RunUntil(() =>
-            {
-                while (_platform.OpenAlerts.Count > 0)
-                {
-                    _platform.Answer(false);
-                }
-                return condition();
-            }, Wait), string.Join(Environment.NewLine, _platform.Shown));
-        }
-
-        private T Run<T>(Task<T> task)
-        {
-            Run((Task)task);
-            return task.Result;
-        }
-
-        private void Run(Task task)
-        {
-            Until(() => task.IsCompleted);
-            task.GetAwaiter().GetResult();
+            Until(() => !PopupNavigation.Instance.PopupStack.Contains(dialog), true);
         }
 
         /// <summary>

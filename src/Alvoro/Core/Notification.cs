@@ -11,11 +11,17 @@ namespace Alvoro.Core
     {
         private readonly List<NotificationItem> _items = new List<NotificationItem>();
 
+        /// <summary>
+        /// Adds a message.
+        /// </summary>
         public void Add(NotificationItem item)
         {
             _items.Add(item);
         }
 
+        /// <summary>
+        /// True while no message was added.
+        /// </summary>
         public bool IsValid()
         {
             return _items.Count == 0;

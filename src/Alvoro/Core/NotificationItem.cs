@@ -5,6 +5,9 @@ namespace Alvoro.Core
     /// </summary>
     public class NotificationItem
     {
+        /// <summary>
+        /// The text shown to the user.
+        /// </summary>
         public string Message { get; set; }
     }
 }

@@ -5,6 +5,9 @@ using System.Reflection;
 
 namespace Alvoro.Core
 {
+    /// <summary>
+    /// Reads resources embedded in an assembly.
+    /// </summary>
     public static class ResourceLoader
     {
         /// <summary>

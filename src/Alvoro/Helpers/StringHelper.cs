@@ -2,6 +2,9 @@ using System.Text.RegularExpressions;
 
 namespace Alvoro.Helpers
 {
+    /// <summary>
+    /// Checks and converts the strings the app sends to the service.
+    /// </summary>
     public static class StringHelper
     {
         #region Private Fields

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-
-//If the App is an offline-enabled application, add this namespace:
-
 using Alvoro.Models;
 using System.Net.Http;
 using GarveRen;

@@ -4,7 +4,6 @@ using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.Validators;
 using GarveRen;
-using GarveRen.Helpers;
 
 namespace Alvoro.ViewModels
 {
@@ -137,15 +136,6 @@ namespace Alvoro.ViewModels
         }
 
         /// <summary>
-        /// A busy message while the store is locked or a sync runs, else an empty string.
-        /// </summary>
-        public string CheckBusy()
-        {
-            if (IocContainer.AlvoroMobileClient.LocalStorageIsBusy()) return "Still busy processing a previous operation. Please try again in a few seconds.";
-            return IocContainer.LockManager.IsBusySynchronising() ? "Busy synchronising with the cloud. Please try again in a few seconds." : string.Empty;
-        }
-
-        /// <summary>
         /// Closes an open flight and stores it; on failure the flight stays open.
         /// </summary>
         public async Task<Notification> CloseAircraftFlight()
@@ -212,14 +202,9 @@ namespace Alvoro.ViewModels
             NotifyPropertyChanged(nameof(OperationDescription));
         }
 
-        private async Task<Notification> Store()
+        private Task<Notification> Store()
         {
-            var engageResult = string.IsNullOrEmpty(Model.Id)
-                ? await IocContainer.AlvoroMobileClient.InsertAsync(Model)
-                : await IocContainer.AlvoroMobileClient.SaveAsync(Model);
-            var result = new Notification();
-            NotificationHelper.AddEngageResultToResultIfNecessary(engageResult, result);
-            return result;
+            return InsertOrSave(Model, string.IsNullOrEmpty(Model.Id));
         }
 
         #endregion

@@ -8,7 +8,6 @@ using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.Validators;
 using GarveRen;
-using GarveRen.Helpers;
 
 namespace Alvoro.ViewModels
 {
@@ -169,14 +168,6 @@ namespace Alvoro.ViewModels
         }
 
         /// <summary>
-        /// A message when the model or the local store is busy; empty otherwise.
-        /// </summary>
-        public string CheckBusy()
-        {
-            return IsBusy || IocContainer.AlvoroMobileClient.LocalStorageIsBusy() ? "Busy. Please try again in a few seconds" : string.Empty;
-        }
-
-        /// <summary>
         /// Takes or picks the aircraft's photo; returns a message for the user, or empty.
         /// </summary>
         public Task<string> GetPhotoAsync(PhotoEnumerations.PhotoSource photoSource)
@@ -200,20 +191,8 @@ namespace Alvoro.ViewModels
                 return result;
             }
 
-            IsBusy = true;
-            try
-            {
-                var engageResult = string.IsNullOrEmpty(Model.Id)
-                    ? await IocContainer.AlvoroMobileClient.InsertAsync(Model)
-                    : await IocContainer.AlvoroMobileClient.SaveAsync(Model);
-                NotificationHelper.AddEngageResultToResultIfNecessary(engageResult, result);
-                RecordId = Model.Id;
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-
+            result = await InsertOrSave(Model, string.IsNullOrEmpty(Model.Id));
+            RecordId = Model.Id;
             return result;
         }
 

@@ -9,7 +9,6 @@ using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.Validators;
 using GarveRen;
-using GarveRen.Helpers;
 
 namespace Alvoro.ViewModels
 {
@@ -147,14 +146,6 @@ namespace Alvoro.ViewModels
         }
 
         /// <summary>
-        /// A message when the model or the local store is busy; empty otherwise.
-        /// </summary>
-        public string CheckBusy()
-        {
-            return IsBusy || IocContainer.AlvoroMobileClient.LocalStorageIsBusy() ? "Busy. Please try again in a few seconds" : string.Empty;
-        }
-
-        /// <summary>
         /// Deletes the reading with this id.
         /// </summary>
         public async Task DeleteVoltage(string id)
@@ -190,20 +181,7 @@ namespace Alvoro.ViewModels
                 return result;
             }
 
-            IsBusy = true;
-            try
-            {
-                var engageResult = IsNewModel
-                    ? await IocContainer.AlvoroMobileClient.InsertAsync(Model)
-                    : await IocContainer.AlvoroMobileClient.SaveAsync(Model);
-                NotificationHelper.AddEngageResultToResultIfNecessary(engageResult, result);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-
-            return result;
+            return await InsertOrSave(Model, IsNewModel);
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Alvoro.Helpers;
 using Alvoro.Models;
 using Alvoro.Validators;
 using GarveRen;
-using GarveRen.Helpers;
 
 namespace Alvoro.ViewModels
 {
@@ -119,9 +118,7 @@ namespace Alvoro.ViewModels
                 return result;
             }
 
-            var engageResult = await IocContainer.AlvoroMobileClient.SaveAsync(Model);
-            NotificationHelper.AddEngageResultToResultIfNecessary(engageResult, result);
-            return result;
+            return await InsertOrSave(Model, false);
         }
 
         /// <summary>

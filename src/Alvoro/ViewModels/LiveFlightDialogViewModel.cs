@@ -9,7 +9,6 @@ using Alvoro.Interfaces;
 using Alvoro.Models;
 using Alvoro.Validators;
 using GarveRen;
-using GarveRen.Helpers;
 using Xamarin.Forms;
 
 namespace Alvoro.ViewModels
@@ -400,15 +399,6 @@ namespace Alvoro.ViewModels
         }
 
         /// <summary>
-        /// A busy message while the store is locked or a sync runs, else an empty string.
-        /// </summary>
-        public string CheckBusy()
-        {
-            if (IocContainer.AlvoroMobileClient.LocalStorageIsBusy()) return "Still busy processing a previous operation. Please try again in a few seconds.";
-            return IocContainer.LockManager.IsBusySynchronising() ? "Busy synchronising with the cloud. Please try again in a few seconds." : string.Empty;
-        }
-
-        /// <summary>
         /// Runs once a second: network, GPS, the legal location check when the fix moves, and the
         /// flight time. Returns false once the model is disposed, which stops the timer.
         /// </summary>
@@ -459,8 +449,7 @@ namespace Alvoro.ViewModels
         /// </summary>
         public async Task<Notification> Save()
         {
-            var result = new Notification();
-            NotificationHelper.AddEngageResultToResultIfNecessary(await IocContainer.AlvoroMobileClient.SaveAsync(Model), result);
+            var result = await InsertOrSave(Model, false);
             if (!result.IsValid() || _locationComplianceSaved) return result;
             result = await LiveFlightDialogViewModelHelper.SaveLocationCompliance();
             _locationComplianceSaved = result.IsValid();

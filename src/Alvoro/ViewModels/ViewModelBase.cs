@@ -1,9 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
+using Alvoro.Core;
 using Alvoro.Models;
 using GarveRen;
+using GarveRen.Helpers;
 
 namespace Alvoro.ViewModels
 {
@@ -80,6 +83,18 @@ namespace Alvoro.ViewModels
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// A message for the user while the model saves, the local store is busy or a sync runs; empty otherwise.
+        /// </summary>
+        public String CheckBusy()
+        {
+            if (IsBusy || IocContainer.AlvoroMobileClient.LocalStorageIsBusy()) return "Still busy processing a previous operation. Please try again in a few seconds.";
+            return IocContainer.LockManager.IsBusySynchronising() ? "Busy synchronising with the cloud. Please try again in a few seconds." : String.Empty;
+        }
+
+        /// <summary>
+        /// Raises PropertyChanged for the property named, by default the caller.
+        /// </summary>
         public void NotifyPropertyChanged([CallerMemberName] String propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -92,10 +107,35 @@ namespace Alvoro.ViewModels
         {
         }
 
+        /// <summary>
+        /// Releases what ReleaseUnmanagedResources holds.
+        /// </summary>
         public void Dispose()
         {
             ReleaseUnmanagedResources();
             GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Inserts a new record or updates a stored one through the mobile client, busy meanwhile; the notification
+        /// holds the failed write, if any.
+        /// </summary>
+        protected async Task<Notification> InsertOrSave<T>(T model, Boolean isNew)
+        {
+            var result = new Notification();
+            IsBusy = true;
+            try
+            {
+                NotificationHelper.AddEngageResultToResultIfNecessary(isNew
+                    ? await IocContainer.AlvoroMobileClient.InsertAsync(model)
+                    : await IocContainer.AlvoroMobileClient.SaveAsync(model), result);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+
+            return result;
         }
 
         #endregion
