@@ -27,33 +27,7 @@ namespace GarveRen.Screens.Dialogs
             weatherImage.SetBinding(Image.SourceProperty, "WeatherImage");
             itemLayout.Children.Add(weatherImage);
 
-            var masterLayout = new StackLayout();
-            masterLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_master");
-
-            var summaryLabel = new Label();
-            summaryLabel.SetDynamicResource(VisualElement.StyleProperty, "labelVeryTinyNoMargin");
-            summaryLabel.SetBinding(Label.TextProperty, "Summary");
-            masterLayout.Children.Add(summaryLabel);
-
-            var detailLayout = new StackLayout();
-            detailLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_detail");
-
-            var safetyIndexLabel = new Label();
-            safetyIndexLabel.SetDynamicResource(VisualElement.StyleProperty, "labelSmallNoMarginBoldStart");
-            safetyIndexLabel.SetBinding(Label.TextProperty, "SafetyIndexDescription");
-            // StartAndExpand lets the rating text take the spare width and pushes the rating
-            // picture to the end of the row.
-            safetyIndexLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
-            detailLayout.Children.Add(safetyIndexLabel);
-            detailLayout.Children.Add(new SafetyIndexAndImageContentView());
-            masterLayout.Children.Add(detailLayout);
-
-            var safetyDescriptionLabel = new Label();
-            safetyDescriptionLabel.SetDynamicResource(VisualElement.StyleProperty, "label_weather_grid_item_safety_description");
-            safetyDescriptionLabel.SetBinding(Label.TextProperty, "SafetyLongDescription");
-            masterLayout.Children.Add(safetyDescriptionLabel);
-
-            itemLayout.Children.Add(masterLayout);
+            itemLayout.Children.Add(CreateSafetyMasterLayout("labelSmallNoMarginBoldStart"));
 
             // The cell is built fresh on each call, so every row gets its own views.
             return new ViewCell { View = itemLayout };
@@ -80,6 +54,17 @@ namespace GarveRen.Screens.Dialogs
             dayLayout.Children.Add(weatherImage);
             itemLayout.Children.Add(dayLayout);
 
+            itemLayout.Children.Add(CreateSafetyMasterLayout("labelStandardNoMargin"));
+
+            return new ViewCell { View = itemLayout };
+        }
+
+        /// <summary>
+        /// Builds the summary and safety parts both rows share; the rating text takes the given
+        /// style.
+        /// </summary>
+        private static StackLayout CreateSafetyMasterLayout(string safetyIndexStyle)
+        {
             var masterLayout = new StackLayout();
             masterLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_master");
 
@@ -90,9 +75,13 @@ namespace GarveRen.Screens.Dialogs
 
             var detailLayout = new StackLayout();
             detailLayout.SetDynamicResource(VisualElement.StyleProperty, "layout_weather_grid_item_detail");
-            var safetyIndexLabel = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
-            safetyIndexLabel.SetDynamicResource(VisualElement.StyleProperty, "labelStandardNoMargin");
+
+            var safetyIndexLabel = new Label();
+            safetyIndexLabel.SetDynamicResource(VisualElement.StyleProperty, safetyIndexStyle);
             safetyIndexLabel.SetBinding(Label.TextProperty, "SafetyIndexDescription");
+            // StartAndExpand lets the rating text take the spare width and pushes the rating
+            // picture to the end of the row.
+            safetyIndexLabel.HorizontalOptions = LayoutOptions.StartAndExpand;
             detailLayout.Children.Add(safetyIndexLabel);
             detailLayout.Children.Add(new SafetyIndexAndImageContentView());
             masterLayout.Children.Add(detailLayout);
@@ -102,9 +91,7 @@ namespace GarveRen.Screens.Dialogs
             safetyDescriptionLabel.SetBinding(Label.TextProperty, "SafetyLongDescription");
             masterLayout.Children.Add(safetyDescriptionLabel);
 
-            itemLayout.Children.Add(masterLayout);
-
-            return new ViewCell { View = itemLayout };
+            return masterLayout;
         }
     }
 }
