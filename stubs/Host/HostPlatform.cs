@@ -31,6 +31,7 @@ namespace GarveRen.Host
         private readonly List<AlertArguments> _openAlerts = new List<AlertArguments>();
         private readonly List<string> _shown = new List<string>();
         private readonly List<Page> _shownPages = new List<Page>();
+        private readonly List<View> _readyMaps = new List<View>();
         private Queue<Action> _queue = new Queue<Action>();
         private List<Timer> _timers = new List<Timer>();
         private HostTicker _ticker;
@@ -103,6 +104,7 @@ namespace GarveRen.Host
                 _openAlerts.Clear();
                 _shown.Clear();
                 _shownPages.Clear();
+                _readyMaps.Clear();
                 _output = output;
                 _context = new MainThreadContext(this);
             }
@@ -211,6 +213,46 @@ namespace GarveRen.Host
             }
         }
 
+        /// <summary>
+        /// The screen on top: the top popup, else the top modal page, else the detail pane's current page (the current
+        /// page of its navigation), else the main page.
+        /// </summary>
+        public Page TopScreen()
+        {
+            Page top = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            var main = Application.Current?.MainPage;
+            top = top ?? main?.Navigation.ModalStack.LastOrDefault() ?? main;
+            while (true)
+            {
+                switch (top)
+                {
+                    case FlyoutPage flyoutPage when flyoutPage.Detail != null:
+                        top = flyoutPage.Detail;
+                        continue;
+                    case NavigationPage navigationPage when navigationPage.CurrentPage != null:
+                        top = navigationPage.CurrentPage;
+                        continue;
+                }
+                return top;
+            }
+        }
+
+        /// <summary>
+        /// Does what a map renderer does once its map is on the screen: reports it ready, once.
+        /// </summary>
+        private void ReadyMaps()
+        {
+            var top = TopScreen();
+            if (top == null)
+                return;
+            foreach (var map in top.Descendants().OfType<Xamarin.Forms.Maps.Map>().Except(_readyMaps).ToList())
+            {
+                _readyMaps.Add(map);
+                (map as MapChoiceMap)?.SendMapReady();
+                (map as ViolatedLocationMap)?.SendMapReady();
+            }
+        }
+
         private static void CollectShown(Page page, List<Page> visible)
         {
             if (page == null)
@@ -264,10 +306,17 @@ namespace GarveRen.Host
                     _ticker.Tick();
                 }
                 ShowPages();
+                ReadyMaps();
                 if (!worked)
                     return;
+                LastWork = DateTime.UtcNow;
             }
         }
+
+        /// <summary>
+        /// When the main thread last had work to do.
+        /// </summary>
+        public DateTime LastWork { get; private set; }
 
         /// <summary>
         /// Pumps the main thread until the condition holds or the time runs out; true when it held.

@@ -102,8 +102,8 @@ namespace GarveRen.Host
     public sealed class HostShareManager : IShareManager
     {
         /// <summary>
-        /// Prints that a screenshot of the shown page is shared.
+        /// Prints that a screenshot of the screen on top is shared.
         /// </summary>
-        public void ShareScreenShot() => HostPlatform.Current.Print("Share: screenshot of " + Application.Current.MainPage?.GetType().Name);
+        public void ShareScreenShot() => HostPlatform.Current.Print("Share: screenshot of " + HostPlatform.Current.TopScreen()?.GetType().Name);
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for the phone that would run the app: starts it in a console, prints every page, popup and alert as it
-// appears, answers each alert with a line of standard input (y accepts) and ends when standard input closes.
+// appears, takes the user's touches as commands (HostCommands), answers each alert with a line of standard input
+// (y accepts) and ends when standard input closes.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -11,6 +12,9 @@ namespace GarveRen.Host
     /// </summary>
     public static class Program
     {
+        private static readonly TimeSpan AlertWait = TimeSpan.FromSeconds(30);
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+
         /// <summary>
         /// Runs the app until standard input closes.
         /// </summary>
@@ -18,6 +22,9 @@ namespace GarveRen.Host
         {
             var platform = HostPlatform.Start(Console.Out);
             platform.StartApp();
+            var commands = new HostCommands(platform);
+            platform.Print("Type help for the commands.");
+            Settle(platform);
 
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -30,18 +37,49 @@ namespace GarveRen.Host
                 lines.CompleteAdding();
             }) { IsBackground = true }.Start();
 
-            // Lines typed before an alert wait for it; once input has closed, only the alerts they answer are waited for.
+            // A line answers the open alert; y or n with no alert open waits for one; any other line is a command, after
+            // which the app runs until it is quiet.
             while (!lines.IsCompleted)
             {
-                var ready = platform.RunUntil(() => platform.OpenAlerts.Count > 0 && lines.Count > 0 || lines.IsAddingCompleted && lines.Count == 0,
-                    lines.IsAddingCompleted ? TimeSpan.FromSeconds(10) : TimeSpan.FromMilliseconds(200));
-                if (!ready && lines.IsAddingCompleted)
-                    break;
-                if (platform.OpenAlerts.Count > 0 && lines.TryTake(out var answer))
+                platform.RunUntil(() => lines.Count > 0 || lines.IsCompleted, TimeSpan.FromMilliseconds(200));
+                if (!lines.TryTake(out var line))
+                    continue;
+                var word = line.Trim().ToLowerInvariant();
+                if (platform.OpenAlerts.Count == 0 && (word == "y" || word == "n" || word == "yes" || word == "no")
+                    && !platform.RunUntil(() => platform.OpenAlerts.Count > 0, AlertWait))
                 {
-                    platform.Answer(answer.Trim().StartsWith("y", StringComparison.OrdinalIgnoreCase));
+                    platform.Print("No alert to answer: " + line);
                 }
+                else if (platform.OpenAlerts.Count > 0)
+                {
+                    platform.Answer(word.StartsWith("y", StringComparison.Ordinal));
+                }
+                else if (word.Length > 0)
+                {
+                    commands.Run(line);
+                }
+                else
+                {
+                    continue;
+                }
+                Settle(platform);
             }
+        }
+
+        /// <summary>
+        /// Runs the app until an alert opens or neither the main thread nor the background threads have worked for a
+        /// while, as a user waits for the screen to settle before the next touch.
+        /// </summary>
+        private static void Settle(HostPlatform platform)
+        {
+            var (work, background, since) = (platform.LastWork, -1L, DateTime.UtcNow);
+            platform.RunUntil(() =>
+            {
+                var done = ThreadPool.CompletedWorkItemCount + ThreadPool.PendingWorkItemCount;
+                if (platform.LastWork != work || done != background)
+                    (work, background, since) = (platform.LastWork, done, DateTime.UtcNow);
+                return platform.OpenAlerts.Count > 0 || DateTime.UtcNow - since > Quiet;
+            }, AlertWait);
         }
     }
 }

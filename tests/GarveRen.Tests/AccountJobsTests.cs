@@ -319,7 +319,7 @@ namespace GarveRen.Tests
                 "https://darksky.net/poweredby/", "https://store.example/apps/garveren", "https://store.example/apps/garveren",
                 "https://store.example/apps/garveren", "http://www.logbook.example"
             }, _browser.ToString().Split(Environment.NewLine).Where(line => line.StartsWith("OpenBrowser: ")).Select(line => line.Substring(13)));
-            Assert.Contains("Share: screenshot of RootPage", _platform.Shown);
+            Assert.Contains("Share: screenshot of About", _platform.Shown);
         }
 
         /// <summary>

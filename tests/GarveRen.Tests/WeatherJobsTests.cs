@@ -315,10 +315,11 @@ namespace GarveRen.Tests
                 pressure = 1016.2, windSpeed = wind, windGust = wind * 1.25, windBearing = 250, cloudCover = 0.35, uvIndex = 4, visibility = 16.1, ozone = 310,
                 sunriseTime = new DateTimeOffset(time.Date.AddHours(6)), sunsetTime = new DateTimeOffset(time.Date.AddHours(20))
             };
-            // Each day's sun rises at 6:00 and sets at 20:00; for the present, six hours ago and six hours on.
+            // Each day's sun rises at 6:00 and sets at 20:00; for the present, today's sun rises at midnight and sets just
+            // before the next, so that it is day at any hour of a run but the day's last 20 minutes.
             var now = JObject.FromObject(point(DateTime.Now, 2));
-            now["sunriseTime"] = DateTimeOffset.Now.AddHours(-6);
-            now["sunsetTime"] = DateTimeOffset.Now.AddHours(6);
+            now["sunriseTime"] = new DateTimeOffset(today);
+            now["sunsetTime"] = new DateTimeOffset(today.AddDays(1).AddTicks(-1));
             var forecast = new
             {
                 dataPoint = now,
