@@ -53,7 +53,7 @@ namespace GarveRen.Tests
 
         /// <summary>
         /// Asked at sign-in whether to define an aircraft now, the user says yes: the new-aircraft page opens by
-        /// itself, each picker fills its field, a short or badly typed description is refused, and the saved
+        /// itself, each picker fills its field, an untouched, short or badly typed description is refused, and the saved
         /// aircraft is listed and reaches the service with the next push.
         /// </summary>
         [Fact]
@@ -78,6 +78,8 @@ namespace GarveRen.Tests
             Assert.Subset(new HashSet<string>(page.Descendants().OfType<Label>().Select(label => label.Text)),
                 new HashSet<string> { "Commercial", "Electric", "FPV - First Person View", "Fixed Wing", "PARROT", "DISCO", "ZS-ABC", "750" });
 
+            Tap(page, "Save_OnClicked");
+            Answer("Description may not be empty", true);
             var description = page.Descendants().OfType<Entry>().First();
             foreach (var (typed, error) in new[] { ("Sw", "Description Not long enough"), ("Survey; Wing", "Description Contains invalid characters") })
             {

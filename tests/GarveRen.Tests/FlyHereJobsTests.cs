@@ -216,6 +216,13 @@ namespace GarveRen.Tests
             Assert.Equal(("-33.8819236", "18.4000000", "120", flight.Id), ((string)start["c"], (string)start["d"], (string)start["e"], (string)start["f"]));
             Assert.Single(Records("Lf/F"));
             Assert.Contains(flight.Id, Column(Menu<LogbookBrowse>("OnLogbookTapped"), "Id"));
+
+            // The next Fly Now starts with this flight's aircraft and location, and no aircraft picker opens.
+            Tap(Root.Master, "OnFlyNowTapped");
+            var next = (LiveFlightDialogViewModel)Popup<LiveFlightDialog>().BindingContext;
+            _platform.Pump();
+            Assert.IsType<LiveFlightDialog>(Top());
+            Assert.Equal(("Bixler", "SIGNAL HILL"), (next.AircraftDescription, next.Location));
         }
 
         [Theory]

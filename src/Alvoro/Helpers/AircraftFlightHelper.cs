@@ -1,6 +1,7 @@
 using Alvoro.Core;
 using Alvoro.Interfaces;
 using Alvoro.Models;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Alvoro.Helpers
@@ -39,6 +40,29 @@ namespace Alvoro.Helpers
 				if (currentUser.LastOperationType != null)
 					model.OperationType = (short)currentUser.LastOperationType;
 			}
+		}
+
+		/// <summary>
+		/// Keeps the stored flight's aircraft, location and operation type on the user, and its location and propellor on
+		/// its aircraft, as the next flight's defaults, and stores both so that they sync.
+		/// </summary>
+		public async Task SetDefaultsForNextFlight(IAlvoroMobileClient client, IDatabaseManager databaseManager, AircraftFlight flight)
+		{
+			// The stored user is read afresh: each save replaces it.
+			var currentUser = databaseManager.CurrentUser();
+			if (currentUser == null)
+				return;
+			currentUser.LastAircraftId = flight.AircraftId;
+			currentUser.LastLocation = flight.Location;
+			currentUser.LastOperationType = flight.OperationType;
+			await client.SaveAsync(currentUser);
+
+			var aircraft = FetchAircraft(databaseManager, flight.AircraftId);
+			if (aircraft == null)
+				return;
+			aircraft.LastLocation = flight.Location;
+			aircraft.LastPropellor = flight.Propellor;
+			await client.SaveAsync(aircraft);
 		}
 	}
 }

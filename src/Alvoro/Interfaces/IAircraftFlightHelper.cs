@@ -12,5 +12,7 @@ namespace Alvoro.Interfaces
         /// The database manager is passed in by the caller rather than held by the helper.
         /// </summary>
         Aircraft FetchAircraft(IDatabaseManager databaseManager, string aircraftId);
+
+        System.Threading.Tasks.Task SetDefaultsForNextFlight(IAlvoroMobileClient client, IDatabaseManager databaseManager, AircraftFlight flight);
     }
 }

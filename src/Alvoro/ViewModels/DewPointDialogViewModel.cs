@@ -208,8 +208,9 @@ namespace Alvoro.ViewModels
 
                 var temperatureValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[sItem].Temperature, WeatherItem.DataPoint.TemperatureUnit);
                 var dewpointValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[sItem].DewPoint, WeatherItem.DataPoint.TemperatureUnit);
-                // The differential goes through the same conversion as the absolute temperatures.
-                var dewpointVarianceValue = UnitConversionHelper.TemperatureConversion((float)weatherDataPoints[sItem].DewPointVariance, WeatherItem.DataPoint.TemperatureUnit);
+                // The differential is a difference of temperatures, so the conversion's offset is taken off again.
+                var dewpointVarianceValue = UnitConversionHelper.TemperatureConversion((float)weatherDataPoints[sItem].DewPointVariance, WeatherItem.DataPoint.TemperatureUnit)
+                                            - UnitConversionHelper.TemperatureConversion(0, WeatherItem.DataPoint.TemperatureUnit);
 
                 lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, temperatureValue));
                 lineSeries2.Points.Add(new OxyPlot.DataPoint(sItem, dewpointValue));
@@ -312,10 +313,12 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Add(cv2Axis);
 
             //Add our safety annotations
-            var safeTop = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
-            // The margins are stored in Celsius and converted to the display unit so the bands
-            // line up with the plotted series.
-            var safeBottom = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
+            var safeTop = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+                           - TemperatureConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
+            // The margins are differences stored in Celsius, converted to the display unit as differences so the
+            // bands line up with the plotted differential.
+            var safeBottom = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+                           - TemperatureConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
 
             // The safe band runs from the minimum margin up to the padded top of the axis.
             WindPlotModelHourly.Annotations.Add(

@@ -165,7 +165,10 @@ namespace Alvoro.ViewModels
             var error = new AircraftFlightValidator(Model.OwnerId ?? string.Empty, Model.Description ?? string.Empty, Model.AircraftId ?? string.Empty, Model.Location ?? string.Empty).Validate();
             if (string.IsNullOrEmpty(error))
             {
-                return await Store();
+                var stored = await Store();
+                if (stored.IsValid())
+                    await _aircraftFlightHelper.SetDefaultsForNextFlight(IocContainer.AlvoroMobileClient, IocContainer.DatabaseManager, Model);
+                return stored;
             }
 
             var result = new Notification();

@@ -276,7 +276,7 @@ namespace Alvoro.ViewModels
         /// </summary>
         public Task Validate(Notification result)
         {
-            var error = new AircraftValidator(Model.OwnerId, Model.Description, Model.EngineSerialNumber, Model.AirframeSerialNumber,
+            var error = new AircraftValidator(Model.OwnerId, Model.Description ?? string.Empty, Model.EngineSerialNumber, Model.AirframeSerialNumber,
                 Model.RegistrationNumber, Model.UniqueIdentifier, Model.Manufacturer, Model.Model).Validate();
             if (!string.IsNullOrEmpty(error))
             {

@@ -281,7 +281,7 @@ namespace Alvoro.ViewModels
         /// </summary>
         public Task Validate(Notification result)
         {
-            var error = new BatteryValidator(Model.OwnerId, Model.Description, Model.Manufacturer, Model.BatteryModel,
+            var error = new BatteryValidator(Model.OwnerId, Model.Description ?? string.Empty, Model.Manufacturer, Model.BatteryModel,
                 Model.Cells, Model.Capacity, Model.MaxChargeRate, Model.MaxDischargeRate).Validate();
             if (!string.IsNullOrEmpty(error))
             {

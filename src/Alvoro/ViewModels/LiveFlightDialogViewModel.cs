@@ -450,7 +450,9 @@ namespace Alvoro.ViewModels
         public async Task<Notification> Save()
         {
             var result = await InsertOrSave(Model, false);
-            if (!result.IsValid() || _locationComplianceSaved) return result;
+            if (!result.IsValid()) return result;
+            await AircraftFlightHelper.SetDefaultsForNextFlight(IocContainer.AlvoroMobileClient, IocContainer.DatabaseManager, Model);
+            if (_locationComplianceSaved) return result;
             result = await LiveFlightDialogViewModelHelper.SaveLocationCompliance();
             _locationComplianceSaved = result.IsValid();
             return result;
