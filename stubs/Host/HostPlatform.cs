@@ -31,7 +31,6 @@ namespace GarveRen.Host
         private readonly List<AlertArguments> _openAlerts = new List<AlertArguments>();
         private readonly List<string> _shown = new List<string>();
         private readonly List<Page> _shownPages = new List<Page>();
-        private readonly List<View> _readyMaps = new List<View>();
         private Queue<Action> _queue = new Queue<Action>();
         private List<Timer> _timers = new List<Timer>();
         private HostTicker _ticker;
@@ -74,6 +73,8 @@ namespace GarveRen.Host
                 {
                     popup.IsPlatformEnabled = true;
                     Current.Print("Popup: " + Describe(popup));
+                    // Once the popup is on the screen, the map renderer reports each of its maps ready.
+                    Current.Post(() => ReadyMaps(popup));
                 };
             }
             Current.Reset(output);
@@ -104,7 +105,6 @@ namespace GarveRen.Host
                 _openAlerts.Clear();
                 _shown.Clear();
                 _shownPages.Clear();
-                _readyMaps.Clear();
                 _output = output;
                 _context = new MainThreadContext(this);
             }
@@ -238,16 +238,12 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// Does what a map renderer does once its map is on the screen: reports it ready, once.
+        /// Does what a map renderer does once its map is on the screen: reports it ready.
         /// </summary>
-        private void ReadyMaps()
+        private static void ReadyMaps(Page page)
         {
-            var top = TopScreen();
-            if (top == null)
-                return;
-            foreach (var map in top.Descendants().OfType<Xamarin.Forms.Maps.Map>().Except(_readyMaps).ToList())
+            foreach (var map in page.Descendants().OfType<Xamarin.Forms.Maps.Map>().ToList())
             {
-                _readyMaps.Add(map);
                 (map as MapChoiceMap)?.SendMapReady();
                 (map as ViolatedLocationMap)?.SendMapReady();
             }
@@ -306,7 +302,6 @@ namespace GarveRen.Host
                     _ticker.Tick();
                 }
                 ShowPages();
-                ReadyMaps();
                 if (!worked)
                     return;
                 LastWork = DateTime.UtcNow;
