@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
@@ -18,17 +20,20 @@ namespace GarveRen.Host
         #region Fields
 
         private const string Help = @"Commands:
-  screen              list the screen on top, each item with its number
-  menu                list the side menu, each entry with its number (m1, m2...)
-  tap WHAT            tap a button, toolbar item, tappable view, list row or side menu entry, by its number or text
+  screen              list the open alerts and the screen on top, each item with its number
+  menu                open the side menu and list it, each entry with its number (m1, m2...)
+  tap WHAT            tap a button, toolbar item, tappable view or list row by its number or text (a whole text
+                      before whole words of it), or side menu entry mN; while the side menu is open and no popup
+                      covers it, a tap goes to the side menu
   type N TEXT         type the text into entry N (replacing what it holds)
   pick N ITEM         choose the item in picker N
   set N VALUE         set date picker N (yyyy-mm-dd), time picker N (hh:mm), switch N (on/off), stepper or slider N
   tab TITLE           select the tab with the title
-  back                press Back
+  back                press Back (an open side menu closes)
   map LAT,LON         tap the map shown at the position
-  y / n               answer the open alert (y accepts; an alert not open yet is waited for)";
+  y / n               answer the oldest open alert (y accepts; an alert not open yet is waited for)";
 
+        private static readonly MethodInfo GetContext = typeof(BindableObject).GetMethod("GetContext", BindingFlags.Instance | BindingFlags.NonPublic);
         private readonly HostPlatform _platform;
 
         #endregion
@@ -55,10 +60,18 @@ namespace GarveRen.Host
                 switch (words[0].ToLowerInvariant())
                 {
                     case "screen":
+                        foreach (var alert in _platform.OpenAlerts)
+                        {
+                            _platform.Print("Open alert: " + HostPlatform.Describe(alert));
+                        }
                         List(_platform.TopScreen(), "");
                         break;
                     case "menu":
-                        List((Application.Current.MainPage as FlyoutPage)?.Flyout, "m");
+                        // As a swipe does: the side menu is presented, and appears.
+                        var flyoutPage = Application.Current.MainPage as FlyoutPage ?? throw new InvalidOperationException("no side menu");
+                        flyoutPage.IsPresented = true;
+                        _platform.Pump();
+                        List(flyoutPage.Flyout, "m");
                         break;
                     case "tap":
                         Tap(rest);
@@ -105,7 +118,8 @@ namespace GarveRen.Host
             if (screen == null)
                 throw new InvalidOperationException("no side menu");
             var names = Names(screen);
-            _platform.Print("Screen: " + (string.IsNullOrEmpty(screen.Title) ? screen.GetType().Name : $"{screen.GetType().Name} \"{screen.Title}\""));
+            _platform.Print("Screen: " + (string.IsNullOrEmpty(screen.Title) ? screen.GetType().Name : $"{screen.GetType().Name} \"{screen.Title}\"")
+                + (prefix == "" && MenuOpen() ? " (the side menu is open over it)" : prefix == "m" && !MenuOpen() ? " (a popup covers it)" : ""));
             var tabs = prefix == "" ? Tabs() : null;
             if (tabs != null)
             {
@@ -144,10 +158,11 @@ namespace GarveRen.Host
             {
                 case Label label:
                     if (!string.IsNullOrEmpty(label.Text ?? label.FormattedText?.ToString()))
-                        yield return (null, $"\"{label.Text ?? label.FormattedText.ToString()}\"");
+                        yield return (null, $"\"{label.Text ?? label.FormattedText.ToString()}\"" + Colour(label));
                     yield break;
                 case Button button:
-                    yield return (button, $"button \"{(string.IsNullOrEmpty(button.Text) ? name : button.Text)}\"" + (button.IsEnabled ? "" : " (disabled)"));
+                    var buttonText = string.IsNullOrEmpty(button.Text) ? (button.ImageSource as FileImageSource)?.File ?? name : button.Text;
+                    yield return (button, $"button \"{buttonText}\"" + Colour(button) + (button.IsEnabled ? "" : " (disabled)"));
                     yield break;
                 case Entry entry:
                     yield return (entry, $"entry{Words(name, entry.Placeholder)} = \"{(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}\"");
@@ -180,12 +195,18 @@ namespace GarveRen.Host
                 case ListView list:
                     for (var row = 0; row < (list.ItemsSource?.Cast<object>().Count() ?? 0); row++)
                     {
-                        yield return (new Row(list, row), $"row \"{Text(list.TemplatedItems[row])}\"");
+                        var cell = list.TemplatedItems[row];
+                        yield return (new Row(list, row), $"row \"{Text(cell)}\"" + ((cell as ViewCell)?.View is View cellView ? Colour(cellView) : ""));
                     }
                     yield break;
-                case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
+                case View view when Tappable(view):
                     var text = Text(view);
-                    yield return (view, $"tap \"{(string.IsNullOrEmpty(text) ? name : text)}\"");
+                    yield return (view, $"tap \"{(string.IsNullOrEmpty(text) ? (string.IsNullOrEmpty(name) ? view.ClassId : name) : text)}\"" + Colour(view));
+                    yield break;
+                case Image image:
+                    var source = Source(image);
+                    if (source.Length > 0)
+                        yield return (null, "image " + source + Colour(image));
                     yield break;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
@@ -208,8 +229,35 @@ namespace GarveRen.Host
             if (root == null)
                 return "";
             // The element's own children, so that a tappable view is not listed again inside itself.
-            var parts = root is Label ? new[] { root } : ((IElementController)root).LogicalChildren.ToArray();
-            return string.Join(" | ", parts.SelectMany(part => Walk(part, new Dictionary<Element, string>())).Where(item => item.Item1 == null).Select(item => item.Item2.Trim('"')));
+            var parts = root is Label || root is Image ? new[] { root } : ((IElementController)root).LogicalChildren.ToArray();
+            return string.Join(" | ", parts.SelectMany(part => part is Image image ? new (Element, string)[] { (null, "image " + Source(image)) } : Walk(part, new Dictionary<Element, string>()))
+                .Where(item => (item.Item1 == null || item.Item1 is Switch) && item.Item2 != "image ").Select(item => item.Item2.Replace("\"", "")));
+        }
+
+        /// <summary>
+        /// What an image shows: its source file, else its style's key (with "(photo)" for a picture from a stream).
+        /// </summary>
+        private static string Source(Image image)
+        {
+            if (image.Source is FileImageSource file && !string.IsNullOrEmpty(file.File))
+                return file.File;
+            var style = image.Style == null ? null : Application.Current.Resources.FirstOrDefault(pair => pair.Value == image.Style).Key;
+            return (style + (image.Source is StreamImageSource ? " (photo)" : "")).Trim();
+        }
+
+        /// <summary>
+        /// The background colour set on the view itself (by the code, a binding or its page), not by a style or a
+        /// resource, after " on ".
+        /// </summary>
+        private static string Colour(VisualElement view)
+        {
+            var context = GetContext.Invoke(view, new object[] { VisualElement.BackgroundColorProperty });
+            var how = context?.GetType().GetField("Attributes").GetValue(context).ToString() ?? "IsDefaultValue";
+            var colour = view.BackgroundColor;
+            if (how.Contains("IsSetFromStyle") || how.Contains("IsDynamicResource") || colour == Color.Default || colour.A == 0)
+                return "";
+            var named = typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(field => field.FieldType == typeof(Color) && (Color)field.GetValue(null) == colour);
+            return " on " + (named?.Name ?? colour.ToHex());
         }
 
         /// <summary>
@@ -265,17 +313,18 @@ namespace GarveRen.Host
             public int Index { get; }
         }
 
+        /// <summary>
+        /// Taps what the word names: a side menu entry mN, else while the side menu is open one of its entries, else an
+        /// item of the screen on top.
+        /// </summary>
         private void Tap(string what)
         {
-            var target = Find(what, _platform.TopScreen(), "");
-            if (target == null && Application.Current.MainPage is FlyoutPage flyoutPage)
-            {
-                target = Find(what, flyoutPage.Flyout, "m");
-            }
+            var menu = MenuOpen() || Regex.IsMatch(what, "^m[0-9]+$");
+            var (target, description) = Find(what, menu ? (Application.Current.MainPage as FlyoutPage)?.Flyout : _platform.TopScreen(), menu ? "m" : "");
             switch (target)
             {
                 case null:
-                    throw new InvalidOperationException("nothing to tap named " + what);
+                    throw new InvalidOperationException("nothing to tap named " + what + (menu ? " in the side menu" : ""));
                 case ToolbarItem item:
                     ((IMenuItemController)item).Activate();
                     break;
@@ -285,33 +334,42 @@ namespace GarveRen.Host
                 case Row row:
                     row.List.NotifyRowTapped(row.Index, null);
                     break;
-                case View view:
+                case View view when Tappable(view):
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                     {
                         tap.SendTapped(view);
                     }
                     break;
                 default:
-                    throw new InvalidOperationException(what + " takes no tap");
+                    throw new InvalidOperationException(description.Trim() + " takes no tap");
             }
         }
 
         /// <summary>
-        /// The item of the screen that the word names: its number in the listing, or its text (first the whole text,
-        /// then a part of it).
+        /// The item of the screen that the word names, and its description: its number in the listing, or its text
+        /// (first the whole text, then whole words of it).
         /// </summary>
-        private Element Find(string what, Page screen, string prefix)
+        private (Element, string) Find(string what, Page screen, string prefix)
         {
             if (screen == null)
-                return null;
+                return (null, null);
             var items = Items(screen, Names(screen)).Where(item => item.Item1 != null).ToList();
             if (what.StartsWith(prefix, StringComparison.Ordinal) && int.TryParse(what.Substring(prefix.Length), out var number))
-                return number >= 1 && number <= items.Count ? items[number - 1].Item1 : null;
+                return number >= 1 && number <= items.Count ? items[number - 1] : (null, null);
             if (prefix == "m" && int.TryParse(what, out _))
-                return null;
-            return items.FirstOrDefault(item => Quoted(item.Item2).Any(text => Same(text, what))).Item1
-                ?? items.FirstOrDefault(item => Quoted(item.Item2).Any(text => text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0)).Item1;
+                return (null, null);
+            var whole = items.FirstOrDefault(item => Quoted(item.Item2).Any(text => Same(text, what)));
+            var words = new Regex(@"(?<!\w)" + Regex.Escape(what.Trim()) + @"(?!\w)", RegexOptions.IgnoreCase);
+            return whole.Item1 != null ? whole : items.FirstOrDefault(item => Quoted(item.Item2).Any(words.IsMatch));
         }
+
+        /// <summary>
+        /// True while the side menu is presented and no popup or modal page covers it.
+        /// </summary>
+        private static bool MenuOpen() =>
+            Application.Current.MainPage is FlyoutPage flyoutPage && flyoutPage.IsPresented && PopupNavigation.Instance.PopupStack.Count == 0 && flyoutPage.Navigation.ModalStack.Count == 0;
+
+        private static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         private static IEnumerable<string> Quoted(string description)
         {
@@ -329,7 +387,7 @@ namespace GarveRen.Host
         private (T, string) Target<T>(string words) where T : Element
         {
             var parts = words.Split(new[] { ' ' }, 2);
-            var target = Find(parts[0], _platform.TopScreen(), "") as T ?? throw new InvalidOperationException($"item {parts[0]} is no {typeof(T).Name.ToLowerInvariant()}");
+            var target = Find(parts[0], _platform.TopScreen(), "").Item1 as T ?? throw new InvalidOperationException($"item {parts[0]} is no {typeof(T).Name.ToLowerInvariant()}");
             return (target, parts.Length > 1 ? parts[1] : "");
         }
 
@@ -368,12 +426,12 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// Back: the top popup, then the top modal page, is asked to handle it; on the detail pane's navigation the
-        /// bar's back arrow goes back a page; else the main page is asked.
+        /// Back: the top popup, then the top modal page, is asked to handle it; an open side menu closes; on the detail
+        /// pane's navigation the bar's back arrow goes back a page; else the main page is asked.
         /// </summary>
         private void Back()
         {
-            var popup = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault();
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             var main = Application.Current.MainPage;
             var navigation = ((main as FlyoutPage)?.Detail ?? main) as NavigationPage;
             if (popup != null)
@@ -384,6 +442,10 @@ namespace GarveRen.Host
             {
                 if (!main.Navigation.ModalStack.Last().SendBackButtonPressed())
                     main.Navigation.PopModalAsync();
+            }
+            else if (MenuOpen())
+            {
+                ((FlyoutPage)main).IsPresented = false;
             }
             else if (navigation != null && navigation.StackDepth > 1)
             {

@@ -26,6 +26,7 @@ namespace GarveRen.Host
     {
         #region Fields
 
+        private static readonly TimeSpan ShortTimer = TimeSpan.FromSeconds(2);
         private readonly object _gate = new object();
         private readonly AutoResetEvent _wake = new AutoResetEvent(false);
         private readonly List<AlertArguments> _openAlerts = new List<AlertArguments>();
@@ -106,6 +107,7 @@ namespace GarveRen.Host
                 _shown.Clear();
                 _shownPages.Clear();
                 _output = output;
+                HasQuit = false;
                 _context = new MainThreadContext(this);
             }
             Application.Current = null;
@@ -146,12 +148,12 @@ namespace GarveRen.Host
                 alert = _openAlerts[0];
                 _openAlerts.RemoveAt(0);
             }
-            Print("Answer: " + ((accept ? alert.Accept : null) ?? alert.Cancel));
+            Print($"Answer: {(accept ? alert.Accept : null) ?? alert.Cancel} to {alert.Title}: {alert.Message}");
             alert.SetResult(accept);
         }
 
         /// <summary>
-        /// Prints a line of what the platform shows.
+        /// Prints a line of what the platform shows; a change the user sees counts as the app's work.
         /// </summary>
         public void Print(string line)
         {
@@ -160,7 +162,17 @@ namespace GarveRen.Host
                 _shown.Add(line);
                 _output.WriteLine(line);
                 _output.Flush();
+                LastWork = DateTime.UtcNow;
             }
+        }
+
+        /// <summary>
+        /// An alert as the screen shows it: title, message and buttons.
+        /// </summary>
+        public static string Describe(AlertArguments alert)
+        {
+            var buttons = alert.Accept == null ? alert.Cancel : alert.Accept + "/" + alert.Cancel;
+            return $"{alert.Title}: {alert.Message} [{buttons}]";
         }
 
         private void ShowAlert(AlertArguments alert)
@@ -169,8 +181,7 @@ namespace GarveRen.Host
             {
                 _openAlerts.Add(alert);
             }
-            var buttons = alert.Accept == null ? alert.Cancel : alert.Accept + "/" + alert.Cancel;
-            Print($"Alert: {alert.Title}: {alert.Message} [{buttons}]");
+            Print("Alert: " + Describe(alert));
         }
 
         private static string Describe(Page page)
@@ -257,7 +268,9 @@ namespace GarveRen.Host
             switch (page)
             {
                 case FlyoutPage flyoutPage:
-                    CollectShown(flyoutPage.Flyout, visible);
+                    // The side menu is on the screen while it is presented.
+                    if (flyoutPage.IsPresented)
+                        CollectShown(flyoutPage.Flyout, visible);
                     CollectShown(flyoutPage.Detail, visible);
                     break;
                 case IPageContainer<Page> container when container.CurrentPage != null:
@@ -272,7 +285,7 @@ namespace GarveRen.Host
 
         /// <summary>
         /// Runs, on the calling (main) thread, the queued work and the timers that are due, then shows what changed;
-        /// again until nothing is left to do.
+        /// again until nothing is left to do. A timer's first tick is work; the later ticks of a repeating timer are not.
         /// </summary>
         public void Pump()
         {
@@ -294,7 +307,8 @@ namespace GarveRen.Host
                         timer.Due = DateTime.UtcNow + timer.Interval;
                         lock (_gate) _timers.Add(timer);
                     }
-                    worked = true;
+                    worked |= !timer.Ticked;
+                    timer.Ticked = true;
                 }
 
                 if (_ticker != null && _ticker.Running)
@@ -309,9 +323,23 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// When the main thread last had work to do.
+        /// When the main thread last had work to do, or the screen last changed.
         /// </summary>
         public DateTime LastWork { get; private set; }
+
+        /// <summary>
+        /// True while work is queued for the main thread or a timer of up to two seconds has yet to tick for the
+        /// first time.
+        /// </summary>
+        public bool HasPendingWork
+        {
+            get { lock (_gate) return _queue.Count > 0 || _timers.Any(timer => !timer.Ticked && timer.Interval <= ShortTimer); }
+        }
+
+        /// <summary>
+        /// True once the app has asked to close.
+        /// </summary>
+        public bool HasQuit { get; private set; }
 
         /// <summary>
         /// Pumps the main thread until the condition holds or the time runs out; true when it held.
@@ -362,6 +390,7 @@ namespace GarveRen.Host
             public DateTime Due;
             public TimeSpan Interval;
             public Func<bool> Callback;
+            public bool Ticked;
         }
 
         /// <summary>
@@ -530,9 +559,13 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// Prints that the app asked to close.
+        /// Prints that the app asked to close, and closes it.
         /// </summary>
-        public void QuitApplication() => Print("Quit");
+        public void QuitApplication()
+        {
+            Print("Quit");
+            HasQuit = true;
+        }
 
         /// <summary>
         /// Nothing is drawn, so views take no room.
