@@ -153,6 +153,12 @@ namespace GarveRen.Tests
             // The cycle filter keeps the marks: the first reading in range still counts against the one before it.
             model.SetCycleFilter(5, Day0.AddDays(2).Date, Day0.AddDays(7).Date);
             Assert.Equal(new[] { " DISCHARGED ", " CHARGED ", " DISCHARGED " }, model.BatteryCycles.Select(x => x.ChargeDescription));
+
+            // With no earlier reading in range, the first discharge is measured from full, among all cycles as among
+            // the discharges: 2.7 + 2.7 + 1.8 volts over three cycles.
+            var inRange = new BatteryCycleAnalyticsDialogViewModel("Pack A", model.BatteryCycles, model.Model.MaxVoltage, model.Model.MinVoltage);
+            Assert.Equal(("2.4 volts / cycle", "66.67% of capacity / cycle", "2.25 volts / discharge"),
+                (inRange.AverageVoltagePerCycle, inRange.AverageExerciseRate, inRange.AverageVoltagePerDischarge));
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Alvoro.Helpers
                 if (chargeDescription == null || cycle.ChargeDescription == chargeDescription)
                 {
                     count++;
-                    var baseVoltage = previousVoltage != 0M ? previousVoltage : chargeDescription == " DISCHARGED " ? maxVoltage : minVoltage;
+                    var baseVoltage = previousVoltage != 0M ? previousVoltage : cycle.ChargeDescription == " DISCHARGED " ? maxVoltage : minVoltage;
                     totalVoltage += Math.Abs(cycle.Voltage - baseVoltage);
                 }
 
