@@ -219,7 +219,7 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// The texts of the labels the element shows, joined.
+        /// The texts of the labels, images and switches the element shows, joined.
         /// </summary>
         private string Text(Element element)
         {
@@ -228,10 +228,12 @@ namespace GarveRen.Host
                 return string.Join(" | ", new[] { textCell.Text, textCell.Detail }.Where(x => !string.IsNullOrEmpty(x)));
             if (root == null)
                 return "";
+            if (root is Image image)
+                return Source(image).Length > 0 ? "image " + Source(image) : "";
             // The element's own children, so that a tappable view is not listed again inside itself.
-            var parts = root is Label || root is Image ? new[] { root } : ((IElementController)root).LogicalChildren.ToArray();
-            return string.Join(" | ", parts.SelectMany(part => part is Image image ? new (Element, string)[] { (null, "image " + Source(image)) } : Walk(part, new Dictionary<Element, string>()))
-                .Where(item => (item.Item1 == null || item.Item1 is Switch) && item.Item2 != "image ").Select(item => item.Item2.Replace("\"", "")));
+            var parts = root is Label ? new[] { root } : ((IElementController)root).LogicalChildren.ToArray();
+            return string.Join(" | ", parts.SelectMany(part => Walk(part, new Dictionary<Element, string>()))
+                .Where(item => item.Item1 == null || item.Item1 is Switch).Select(item => item.Item2.Replace("\"", "")));
         }
 
         /// <summary>
