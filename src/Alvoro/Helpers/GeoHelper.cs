@@ -27,6 +27,7 @@ namespace Alvoro.Helpers
             double dist = System.Math.Sin(rlat1) * System.Math.Sin(rlat2) + System.Math.Cos(rlat1) * System.Math.Cos(rlat2) * System.Math.Cos(rtheta);
             // Acos returns NaN if rounding pushes dist just above 1, which can happen for
             // identical points.
+            dist = System.Math.Max(-1.0, System.Math.Min(1.0, dist));
             dist = System.Math.Acos(dist);
 
             dist = dist * 180 / System.Math.PI;
