@@ -78,6 +78,20 @@ namespace GarveRen.Tests
         }
 
         [Fact]
+        public async Task FailedPullIsPurgedAndTriedOnceMoreWithTheLockFree()
+        {
+            var token = Register("pilot@example.com");
+            var device = await Device.SignedIn(_folder, "pilot@example.com", "expired-" + token);
+            await device.AlvoroMobileClient.InsertAsync(new Aircraft { Description = "Mavic", OwnerId = "pilot@example.com" });
+
+            var result = await device.ClientSyncManager.SyncWithCloud(typeof(Aircraft), true);
+
+            Assert.Equal(Alvoro.Enumerations.EngagementEnumerations.EngageResult.Error, result);
+            Assert.Equal(0, device.DatabaseManager.PendingOperations());
+            Assert.False(device.LockManager.IsLocked());
+        }
+
+        [Fact]
         public async Task SystemStatusCountsWhatTheServiceHolds()
         {
             Register("other@example.com");

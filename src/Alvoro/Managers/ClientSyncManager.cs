@@ -27,13 +27,15 @@ namespace Alvoro.Managers
             // NoConnectivity for the same case.
             if (!_networkManager.NetworkAvailability()) return EngagementEnumerations.EngageResult.NothingPerformed;
 
+            var engaged = false;
             try
             {
-                // Engage sits inside the try so the finally block always calls Disengage,
-                // including after a TimeOut result.
+                // Engage sits inside the try so a failure in Engage reaches the catch; the finally
+                // block calls Disengage only once the lock is held.
                 var engageResult = _lockManager.Engage();
 
                 if (engageResult == EngagementEnumerations.EngageResult.TimeOut) return engageResult;
+                engaged = true;
 
                 //Pull from cloud.
                 await _databaseManager.PullAsync(typeof(AircraftFlight));
@@ -44,10 +46,11 @@ namespace Alvoro.Managers
                 // Error unless purging was requested.
                 if (!purgeOnSyncError) return EngagementEnumerations.EngageResult.Error;
 
-                // The retry runs inside this catch, so the outer lock is still engaged during the
-                // nested Engage; the nested finally disengages once before the outer finally
-                // disengages again.
+                // The retry runs inside this catch, so the outer lock is released after the purge
+                // and before the nested Engage.
                 await _databaseManager.PurgeAsync(typeof(AircraftFlight));
+                if (engaged) _lockManager.Disengage();
+                engaged = false;
                 // Passing false caps the purge-and-retry at one attempt, so a second failure
                 // returns Error instead of recursing.
                 var result = await AircraftFlight_SyncWithCloud(false);
@@ -56,7 +59,7 @@ namespace Alvoro.Managers
             }
             finally
             {
-                _lockManager.Disengage();
+                if (engaged) _lockManager.Disengage();
             }
 
             return EngagementEnumerations.EngageResult.Successful;
@@ -66,11 +69,13 @@ namespace Alvoro.Managers
         {
             if (!_networkManager.NetworkAvailability()) return EngagementEnumerations.EngageResult.NoConnectivity;
 
+            var engaged = false;
             try
             {
                 var engageResult = _lockManager.Engage();
 
                 if (engageResult == EngagementEnumerations.EngageResult.TimeOut) return engageResult;
+                engaged = true;
 
                 //Pull from cloud.
                 await _databaseManager.PullAsync(type);
@@ -92,6 +97,8 @@ namespace Alvoro.Managers
                 if (!purgeOnSyncError) return EngagementEnumerations.EngageResult.Error;
 
                 await _databaseManager.PurgeAsync(type);
+                if (engaged) _lockManager.Disengage();
+                engaged = false;
                 // The retry omits the photo arguments, so after a purge only the pull is repeated
                 // and photos are not transferred.
                 var result = await SyncWithCloud(type, false);
@@ -100,7 +107,7 @@ namespace Alvoro.Managers
             }
             finally
             {
-                _lockManager.Disengage();
+                if (engaged) _lockManager.Disengage();
             }
         }
     }
