@@ -99,10 +99,11 @@ namespace Alvoro.Managers
                 //  If no illegal locations are found, return
                 if (result == null)
                 {
-                    // A null result empties the list and returns without touching
-                    // ProblemEstablishingIfLegalLocation, which keeps whatever value the previous
-                    // call left.
+                    // A null result means no illegal locations: the list is emptied and the
+                    // location is legal, as after an empty answer.
                     IllegalLocations = new List<LegalLocationItem>();
+                    IsLegalLocation = true;
+                    ProblemEstablishingIfLegalLocation = false;
                     return;
                 }
 
