@@ -239,7 +239,7 @@ namespace Alvoro.MobileService
         /// </summary>
         public async Task<EngagementEnumerations.EngageResult> PushToCloud()
         {
-            if (!(_iocContainer.DatabaseManager.FetchClientService().SyncContext.PendingOperations > 0))
+            if (!(_iocContainer.DatabaseManager.FetchClientService()?.SyncContext.PendingOperations > 0))
                 return EngagementEnumerations.EngageResult.NothingPerformed;
             var licenseInfo = _iocContainer.DatabaseManager.CheckLicense();
             if (licenseInfo == 1)
@@ -332,14 +332,12 @@ namespace Alvoro.MobileService
                 return EngagementEnumerations.EngageResult.NoConnectivity;
             }
 
-            // While another sync or a storage write is active, it blocks the thread for 3 seconds
-            // and then calls itself again. There is no retry limit, so this repeats for as long as
+            // While another sync or a storage write is active, it waits 3 seconds without blocking
+            // the thread and then checks again. There is no retry limit, so this repeats for as long as
             // the other holder keeps the lock.
-            if (_iocContainer.LockManager.IsBusySynchronising() || _iocContainer.LockManager.IsLocked())
+            while (_iocContainer.LockManager.IsBusySynchronising() || _iocContainer.LockManager.IsLocked())
             {
-                System.Threading.Tasks.Task.Delay(3000).Wait();
-                var rrResult = await SyncWithCloud(includePhotos, onlyIfPendingOperations, purgeIfErrors);
-                return rrResult;
+                await System.Threading.Tasks.Task.Delay(3000);
             }
 
 
