@@ -123,6 +123,10 @@ namespace Alvoro.ViewModels
 
             // Every item whose PhotoGuid matches is updated, so duplicate ids all receive the
             // picture.
+            if (MasterList == null)
+            {
+                return;
+            }
             foreach (var item in MasterList)
             {
                 var photoGuid = (String)photoGuidProperty.GetValue(item);
