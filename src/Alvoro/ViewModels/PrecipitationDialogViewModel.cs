@@ -132,10 +132,14 @@ namespace Alvoro.ViewModels
             var precipDifference = Math.Abs(minYAxis - maxYAxis);
 
             // A flat series (for example every day 0%) gives a zero-height range; doubling the max
-            // opens it up, though an all-zero series still leaves 0 to 0.
+            // opens it up, and an all-zero series falls back to the same top as an empty forecast.
             if (precipDifference < 0.00001)
             {
                 maxYAxis += Math.Abs(maxYAxis);
+                if (Math.Abs(maxYAxis) < 0.00001)
+                {
+                    maxYAxis = 10;
+                }
             }
 
             int vVal = yAxisNoLabels;
@@ -285,6 +289,10 @@ namespace Alvoro.ViewModels
             if (precipDifference < 0.00001)
             {
                 maxYAxis += Math.Abs(maxYAxis);
+                if (Math.Abs(maxYAxis) < 0.00001)
+                {
+                    maxYAxis = 10;
+                }
             }
 
             var vVal = yAxisNoLabels;
