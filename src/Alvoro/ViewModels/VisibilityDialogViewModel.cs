@@ -136,7 +136,7 @@ namespace Alvoro.ViewModels
             // The band edges share the converted threshold values. The top band runs up to the
             // padded axis maximum and the bottom band starts at the padded minimum, so the shading
             // covers the whole visible range.
-            WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", minVisibility, axisMaximum, OxyColor.FromAColor(99, OxyColors.Green)));
+            WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", safeVisibility, axisMaximum, OxyColor.FromAColor(99, OxyColors.Green)));
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", safeVisibility, minVisibility, OxyColor.FromAColor(99, OxyColors.Orange)));
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", axisMinimum, minVisibility, OxyColor.FromAColor(99, OxyColors.Red)));
             // Passing true makes the plot pick up the replaced series data, not only redraw.
@@ -250,7 +250,7 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Add(verticalAxis);
             double safeVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilitySafeMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
             double minVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilityMinMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
-            WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", minVisibility, axisMaximum, OxyColor.FromAColor(99, OxyColors.Green)));
+            WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", safeVisibility, axisMaximum, OxyColor.FromAColor(99, OxyColors.Green)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", safeVisibility, minVisibility, OxyColor.FromAColor(99, OxyColors.Orange)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", axisMinimum, minVisibility, OxyColor.FromAColor(99, OxyColors.Red)));
             WindPlotModelHourly.InvalidatePlot(true);
