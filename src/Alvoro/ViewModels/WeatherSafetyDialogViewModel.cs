@@ -136,7 +136,7 @@ namespace Alvoro.ViewModels
 
 
             // Each band uses the standard colour at 39% opacity, giving an alpha of 99.
-            WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", maxRedLimit, topOfGraph, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Green)));
+            WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", maxGreenLimit, topOfGraph, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Green)));
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", maxGreenLimit, maxRedLimit, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Orange)));
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", bottomOfGraph, maxRedLimit, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Red)));
 
@@ -236,7 +236,7 @@ namespace Alvoro.ViewModels
             int maxRedLimit = WeatherItem.DataPoint.OverallSafetyRedLimitPerc;
 
 
-            WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", maxRedLimit, topOfGraph, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Green)));
+            WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", maxGreenLimit, topOfGraph, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Green)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", maxGreenLimit, maxRedLimit, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Orange)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", bottomOfGraph, maxRedLimit, OxyColor.FromAColor((byte)(.39 * 255), OxyColors.Red)));
 
