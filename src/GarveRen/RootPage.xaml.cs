@@ -240,6 +240,16 @@ namespace GarveRen
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
+            // Pages pushed on the detail navigation stack are popped before any exit prompt.
+            if (Detail is NavigationPage detailNavigation && detailNavigation.Navigation.NavigationStack.Count > 1)
+            {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await detailNavigation.PopAsync();
+                });
+                return true;
+            }
+
             // Are there any pages? - if not, we are at root page, so confirm exit...
             if (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count == 0)
             {

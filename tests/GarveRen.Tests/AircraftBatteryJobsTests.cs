@@ -166,6 +166,10 @@ namespace GarveRen.Tests
             var flight = (Alvoro.ViewModels.EditAircraftFlightViewModel)Current.BindingContext;
             Assert.Equal(((string)mavic["Id"], "Mavic 3"), (flight.Model.AircraftId, flight.Model.AircraftDescription));
             Assert.Contains(Current.Descendants().OfType<Label>(), label => label.Text == "Mavic 3");
+
+            // The phone's Back goes back to the aircraft.
+            _app.MainPage.SendBackButtonPressed();
+            Until(() => Current == page);
         }
 
         /// <summary>
