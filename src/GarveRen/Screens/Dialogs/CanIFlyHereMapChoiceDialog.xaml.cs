@@ -25,6 +25,7 @@ namespace GarveRen.Screens.Dialogs
         private string                      _longitude;
         private bool                        _mapPreviouslyReady;
         private bool                        _onlineStatus;
+        private bool                        _closed;
 
         /// <summary>
         /// Seeds the selection from the caller; if both are non-empty the map centres on them and a
@@ -43,8 +44,8 @@ namespace GarveRen.Screens.Dialogs
             SetupMap();
 
 		    _onlineStatus = _iocContainer.NetworkManager.NetworkAvailability();
-		    // Polls once a second for the dialog's lifetime; the callback always returns true, so
-		    // the timer is never stopped here.
+		    // Polls once a second until the dialog is closed with OK, Cancel or Back; the callback
+		    // then returns false and the timer stops.
 		    Device.StartTimer(new TimeSpan(0, 0, 0, 1), CheckConnectivity);
 		}
 
@@ -84,12 +85,18 @@ namespace GarveRen.Screens.Dialogs
 	    /// </summary>
 	    private async void CancelDialog()
 	    {
+	        _closed = true;
 	        await Navigation.PopPopupAsync();
             Cancelled?.Invoke();
         }
 
 	    private bool CheckConnectivity()
 	    {
+	        if (_closed)
+	        {
+	            return false;
+	        }
+
 	        bool onlineStatus = _iocContainer.NetworkManager.NetworkAvailability();
 	        // Only a change in availability triggers SetupMap, so the layout is not reset every
 	        // second.
@@ -268,6 +275,7 @@ namespace GarveRen.Screens.Dialogs
                 return;
             }
 
+            _closed = true;
             await Navigation.PopPopupAsync();
             Selected?.Invoke(_latitude, _longitude);
         }
