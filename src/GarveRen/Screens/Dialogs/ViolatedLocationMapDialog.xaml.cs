@@ -29,6 +29,8 @@ namespace GarveRen.Screens.Dialogs
         private ViolatedLocationMapViewModel _model;
         private readonly NoFlyZoneItem _noFlyZoneItem;
         private bool _onlineStatus;
+        private bool _pageClosed;
+        private bool _connectivityTimerStopped;
 
         public ViolatedLocationMapDialog(IIocContainer iocContainer, string latitude, string longitude,
             IEnumerable<LegalLocationItem> illegalLocations, AirportItem airportItem,
@@ -71,6 +73,22 @@ namespace GarveRen.Screens.Dialogs
         }
 
         public event CancelledEventHandler Cancelled;
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            _pageClosed = false;
+            if (!_connectivityTimerStopped)
+                return;
+            _connectivityTimerStopped = false;
+            Device.StartTimer(new TimeSpan(0, 0, 0, 1), CheckConnectivity);
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            _pageClosed = true;
+        }
 
         protected override bool OnBackButtonPressed()
         {
@@ -197,9 +215,14 @@ namespace GarveRen.Screens.Dialogs
 
         private bool CheckConnectivity()
         {
+            if (_pageClosed)
+            {
+                _connectivityTimerStopped = true;
+                return false;
+            }
             var nowOnlineStatus = _iocContainer.NetworkManager.NetworkAvailability();
             // Rebuilds the layout only when the network state changes between ticks. Returning
-            // true keeps the Device timer running for as long as the page exists.
+            // true keeps the Device timer running while the page is shown.
             if (nowOnlineStatus == _onlineStatus)
                 return true;
             _onlineStatus = nowOnlineStatus;
@@ -231,10 +254,15 @@ namespace GarveRen.Screens.Dialogs
             _busyMovingMapIntoInitialPosition = true;
             try
             {
+                if (!double.TryParse(_model.Latitude, NumberStyles.Float | NumberStyles.AllowThousands,
+                        CultureInfo.InvariantCulture, out var latitude) ||
+                    !double.TryParse(_model.Longitude, NumberStyles.Float | NumberStyles.AllowThousands,
+                        CultureInfo.InvariantCulture, out var longitude))
+                    return;
                 MapDisplay.MoveToRegion(MapSpan.FromCenterAndRadius(
                     new Position(
-                        Convert.ToDouble(_model.Latitude, CultureInfo.InvariantCulture),
-                        Convert.ToDouble(_model.Longitude, CultureInfo.InvariantCulture)),
+                        latitude,
+                        longitude),
                     Distance.FromKilometers(15)));
                 _initialMapMovedIntoPosition = true;
             }
