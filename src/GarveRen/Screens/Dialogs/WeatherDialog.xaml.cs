@@ -46,6 +46,7 @@ namespace GarveRen.Screens.Dialogs
 		private WeatherSafetyIndexSettingsDialog _weatherSafetyIndexSettingsDialog;
 		private WindDialog _windDialog;
 		private WindGustDialog _windGustDialog;
+		private bool _isDisposed;
 
 		/// <summary>
 		/// Sets up only the XAML content; the model, container and event hooks come from the other
@@ -97,13 +98,17 @@ namespace GarveRen.Screens.Dialogs
 				SetCurrentLayout(_layoutConditions);
 			}
 			progressImage.Rotation = 180;
-			// Ticks every 50 ms for as long as AnimateProgress returns true, which is always, so
-			// the timer never stops on its own.
+			// Ticks every 50 ms for as long as AnimateProgress returns true, which it does until
+			// the dialog is disposed.
 			Device.StartTimer(new TimeSpan(0, 0, 0, 0, 50), AnimateProgress);
 		}
 
 		private bool AnimateProgress()
 		{
+			if (_isDisposed)
+			{
+				return false;
+			}
 			// The image only turns while weather is missing and a fetch is running; otherwise the
 			// rotation holds its last value.
 			if (_model.IsWeatherNotAvailable && _iocContainer.WeatherManager.WeatherStatus == (short)WeatherManager.WeatherAvailability.FetchingWeather)
@@ -164,6 +169,7 @@ namespace GarveRen.Screens.Dialogs
 
 		public void Dispose()
 		{
+			_isDisposed = true;
 			// WeatherManager outlives this dialog, so this handler has to be removed here or the
 			// manager keeps calling into a closed dialog.
 			_iocContainer.WeatherManager.WeatherStatusChanged -= WeatherStatusChanged;
