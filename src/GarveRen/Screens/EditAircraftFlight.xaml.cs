@@ -21,6 +21,7 @@ namespace GarveRen.Screens
         private LocationSelectionDialog _locationSelectionDialog;
         private EditAircraftFlightViewModel _model;
         private bool _onlineStatus;
+        private int _timerGeneration;
         private ListDialog _operationTypeListDialog;
 
         public EditAircraftFlight(IIocContainer iocContainer, string aircraftFlightId, string aircraftId)
@@ -59,6 +60,7 @@ namespace GarveRen.Screens
             DisposeComplianceDialog();
             DisposeLandingSelectionDialog();
             DisposeLocationSelectionDialog();
+            _timerGeneration++;
             _model?.Dispose();
             _model = null;
         }
@@ -101,9 +103,10 @@ namespace GarveRen.Screens
                 }
             }
 
-            // This polls every second. CheckConnectivity always returns true, which keeps the
-            // timer running for as long as the device timer allows.
-            Device.StartTimer(new TimeSpan(0, 0, 0, 1), CheckConnectivity);
+            // This polls every second. The timer stops once the page disappears, is disposed, or a
+            // newer timer replaces it.
+            var generation = ++_timerGeneration;
+            Device.StartTimer(new TimeSpan(0, 0, 0, 1), () => generation == _timerGeneration && CheckConnectivity());
 
             if (_model.Model.FlightIsOpen)
             {
@@ -120,6 +123,12 @@ namespace GarveRen.Screens
                     ToolbarItems.Add(close);
                 }
             }
+        }
+
+        protected override void OnDisappearing()
+        {
+            _timerGeneration++;
+            base.OnDisappearing();
         }
 
         private bool CheckConnectivity()
