@@ -94,7 +94,7 @@ namespace GarveRen.Tests
             {
                 Assert.Empty(Records("Auth/Resend"));
                 Click(_app.MainPage, "SIGN IN");
-                Assert.StartsWith("The password 'wrong' is invalid.", Alert("Invalid Password", true));
+                Assert.StartsWith("The password you entered is invalid.", Alert("Invalid Password", true));
             }
             Assert.Equal(Email, (string)Records("Auth/Resend").Single()["Parameters"]["email"]);
 

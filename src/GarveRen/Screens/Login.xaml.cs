@@ -197,10 +197,10 @@ namespace GarveRen.Screens
                             // The resend result is ignored here; the alert claims an email was
                             // sent whether or not the call succeeded.
                             await ResendCredentials();
-                            await DisplayAlert("Invalid Password", "The password '" + _model.Password + "' is invalid. That's 3 failed attempts now. An email was sent to '" + _model.Email + "' in case you forgot your credentials.", "OK");
+                            await DisplayAlert("Invalid Password", "The password you entered is invalid. That's 3 failed attempts now. An email was sent to '" + _model.Email + "' in case you forgot your credentials.", "OK");
                             return;
                         }
-                        await DisplayAlert("Invalid Password", "The password '" + _model.Password + "' is invalid.", "OK");
+                        await DisplayAlert("Invalid Password", "The password you entered is invalid.", "OK");
                         return;
                     default:
                         // A response without an Id means the server gave neither a known error nor
