@@ -320,9 +320,9 @@ namespace Alvoro.ViewModels
             var safeBottom = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
                            - TemperatureConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
 
-            // The safe band runs from the minimum margin up to the padded top of the axis.
+            // The safe band runs from the safe margin up to the padded top of the axis.
             WindPlotModelHourly.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("SAFE", (double)safeBottom, (double)maxValue, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green))
+                GraphHelper.StandardGraphRectangleAnnotation("SAFE", (double)safeTop, (double)maxValue, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green))
             );
 
             // The risky band lies between the two converted margins.
