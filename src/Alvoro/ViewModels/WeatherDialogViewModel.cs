@@ -19,6 +19,7 @@ namespace Alvoro.ViewModels
     {
         private bool _bottomHeadingIsVisible;
         private string _conditionsColor;
+        private bool _isDisposed;
         private bool _isNotDrillDown;
         private bool _subHeadingIsVisible;
         private string _unitsColor;
@@ -65,8 +66,8 @@ namespace Alvoro.ViewModels
             // The dialog always opens on the flyability tab.
             CurrentLayout = (int)WeatherDialogLayoutType.Flyability;
 
-            // The timer callback returns true, so it keeps running every second to keep the "last
-            // updated" text current. It is never stopped here.
+            // The timer runs every second to keep the "last updated" text current, until the model
+            // is disposed.
             Device.StartTimer(TimeSpan.FromSeconds(1), ChecksPerSecond);
         }
 
@@ -616,8 +617,15 @@ namespace Alvoro.ViewModels
 
         private bool ChecksPerSecond()
         {
+            if (_isDisposed) return false;
             SetLastUpdatedDescription();
             return true;
+        }
+
+        public override void ReleaseUnmanagedResources()
+        {
+            base.ReleaseUnmanagedResources();
+            _isDisposed = true;
         }
 
         /// <summary>
