@@ -155,17 +155,17 @@ namespace Alvoro.MobileService
         /// <summary>
         /// Waits for any offline sync to finish, then takes the lock before writing. It returns
         /// TimeOut when the lock cannot be taken and Error on any exception, so callers must check
-        /// the result; nothing is thrown. The finally block calls Disengage on every path,
-        /// including the TimeOut return.
+        /// the result; nothing is thrown. Once the lock is taken, the finally block calls
+        /// Disengage on every path; a TimeOut leaves the other holder's lock alone.
         /// </summary>
         public async Task<EngagementEnumerations.EngageResult> InsertAsync<T>(T model, bool updateInternalList = true)
         {
             _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            var lockedResult = _iocContainer.LockManager.Engage();
+            if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
+                return lockedResult;
             try
             {
-                var lockedResult = _iocContainer.LockManager.Engage();
-                if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
-                    return lockedResult;
                 await _iocContainer.DatabaseManager.InsertAsync<T>(model, updateInternalList);
             }
             catch
@@ -183,11 +183,11 @@ namespace Alvoro.MobileService
         public async Task<EngagementEnumerations.EngageResult> SaveAsync<T>(T model)
         {
             _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            var lockedResult = _iocContainer.LockManager.Engage();
+            if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
+                return lockedResult;
             try
             {
-                var lockedResult = _iocContainer.LockManager.Engage();
-                if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
-                    return lockedResult;
                 await _iocContainer.DatabaseManager.UpdateAsync<T>(model);
             }
             catch
@@ -210,11 +210,11 @@ namespace Alvoro.MobileService
         public async Task<EngagementEnumerations.EngageResult> DeleteAsync<T>(T model)
         {
             _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            var lockedResult = _iocContainer.LockManager.Engage();
+            if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
+                return lockedResult;
             try
             {
-                var lockedResult = _iocContainer.LockManager.Engage();
-                if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
-                    return lockedResult;
                 await _iocContainer.DatabaseManager.DeleteAsync<T>(model);
                 await _iocContainer.DatabaseManager.RefreshInternalList(typeof(AircraftFlight));
             }
