@@ -8,11 +8,13 @@ using Alvoro.DataObjects;
 using Alvoro.Helpers;
 using Alvoro.Interfaces;
 using Alvoro.Models;
+using Alvoro.ViewModels;
 using GarveRen.Managers;
 using GarveRen.Screens.Dialogs;
 using GarveRen.Screens.Dialogs.Weather;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using OxyPlot.Annotations;
 using OxyPlot.Series;
 using OxyPlot.Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
@@ -158,6 +160,7 @@ namespace GarveRen.Tests
                 var dialog = Top();
                 Assert.IsType(element.Dialog, dialog);
                 Assert.Equal(element.DailyGraph, GraphValues(dialog).Take(3).Select(value => Math.Round(value, 1)));
+                SafeAndRiskyBandsMeetAtOneLimit(dialog);
                 TapView(Tabs(dialog)[1]);
                 Assert.Equal(tomorrow + element.TomorrowRow, Cells(dialog.Descendants().OfType<ListView>().First(Shown))[1].Text);
                 Close(dialog);
@@ -458,6 +461,29 @@ namespace GarveRen.Tests
         {
             var series = page.Descendants().OfType<PlotView>().First(Shown).Model.Series[0];
             return series is ColumnSeries columns ? columns.Items.Select(item => item.Value) : ((DataPointSeries)series).Points.Select(point => point.Y);
+        }
+
+        /// <summary>
+        /// On the daily and the hourly graph, the SAFE band starts where the RISKY band ends, so no value lies in both.
+        /// </summary>
+        private static void SafeAndRiskyBandsMeetAtOneLimit(Page dialog)
+        {
+            var model = (BaseWeatherDialogViewModel)dialog.BindingContext;
+            foreach (var graph in new[] { model.WindPlotModel8Day, model.WindPlotModelHourly })
+            {
+                var bands = graph.Annotations.OfType<RectangleAnnotation>().ToList();
+                var safe = bands.FirstOrDefault(band => band.Text == "SAFE");
+                var risky = bands.FirstOrDefault(band => band.Text == "RISKY");
+                if (safe == null || risky == null)
+                    continue;
+                var riskyLow = Math.Min(risky.MinimumY, risky.MaximumY);
+                var riskyHigh = Math.Max(risky.MinimumY, risky.MaximumY);
+                // SAFE runs from its limit up to the axis top (above RISKY) or from the axis bottom up to it (below).
+                if (safe.MaximumY > riskyHigh)
+                    Assert.Equal(riskyHigh, safe.MinimumY);
+                else
+                    Assert.Equal(riskyLow, safe.MaximumY);
+            }
         }
 
         /// <summary>
