@@ -1,9 +1,0 @@
-using System;
-using Rg.Plugins.Popup.Pages;
-
-namespace GarveRen.Screens.Dialogs
-{
-	public partial class WeatherDialog : PopupPage, IDisposable
-	{
-	}
-}
