@@ -22,8 +22,8 @@ namespace GarveRen.Screens.Dialogs
         #region Constructor
 
         /// <summary>
-        /// Builds the page only (InitializeComponent in the .2 part); the dialog's callers use the
-        /// constructor that takes the container and the weather view model.
+        /// Builds the page only (InitializeComponent in WeatherSafetyDialog.Layout.cs); the dialog's
+        /// callers use the constructor that takes the container and the weather view model.
         /// </summary>
         public WeatherSafetyDialog ()
 		{
