@@ -53,9 +53,9 @@ namespace Alvoro.ViewModels
         {
             GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
-            var windSpeedSeries = GraphHelper.StandardGraphLineSeries("Average Probability", OxyColors.Yellow);
+            var probabilitySeries = GraphHelper.StandardGraphLineSeries("Average Probability", OxyColors.Yellow);
             var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
-            short velIndex = 0;
+            short probabilityIndex = 0;
 
             double? maxVal = null;
             double? minVal = null;
@@ -68,7 +68,7 @@ namespace Alvoro.ViewModels
                 
                 float probVal = dataPoint.PrecipitationProbabilityActualPercentage;
 
-                windSpeedSeries.Points.Add(new DataPoint(velIndex, probVal));
+                probabilitySeries.Points.Add(new DataPoint(probabilityIndex, probVal));
 
                 // Nullable extremes let negative or zero values count, and leave both null when
                 // the forecast is empty.
@@ -90,7 +90,7 @@ namespace Alvoro.ViewModels
                     minVal = probVal;
                 }
 
-                velIndex++;
+                probabilityIndex++;
             }
 
 
@@ -98,7 +98,7 @@ namespace Alvoro.ViewModels
             WindPlotModel8Day.Axes.Clear();
             WindPlotModel8Day.Annotations.Clear();
 
-            WindPlotModel8Day.Series.Add(windSpeedSeries);
+            WindPlotModel8Day.Series.Add(probabilitySeries);
             WindPlotModel8Day.Axes.Add(horizontalAxis);
 
             var yAxisMargin = 20;
@@ -142,11 +142,9 @@ namespace Alvoro.ViewModels
                 }
             }
 
-            int vVal = yAxisNoLabels;
-
             // Aims for about six labels; a top of 60 gives a step of 10, and small ranges are held
             // to a step of at least 1.
-            var majorStepSize = Math.Round(Math.Abs(maxYAxis) / vVal, MidpointRounding.AwayFromZero);
+            var majorStepSize = Math.Round(Math.Abs(maxYAxis) / yAxisNoLabels, MidpointRounding.AwayFromZero);
 
             if (majorStepSize < 1)
             {
@@ -158,21 +156,21 @@ namespace Alvoro.ViewModels
 
             // The green limit is where the risky band starts and the amber limit is where the
             // unsafe band starts.
-            var amberLimit = WeatherItem.DataPoint.PrecipitationProbabilityGreenLimitPerc;
-            var redLimit = WeatherItem.DataPoint.PrecipitationProbabilityAmberLimitPerc;
+            var greenLimit = WeatherItem.DataPoint.PrecipitationProbabilityGreenLimitPerc;
+            var amberLimit = WeatherItem.DataPoint.PrecipitationProbabilityAmberLimitPerc;
 
             // Bands run from the axis bottom through green and amber limits to the axis top, so
             // their edges follow the computed axis range.
             WindPlotModel8Day.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", redLimit, maxYAxis,
+                GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", amberLimit, maxYAxis,
                                                                 OxyColor.FromAColor(99, OxyColors.Red)));
 
             WindPlotModel8Day.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("RISKY", amberLimit, redLimit,
+                GraphHelper.StandardGraphRectangleAnnotation("RISKY", greenLimit, amberLimit,
                                                                OxyColor.FromAColor(99, OxyColors.Yellow)));
 
             WindPlotModel8Day.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("SAFE", minYAxis, amberLimit,
+                GraphHelper.StandardGraphRectangleAnnotation("SAFE", minYAxis, greenLimit,
                                                                OxyColor.FromAColor(99, OxyColors.Green)));
 
 
@@ -189,9 +187,9 @@ namespace Alvoro.ViewModels
         {
             GraphHelper.SetStandardGraphLegend(WindPlotModelHourly);
 
-            var windSpeedSeries = GraphHelper.StandardGraphLineSeries("Probability", OxyColors.Yellow);
+            var probabilitySeries = GraphHelper.StandardGraphLineSeries("Probability", OxyColors.Yellow);
             var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
-            short velIndex = 0;
+            short probabilityIndex = 0;
 
             double? maxVal = null;
             double? minVal = null;
@@ -205,11 +203,11 @@ namespace Alvoro.ViewModels
             var numHours = 3;
             var currentDayLoopCount = 3; // gets overwritten below
 
-            while (currentDayData.Count > velIndex)
+            while (currentDayData.Count > probabilityIndex)
             {
                 if (currentDayLoopCount == numHours)
                 {
-                    var dataPoint = currentDayData[velIndex];
+                    var dataPoint = currentDayData[probabilityIndex];
 
                     horizontalAxis.Labels.Add(dataPoint.HourShortDescription);
 
@@ -221,9 +219,9 @@ namespace Alvoro.ViewModels
                 }
                 currentDayLoopCount++;
 
-                float probVal = currentDayData[velIndex].PrecipitationProbabilityActualPercentage;
+                float probVal = currentDayData[probabilityIndex].PrecipitationProbabilityActualPercentage;
 
-                windSpeedSeries.Points.Add(new DataPoint(velIndex, probVal));
+                probabilitySeries.Points.Add(new DataPoint(probabilityIndex, probVal));
 
                 if (maxVal == null)
                 {
@@ -243,10 +241,10 @@ namespace Alvoro.ViewModels
                     minVal = probVal;
                 }
 
-                velIndex++;
+                probabilityIndex++;
 
                 // Stops after 25 points, indices 0 to 24, even if the day holds more.
-                if (velIndex > 24) // Don't go past the end of the day
+                if (probabilityIndex > 24) // Don't go past the end of the day
                 {
                     break;
                 }
@@ -256,7 +254,7 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Clear();
             WindPlotModelHourly.Annotations.Clear();
 
-            WindPlotModelHourly.Series.Add(windSpeedSeries);
+            WindPlotModelHourly.Series.Add(probabilitySeries);
             WindPlotModelHourly.Axes.Add(horizontalAxis);
 
             var yAxisMargin = 20;
@@ -295,8 +293,7 @@ namespace Alvoro.ViewModels
                 }
             }
 
-            var vVal = yAxisNoLabels;
-            var majorStepSize = Math.Round(Math.Abs(maxYAxis) / vVal, MidpointRounding.AwayFromZero);
+            var majorStepSize = Math.Round(Math.Abs(maxYAxis) / yAxisNoLabels, MidpointRounding.AwayFromZero);
 
             if (majorStepSize < 1)
             {
@@ -306,19 +303,19 @@ namespace Alvoro.ViewModels
             var verticalAxis = GraphHelper.StandardGraphVerticalAxis("%", maxYAxis, minYAxis, majorStepSize);
             WindPlotModelHourly.Axes.Add(verticalAxis);
 
-            var amberLimit = WeatherItem.DataPoint.PrecipitationProbabilityGreenLimitPerc;
-            var redLimit = WeatherItem.DataPoint.PrecipitationProbabilityAmberLimitPerc;
+            var greenLimit = WeatherItem.DataPoint.PrecipitationProbabilityGreenLimitPerc;
+            var amberLimit = WeatherItem.DataPoint.PrecipitationProbabilityAmberLimitPerc;
 
             WindPlotModelHourly.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", redLimit, maxYAxis,
+                GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", amberLimit, maxYAxis,
                                                                 OxyColor.FromAColor(99, OxyColors.Red)));
 
             WindPlotModelHourly.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("RISKY", amberLimit, redLimit,
+                GraphHelper.StandardGraphRectangleAnnotation("RISKY", greenLimit, amberLimit,
                                                                OxyColor.FromAColor(99, OxyColors.Yellow)));
 
             WindPlotModelHourly.Annotations.Add(
-                GraphHelper.StandardGraphRectangleAnnotation("SAFE", minYAxis, amberLimit,
+                GraphHelper.StandardGraphRectangleAnnotation("SAFE", minYAxis, greenLimit,
                                                                OxyColor.FromAColor(99, OxyColors.Green)));
 
 

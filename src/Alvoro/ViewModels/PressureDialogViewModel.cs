@@ -45,9 +45,9 @@ namespace Alvoro.ViewModels
         {
             GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
-            var windSpeedSeries = GraphHelper.StandardGraphLineSeries("Average Barometric Pressure", OxyColors.Yellow);
+            var pressureSeries = GraphHelper.StandardGraphLineSeries("Average Barometric Pressure", OxyColors.Yellow);
             var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
-            short velIndex = 0;
+            short pressureIndex = 0;
 
             // Starting at 0 means the axis top comes only from positive values; with no data the
             // axis top stays 0.
@@ -62,13 +62,13 @@ namespace Alvoro.ViewModels
                 // series and axis label share one unit.
                 var pressureVal = UnitConversionHelper.PressureConversion(dataPoint.Pressure, WeatherItem.DataPoint.PressureUnit);
 
-                windSpeedSeries.Points.Add(new DataPoint(velIndex, pressureVal));
+                pressureSeries.Points.Add(new DataPoint(pressureIndex, pressureVal));
 
                 if (pressureVal > maxVal)
                 {
                     maxVal = pressureVal;
                 }
-                velIndex++;
+                pressureIndex++;
             }
 
 
@@ -76,7 +76,7 @@ namespace Alvoro.ViewModels
             WindPlotModel8Day.Axes.Clear();
             WindPlotModel8Day.Annotations.Clear();
 
-            WindPlotModel8Day.Series.Add(windSpeedSeries);
+            WindPlotModel8Day.Series.Add(pressureSeries);
             WindPlotModel8Day.Axes.Add(horizontalAxis);
 
 

@@ -68,24 +68,24 @@ namespace Alvoro.ViewModels
 			// cleared first to avoid duplicate series, axes and bands.
 			GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
-			var lowSeries = GraphHelper.StandardGraphLineSeries("High", OxyPlot.OxyColors.Yellow);
-			var highSeries = GraphHelper.StandardGraphLineSeries("Low", OxyPlot.OxyColors.Red);
+			var highSeries = GraphHelper.StandardGraphLineSeries("High", OxyPlot.OxyColors.Yellow);
+			var lowSeries = GraphHelper.StandardGraphLineSeries("Low", OxyPlot.OxyColors.Red);
 			var horAx = GraphHelper.StandardGraphHorizontalAxis();
 
 			short i = 0;
 			double? yMaxValue = null, yMinValue = null;
 
-			foreach (WeatherDataPointExtended wsdp in WeatherItem.DailyForecast)
+			foreach (WeatherDataPointExtended dataPoint in WeatherItem.DailyForecast)
 			{
-				horAx.Labels.Add(wsdp.DayShortDescription);
+				horAx.Labels.Add(dataPoint.DayShortDescription);
 
 				// Both daily lines plot the apparent ('feels like') high and low, converted into
 				// the unit currently selected in the dialog.
-				var convertToDisplayTempHigh = UnitConversionHelper.TemperatureConversion(wsdp.ApparentHighTemperature, WeatherItem.DataPoint.TemperatureUnit);
-				var convertToDisplayTempLow = UnitConversionHelper.TemperatureConversion(wsdp.ApparentLowTemperature, WeatherItem.DataPoint.TemperatureUnit);
+				var convertToDisplayTempHigh = UnitConversionHelper.TemperatureConversion(dataPoint.ApparentHighTemperature, WeatherItem.DataPoint.TemperatureUnit);
+				var convertToDisplayTempLow = UnitConversionHelper.TemperatureConversion(dataPoint.ApparentLowTemperature, WeatherItem.DataPoint.TemperatureUnit);
 
-				lowSeries.Points.Add(new OxyPlot.DataPoint(i, convertToDisplayTempHigh));
-				highSeries.Points.Add(new OxyPlot.DataPoint(i, convertToDisplayTempLow));
+				highSeries.Points.Add(new OxyPlot.DataPoint(i, convertToDisplayTempHigh));
+				lowSeries.Points.Add(new OxyPlot.DataPoint(i, convertToDisplayTempLow));
 
 				// One min/max pair covers both lines, so the vertical axis fits the higher of the
 				// highs and the lower of the lows.
@@ -105,8 +105,8 @@ namespace Alvoro.ViewModels
 			WindPlotModel8Day.Series.Clear();
 			WindPlotModel8Day.Axes.Clear();
 			WindPlotModel8Day.Annotations.Clear();
-			WindPlotModel8Day.Series.Add(lowSeries);
 			WindPlotModel8Day.Series.Add(highSeries);
+			WindPlotModel8Day.Series.Add(lowSeries);
 			WindPlotModel8Day.Axes.Add(horAx);
 
 			var vertExtraSizePercent = 20.0;
@@ -131,16 +131,16 @@ namespace Alvoro.ViewModels
 			WindPlotModel8Day.Axes.Add(verAx);
 
 			// red, yellow and green bars
-			var warningThresholdYellow = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMaximumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
-			var warningThresholdGreen = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMinimumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
+			var maximumTemperature = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMaximumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
+			var minimumTemperature = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMinimumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
 
 			// The bands run from the thresholds out to the axis edges, so together they cover the
 			// whole visible range: unsafe above the maximum, safe between the two thresholds, and
 			// unsafe below the minimum. Each band uses alpha 99 so the lines stay visible through
 			// it.
-			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", warningThresholdYellow, vertMax, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
-			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", warningThresholdGreen, warningThresholdYellow, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green)));
-			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", vertMin, warningThresholdGreen, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
+			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", maximumTemperature, vertMax, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
+			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", minimumTemperature, maximumTemperature, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green)));
+			WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", vertMin, minimumTemperature, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
 
 			// Passing true makes OxyPlot refresh its data as well as redraw, which is needed
 			// because the series and axes were replaced.
@@ -223,12 +223,12 @@ namespace Alvoro.ViewModels
 			WindPlotModelHourly.Axes.Add(verAx);
 
 			// red, yellow and green bars
-			var warningThresholdYellow = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMaximumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
-			var warningThresholdGreen = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMinimumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
+			var maximumTemperature = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMaximumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
+			var minimumTemperature = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.TemperatureMinimumCelsius, 1, WeatherItem.DataPoint.TemperatureUnit);
 
-			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", warningThresholdYellow, vertMax, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
-			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", warningThresholdGreen, warningThresholdYellow, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green)));
-			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", vertMin, warningThresholdGreen, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
+			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", maximumTemperature, vertMax, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
+			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", minimumTemperature, maximumTemperature, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Green)));
+			WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", vertMin, minimumTemperature, OxyPlot.OxyColor.FromAColor(99, OxyPlot.OxyColors.Red)));
 
 			WindPlotModelHourly.InvalidatePlot(true);
 		}

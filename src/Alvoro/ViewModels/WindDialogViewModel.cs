@@ -449,10 +449,10 @@ namespace Alvoro.ViewModels
 
             //Solve for gust
             double windGust = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindGust, (short)1, (short)3);
-            // The same formula applied to the gust. Despite the name "Ground", this variable holds
-            // the gust estimate at altitude and is passed to SafetyIndex as the gust.
-            double calculatedWindSpeedKmhGround = Math.Pow(windGust * altitudeInMetres, 0.35) + windGust;
-            double windGustHighInWindSpeedUnit = UnitConversionHelper.SpeedConversion((float)calculatedWindSpeedKmhGround, (short)3, WeatherItem.DataPoint.WindSpeedUnit);
+            // The same formula applied to the gust: the gust estimate at altitude, passed to
+            // SafetyIndex as the gust.
+            double calculatedGustSpeedKmhHigh = Math.Pow(windGust * altitudeInMetres, 0.35) + windGust;
+            double windGustHighInWindSpeedUnit = UnitConversionHelper.SpeedConversion((float)calculatedGustSpeedKmhHigh, (short)3, WeatherItem.DataPoint.WindSpeedUnit);
             newItem.WindAndGustSpeedDescription = windHighInWindSpeedUnit.ToString("###0", CultureInfo.InvariantCulture).Trim() +
                                                   " - " +
                                                   windGustHighInWindSpeedUnit.ToString("###0", CultureInfo.InvariantCulture).Trim() +
@@ -475,7 +475,7 @@ namespace Alvoro.ViewModels
                                                   WeatherItem.DataPoint.TemperatureUnitDescription;
 
             //Set Safety Index
-            double windRating = SafetyIndex(calculatedWindSpeedKmhHigh, calculatedWindSpeedKmhGround, temperature, newItem.CloudDescription, altitudeInMetres);
+            double windRating = SafetyIndex(calculatedWindSpeedKmhHigh, calculatedGustSpeedKmhHigh, temperature, newItem.CloudDescription, altitudeInMetres);
             newItem.SafetyIndexDescription = windRating.ToString("##0", CultureInfo.InvariantCulture) + "%";
 
             //Set SafetyImage
