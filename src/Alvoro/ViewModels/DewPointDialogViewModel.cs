@@ -10,7 +10,6 @@ using OxyPlot.Annotations;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using LinearAxis = OxyPlot.Axes.LinearAxis;
-using TemperatureConversionHelper = Alvoro.Helpers.UnitConversionHelper;
 
 namespace Alvoro.ViewModels
 {
@@ -63,51 +62,51 @@ namespace Alvoro.ViewModels
             GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("Average Dew Point", OxyPlot.OxyColors.Yellow);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
             // X positions are the forecast index as a short, one per day, matching the label order
             // on the horizontal axis.
-            short sItem = 0;
+            short index = 0;
             double? maxValue = null;
             double? minValue = null;
 
             //Setup our forecast graph first
             foreach (var item in WeatherItem.DailyForecast)
             {
-                orderedH1Axis.Labels.Add(item.DayShortDescription);
-                var dp = UnitConversionHelper.TemperatureConversion(item.DewPoint, WeatherItem.DataPoint.TemperatureUnit);
+                horizontalAxis.Labels.Add(item.DayShortDescription);
+                var dewPoint = UnitConversionHelper.TemperatureConversion(item.DewPoint, WeatherItem.DataPoint.TemperatureUnit);
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, dp));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, dewPoint));
                 //Determine our value ranges for the graph from the top values for all axis'
                 if (maxValue == null)
                 {
-                    maxValue = dp;
+                    maxValue = dewPoint;
                 }
-                else if(dp > maxValue)
+                else if(dewPoint > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = dewPoint;
                 }
 
                 // Repeats the check just above; removing it changes nothing.
-                if (dp > maxValue)
+                if (dewPoint > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = dewPoint;
                 }
 
                 if (minValue == null)
                 {
-                    minValue = dp;
+                    minValue = dewPoint;
                 }
-                else if(dp < minValue)
+                else if(dewPoint < minValue)
                 {
-                    minValue = dp;
+                    minValue = dewPoint;
                 }
 
-                if (dp < minValue)
+                if (dewPoint < minValue)
                 {
-                    minValue = dp;
+                    minValue = dewPoint;
                 }
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
             }
 
             // Clearing before adding keeps a rebuild (for example after a unit toggle) from
@@ -116,16 +115,16 @@ namespace Alvoro.ViewModels
             WindPlotModel8Day.Axes.Clear();
             WindPlotModel8Day.Annotations.Clear();
             WindPlotModel8Day.Series.Add(lineSeries1);
-            WindPlotModel8Day.Axes.Add(orderedH1Axis);
+            WindPlotModel8Day.Axes.Add(horizontalAxis);
 
-            double octavePercentage = 20d;
+            double marginPercent = 20d;
 
             if (maxValue != null)
             {
                 // Pads by 20% of the absolute value so negatives still move outward, e.g. a max of
                 // -5 becomes -4 and a min of -5 becomes -6.
-                var octaveDelta = octavePercentage / 100 * Math.Abs(maxValue.Value);
-                maxValue = maxValue.Value + octaveDelta;
+                var margin = marginPercent / 100 * Math.Abs(maxValue.Value);
+                maxValue = maxValue.Value + margin;
             }
             else
             {
@@ -135,34 +134,34 @@ namespace Alvoro.ViewModels
 
             if (minValue != null)
             {
-                var octaveDelta = octavePercentage / 100 * Math.Abs(minValue.Value);
-                minValue = minValue.Value - octaveDelta;
+                var margin = marginPercent / 100 * Math.Abs(minValue.Value);
+                minValue = minValue.Value - margin;
             }
             else
             {
                 minValue = 0;
             }
 
-            var veriticalDelta = Math.Abs((double)minValue - (double)maxValue);
+            var verticalDelta = Math.Abs((double)minValue - (double)maxValue);
 
             // When every value is equal the range would be empty, so the top is pushed up by its
             // own magnitude, e.g. 8 becomes 16; a top of 0 stays 0.
-            if (veriticalDelta < .00001)
+            if (verticalDelta < .00001)
             {
                 maxValue = maxValue + Math.Abs((double)maxValue);
             }
 
-            var numberOfVeriticalMarkers = 6;
+            var numberOfVerticalMarkers = 6;
             // Aims for about six major ticks based on the top value only, e.g. max 30 gives a step
             // of 5; the step is never below 1.
-            var verticalMajorStep = Math.Round((Math.Abs((double)maxValue) / numberOfVeriticalMarkers), MidpointRounding.AwayFromZero);
+            var verticalMajorStep = Math.Round((Math.Abs((double)maxValue) / numberOfVerticalMarkers), MidpointRounding.AwayFromZero);
             if (verticalMajorStep < 1)
             {
                 verticalMajorStep = 1;
             }
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis(WeatherItem.DataPoint.TemperatureUnitDescription, (double)maxValue, (double)minValue, verticalMajorStep);
-            WindPlotModel8Day.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis(WeatherItem.DataPoint.TemperatureUnitDescription, (double)maxValue, (double)minValue, verticalMajorStep);
+            WindPlotModel8Day.Axes.Add(verticalAxis);
 
             WindPlotModel8Day.InvalidatePlot(true);
         }
@@ -177,9 +176,9 @@ namespace Alvoro.ViewModels
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("Temperature", OxyPlot.OxyColors.Yellow);
             var lineSeries2 = GraphHelper.StandardGraphLineSeries("Dew Point", OxyPlot.OxyColors.Red);
             var lineSeries3 = GraphHelper.StandardGraphLineSeries("Differential", OxyPlot.OxyColors.Blue);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
-            short sItem = 0;
+            short index = 0;
             double? maxValue = null;
             double? minValue = null;
 
@@ -191,30 +190,30 @@ namespace Alvoro.ViewModels
             var nextLabel = 3;
 
             //Setup our forecast graph first
-            while (weatherDataPoints.Count > sItem)
+            while (weatherDataPoints.Count > index)
             {
                 WeatherDataPointExtended item;
                 if (nextLabel == labelCount)
                 {
-                    item = weatherDataPoints[sItem];
-                    orderedH1Axis.Labels.Add(item.HourShortDescription);
+                    item = weatherDataPoints[index];
+                    horizontalAxis.Labels.Add(item.HourShortDescription);
                     nextLabel = 0;
                 }
                 else
                 {
-                    orderedH1Axis.Labels.Add(null);
+                    horizontalAxis.Labels.Add(null);
                 }
                 nextLabel++;
 
-                var temperatureValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[sItem].Temperature, WeatherItem.DataPoint.TemperatureUnit);
-                var dewpointValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[sItem].DewPoint, WeatherItem.DataPoint.TemperatureUnit);
+                var temperatureValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[index].Temperature, WeatherItem.DataPoint.TemperatureUnit);
+                var dewpointValue = UnitConversionHelper.TemperatureConversion(weatherDataPoints[index].DewPoint, WeatherItem.DataPoint.TemperatureUnit);
                 // The differential is a difference of temperatures, so the conversion's offset is taken off again.
-                var dewpointVarianceValue = UnitConversionHelper.TemperatureConversion((float)weatherDataPoints[sItem].DewPointVariance, WeatherItem.DataPoint.TemperatureUnit)
+                var dewpointVarianceValue = UnitConversionHelper.TemperatureConversion((float)weatherDataPoints[index].DewPointVariance, WeatherItem.DataPoint.TemperatureUnit)
                                             - UnitConversionHelper.TemperatureConversion(0, WeatherItem.DataPoint.TemperatureUnit);
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, temperatureValue));
-                lineSeries2.Points.Add(new OxyPlot.DataPoint(sItem, dewpointValue));
-                lineSeries3.Points.Add(new OxyPlot.DataPoint(sItem, dewpointVarianceValue));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, temperatureValue));
+                lineSeries2.Points.Add(new OxyPlot.DataPoint(index, dewpointValue));
+                lineSeries3.Points.Add(new OxyPlot.DataPoint(index, dewpointVarianceValue));
 
                 //Determine our value ranges for the graph from the top values for all axis'
                 if (maxValue == null)
@@ -254,10 +253,10 @@ namespace Alvoro.ViewModels
                     minValue = dewpointVarianceValue;
                 }
 
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
 
                 // At most 25 hours are plotted; the loop stops after index 24.
-                if (sItem > 24)//We currently have 25 periods while Dark Sky is transitioning so limit to 25
+                if (index > 24)//We currently have 25 periods while Dark Sky is transitioning so limit to 25
                 {
                     break;
                 }
@@ -270,7 +269,7 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Series.Add(lineSeries2);
             WindPlotModelHourly.Series.Add(lineSeries3);
 
-            WindPlotModelHourly.Axes.Add(orderedH1Axis);
+            WindPlotModelHourly.Axes.Add(horizontalAxis);
 
             var percentagePad = 20d;
             //Make sure we have some data
@@ -294,9 +293,9 @@ namespace Alvoro.ViewModels
                 minValue = 0;
             }
 
-            var veriticalDelta = Math.Abs((double)minValue - (double)maxValue);
+            var verticalDelta = Math.Abs((double)minValue - (double)maxValue);
 
-            if (veriticalDelta < .00001)
+            if (verticalDelta < .00001)
             {
                 maxValue = maxValue + Math.Abs((double)maxValue);
             }
@@ -309,16 +308,16 @@ namespace Alvoro.ViewModels
                 vertMajorStep = 1;
             }
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis(WeatherItem.DataPoint.TemperatureUnitDescription, (double)maxValue, (double)minValue, vertMajorStep);
-            WindPlotModelHourly.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis(WeatherItem.DataPoint.TemperatureUnitDescription, (double)maxValue, (double)minValue, vertMajorStep);
+            WindPlotModelHourly.Axes.Add(verticalAxis);
 
             //Add our safety annotations
-            var safeTop = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
-                           - TemperatureConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
+            var safeTop = UnitConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+                           - UnitConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
             // The margins are differences stored in Celsius, converted to the display unit as differences so the
             // bands line up with the plotted differential.
-            var safeBottom = TemperatureConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
-                           - TemperatureConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
+            var safeBottom = UnitConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+                           - UnitConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
 
             // The safe band runs from the safe margin up to the padded top of the axis.
             WindPlotModelHourly.Annotations.Add(
@@ -342,7 +341,7 @@ namespace Alvoro.ViewModels
         /// Moves to the next unit in a fixed cycle, treating 0 like the start of the cycle; an
         /// unrecognised value leaves the unit unchanged.
         /// </summary>
-        public void ToggleTemperatureSpeedUnit()
+        public void ToggleTemperatureUnit()
         {
             if (WeatherItem.DataPoint.TemperatureUnit == 0)
             {

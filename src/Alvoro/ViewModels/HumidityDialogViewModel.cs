@@ -26,9 +26,9 @@ namespace Alvoro.ViewModels
             GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("Average Humidity", OxyPlot.OxyColors.Yellow);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
-            short sItem = 0;
+            short index = 0;
             // The range starts at 0, so the axis is always 0 to the padded peak and negative
             // values are never part of it.
             double maxValue = 0;
@@ -36,36 +36,36 @@ namespace Alvoro.ViewModels
             //Setup our forecast graph first
             foreach (var item in WeatherItem.DailyForecast)
             {
-                orderedH1Axis.Labels.Add(item.DayShortDescription);
+                horizontalAxis.Labels.Add(item.DayShortDescription);
                 // Humidity is held as a fraction and shown as a percentage, e.g. 0.65 becomes 65.
-                var dp = item.Humidity * 100;
+                var humidity = item.Humidity * 100;
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, dp));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, humidity));
                 //Determine our value ranges for the graph from the top values for all axis'
-                if (dp > maxValue)
+                if (humidity > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = humidity;
                 }
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
             }
 
             WindPlotModel8Day.Series.Clear();
             WindPlotModel8Day.Axes.Clear();
             WindPlotModel8Day.Annotations.Clear();
             WindPlotModel8Day.Series.Add(lineSeries1);
-            WindPlotModel8Day.Axes.Add(orderedH1Axis);
+            WindPlotModel8Day.Axes.Add(horizontalAxis);
 
-            var octavePercentage = 20d;
-            var octaveDelta = octavePercentage / 100 * maxValue;
-            maxValue = maxValue + octaveDelta;
+            var marginPercent = 20d;
+            var margin = marginPercent / 100 * maxValue;
+            maxValue = maxValue + margin;
 
-            var numberOfVeriticalMarkers = 6;
+            var numberOfVerticalMarkers = 6;
             // About six ticks, e.g. a peak of 80 padded to 96 gives a step of 16; a peak under 2.5
             // rounds to a step of 0.
-            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVeriticalMarkers), MidpointRounding.AwayFromZero);
+            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVerticalMarkers), MidpointRounding.AwayFromZero);
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis("%", maxValue, 0, verticalMajorStep);
-            WindPlotModel8Day.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis("%", maxValue, 0, verticalMajorStep);
+            WindPlotModel8Day.Axes.Add(verticalAxis);
 
             WindPlotModel8Day.InvalidatePlot(true);
         }
@@ -79,9 +79,9 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.TextColor = OxyPlot.OxyColors.White;
             // The series has an empty title and no standard legend is set up for this chart.
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("", OxyPlot.OxyColors.Yellow);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
-            short sItem = 0;
+            short index = 0;
             double maxValue = 0;
 
             var weatherDataPoints = CurrentWeatherDayHours.HourlyDataPoints.ToList();
@@ -89,34 +89,34 @@ namespace Alvoro.ViewModels
             var nextLabel = 3;
 
             //Setup our forecast graph first
-            while (weatherDataPoints.Count() > sItem)
+            while (weatherDataPoints.Count() > index)
             {
                 WeatherDataPointExtended item;
 
                 if (nextLabel == labelCount)
                 {
-                    item = weatherDataPoints[sItem];
-                    orderedH1Axis.Labels.Add(item.HourShortDescription);
+                    item = weatherDataPoints[index];
+                    horizontalAxis.Labels.Add(item.HourShortDescription);
                     nextLabel = 0;
                 }
                 else
                 {
-                    orderedH1Axis.Labels.Add(null);
+                    horizontalAxis.Labels.Add(null);
                 }
                 nextLabel++;
 
-                var dp = weatherDataPoints[sItem].Humidity * 100;
+                var humidity = weatherDataPoints[index].Humidity * 100;
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, dp));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, humidity));
                 //Determine our value ranges for the graph from the top values for all axis'
-                if (dp > maxValue)
+                if (humidity > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = humidity;
                 }
 
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
                 // Stops after index 24, capping the chart at 25 hours.
-                if (sItem > 24) //We currently have 25 periods while Dark Sky is transitioning so limit to 25
+                if (index > 24) //We currently have 25 periods while Dark Sky is transitioning so limit to 25
                 {
                     break;
                 }
@@ -126,16 +126,16 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Clear();
             WindPlotModelHourly.Annotations.Clear();
             WindPlotModelHourly.Series.Add(lineSeries1);
-            WindPlotModelHourly.Axes.Add(orderedH1Axis);
-            var octavePercentage = 20d;
-            var octaveDelta = octavePercentage / 100 * maxValue;
-            maxValue = maxValue + octaveDelta;
+            WindPlotModelHourly.Axes.Add(horizontalAxis);
+            var marginPercent = 20d;
+            var margin = marginPercent / 100 * maxValue;
+            maxValue = maxValue + margin;
 
-            var numberOfVeriticalMarkers = 6;
-            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVeriticalMarkers), MidpointRounding.AwayFromZero);
+            var numberOfVerticalMarkers = 6;
+            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVerticalMarkers), MidpointRounding.AwayFromZero);
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis("%", maxValue, 0, verticalMajorStep);
-            WindPlotModelHourly.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis("%", maxValue, 0, verticalMajorStep);
+            WindPlotModelHourly.Axes.Add(verticalAxis);
 
             WindPlotModelHourly.InvalidatePlot(true);
         }

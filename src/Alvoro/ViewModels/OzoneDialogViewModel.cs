@@ -26,46 +26,46 @@ namespace Alvoro.ViewModels
             GraphHelper.SetStandardGraphLegend(WindPlotModel8Day);
 
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("Average Ozone", OxyPlot.OxyColors.Yellow);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
-            short sItem = 0;
+            short index = 0;
             // The range starts at 0, so the axis always runs from 0 to the padded peak.
             double maxValue = 0;
 
             //Setup our forecast graph first
             foreach (var item in WeatherItem.DailyForecast)
             {
-                orderedH1Axis.Labels.Add(item.DayShortDescription);
-                var dp = item.Ozone;
+                horizontalAxis.Labels.Add(item.DayShortDescription);
+                var ozone = item.Ozone;
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, dp));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, ozone));
                 //Determine our value ranges for the graph from the top values for all axis'
-                if (dp > maxValue)
+                if (ozone > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = ozone;
                 }
 
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
             }
 
             WindPlotModel8Day.Series.Clear();
             WindPlotModel8Day.Axes.Clear();
             WindPlotModel8Day.Annotations.Clear();
             WindPlotModel8Day.Series.Add(lineSeries1);
-            WindPlotModel8Day.Axes.Add(orderedH1Axis);
+            WindPlotModel8Day.Axes.Add(horizontalAxis);
 
-            var octavePercentage = 20d;
-            var octaveDelta = octavePercentage / 100 * maxValue;
+            var marginPercent = 20d;
+            var margin = marginPercent / 100 * maxValue;
             // Pads the peak by 20%, e.g. 300 DU becomes 360, so the line doesn't touch the top of
             // the chart.
-            maxValue = maxValue + octaveDelta;
+            maxValue = maxValue + margin;
 
-            var numberOfVeriticalMarkers = 6;
+            var numberOfVerticalMarkers = 6;
             // About six ticks, e.g. 360 gives 60; with no data the top is 0 and so is the step.
-            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVeriticalMarkers), MidpointRounding.AwayFromZero);
+            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVerticalMarkers), MidpointRounding.AwayFromZero);
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis("DU", maxValue, 0, verticalMajorStep);
-            WindPlotModel8Day.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis("DU", maxValue, 0, verticalMajorStep);
+            WindPlotModel8Day.Axes.Add(verticalAxis);
 
             WindPlotModel8Day.InvalidatePlot(true);
         }
@@ -79,9 +79,9 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.TextColor = OxyPlot.OxyColors.White;
             // The series has an empty title and no standard legend is set up for this chart.
             var lineSeries1 = GraphHelper.StandardGraphLineSeries("", OxyPlot.OxyColors.Yellow);
-            var orderedH1Axis = GraphHelper.StandardGraphHorizontalAxis();
+            var horizontalAxis = GraphHelper.StandardGraphHorizontalAxis();
 
-            short sItem = 0;
+            short index = 0;
             double maxValue = 0;
 
             var weatherDataPoints = CurrentWeatherDayHours.HourlyDataPoints.ToList();
@@ -89,35 +89,35 @@ namespace Alvoro.ViewModels
             var nextLabel = 3;
 
             //Setup our forecast graph first
-            while (weatherDataPoints.Count > sItem)
+            while (weatherDataPoints.Count > index)
             {
                 WeatherDataPointExtended item;
 
                 if (nextLabel == labelCount)
                 {
-                    item = weatherDataPoints[sItem];
-                    orderedH1Axis.Labels.Add(item.HourShortDescription);
+                    item = weatherDataPoints[index];
+                    horizontalAxis.Labels.Add(item.HourShortDescription);
                     nextLabel = 0;
                 }
                 else
                 {
-                    orderedH1Axis.Labels.Add(null);
+                    horizontalAxis.Labels.Add(null);
                 }
 
                 nextLabel++;
 
-                var dp = weatherDataPoints[sItem].Ozone;
+                var ozone = weatherDataPoints[index].Ozone;
 
-                lineSeries1.Points.Add(new OxyPlot.DataPoint(sItem, dp));
+                lineSeries1.Points.Add(new OxyPlot.DataPoint(index, ozone));
                 //Determine our value ranges for the graph from the top values for all axis'
-                if (dp > maxValue)
+                if (ozone > maxValue)
                 {
-                    maxValue = dp;
+                    maxValue = ozone;
                 }
 
-                sItem = (short)(sItem + 1);
+                index = (short)(index + 1);
                 // Stops after index 24, capping the chart at 25 hours.
-                if (sItem > 24) //We currently have 25 periods while Dark Sky is transitioning so limit to 25
+                if (index > 24) //We currently have 25 periods while Dark Sky is transitioning so limit to 25
                 {
                     break;
                 }
@@ -127,16 +127,16 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Clear();
             WindPlotModelHourly.Annotations.Clear();
             WindPlotModelHourly.Series.Add(lineSeries1);
-            WindPlotModelHourly.Axes.Add(orderedH1Axis);
-            var octavePercentage = 20d;
-            var octaveDelta = octavePercentage / 100 * maxValue;
-            maxValue = maxValue + octaveDelta;
+            WindPlotModelHourly.Axes.Add(horizontalAxis);
+            var marginPercent = 20d;
+            var margin = marginPercent / 100 * maxValue;
+            maxValue = maxValue + margin;
 
-            var numberOfVeriticalMarkers = 6;
-            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVeriticalMarkers), MidpointRounding.AwayFromZero);
+            var numberOfVerticalMarkers = 6;
+            var verticalMajorStep = (int)Math.Round(((maxValue) / numberOfVerticalMarkers), MidpointRounding.AwayFromZero);
 
-            var cv2Axis = GraphHelper.StandardGraphVerticalAxis("DU", maxValue, 0, verticalMajorStep);
-            WindPlotModelHourly.Axes.Add(cv2Axis);
+            var verticalAxis = GraphHelper.StandardGraphVerticalAxis("DU", maxValue, 0, verticalMajorStep);
+            WindPlotModelHourly.Axes.Add(verticalAxis);
 
             WindPlotModelHourly.InvalidatePlot(true);
         }

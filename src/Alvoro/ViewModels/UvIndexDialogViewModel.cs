@@ -59,12 +59,12 @@ namespace Alvoro.ViewModels
 			short i = 0;
 			double? yMaxValue = null, yMinValue = null;
 
-			foreach (WeatherDataPointExtended wsdp in WeatherItem.DailyForecast)
+			foreach (WeatherDataPointExtended dataPoint in WeatherItem.DailyForecast)
 			{
-				horAx.Labels.Add(wsdp.DayShortDescription);
+				horAx.Labels.Add(dataPoint.DayShortDescription);
 
 				// UV index is unitless, so values are plotted as they are, with no conversion.
-				var convertToDisplay = wsdp.UVIndex;
+				var convertToDisplay = dataPoint.UVIndex;
 				lineSeries.Points.Add(new OxyPlot.DataPoint(i, convertToDisplay));
 
 				if (!yMaxValue.HasValue || (convertToDisplay > yMaxValue))

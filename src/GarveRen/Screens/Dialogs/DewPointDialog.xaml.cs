@@ -353,7 +353,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void TemperatureUnit_OnClicked(object sender, EventArgs e)
         {
-            _model.ToggleTemperatureSpeedUnit();
+            _model.ToggleTemperatureUnit();
         }
 
         #endregion User Interaction
