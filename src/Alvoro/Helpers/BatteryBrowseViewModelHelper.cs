@@ -30,11 +30,11 @@ namespace Alvoro.Helpers
 
             ObservableCollection<BatteryListItem> batteryList = new ObservableCollection<BatteryListItem>();
 
-            foreach (BatteryListItem batteryt in dbBatteryList)
+            foreach (BatteryListItem battery in dbBatteryList)
             {
                 // Types 1 to 4 each have their own filter; any other value, including 0, is
                 // governed by the graphene filter.
-                switch (batteryt.BatteryType)
+                switch (battery.BatteryType)
                 {
                     case 1:
                         if (!_model.FilterIncludeNicad)
@@ -75,17 +75,17 @@ namespace Alvoro.Helpers
 
                 // Status filters apply after the type filter; a battery is listed only if both
                 // allow it.
-                if (batteryt.IsRetired && !_model.FilterIncludeRetiredBatteries)
+                if (battery.IsRetired && !_model.FilterIncludeRetiredBatteries)
                 {
                     continue;
                 }
 
-                if (!batteryt.IsRetired && !_model.FilterIncludeActiveBatteries)
+                if (!battery.IsRetired && !_model.FilterIncludeActiveBatteries)
                 {
                     continue;
                 }
 
-                batteryList.Add(batteryt);
+                batteryList.Add(battery);
             }
 
             foreach (BatteryListItem batteryItem in batteryList)

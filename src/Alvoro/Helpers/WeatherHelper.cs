@@ -107,7 +107,7 @@ namespace Alvoro.Helpers
         /// WeatherDayHours are left as the constructor creates them. Recalculate runs after the
         /// copy so derived values reflect the copied inputs, not constructor defaults.
         /// </summary>
-        public static WeatherItemExtended CreatedExtendedWeatherItem(WeatherDataPointExtended source, LoginUser loginUser)
+        public static WeatherItemExtended CreateExtendedWeatherItem(WeatherDataPointExtended source, LoginUser loginUser)
         {
             var destination = new WeatherItemExtended(loginUser);
             ObjectHelper.CopyProperties(source, destination.DataPoint);

@@ -25,6 +25,6 @@ namespace Alvoro.Interfaces
 
         bool SyncingIsAllowed();
 
-        void WaitForOfflineSyncIfNeccessary();
+        void WaitForOfflineSyncIfNecessary();
     }
 }

@@ -91,7 +91,7 @@ namespace Alvoro.Managers
 		/// <summary>
 		/// Blocks the calling thread with no timeout until the sync flag is cleared elsewhere.
 		/// </summary>
-		public void WaitForOfflineSyncIfNeccessary()
+		public void WaitForOfflineSyncIfNecessary()
 		{
 			while (true)
 			{

@@ -160,7 +160,7 @@ namespace Alvoro.MobileService
         /// </summary>
         public async Task<EngagementEnumerations.EngageResult> InsertAsync<T>(T model, bool updateInternalList = true)
         {
-            _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            _iocContainer.LockManager.WaitForOfflineSyncIfNecessary();
             var lockedResult = _iocContainer.LockManager.Engage();
             if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
                 return lockedResult;
@@ -182,7 +182,7 @@ namespace Alvoro.MobileService
 
         public async Task<EngagementEnumerations.EngageResult> SaveAsync<T>(T model)
         {
-            _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            _iocContainer.LockManager.WaitForOfflineSyncIfNecessary();
             var lockedResult = _iocContainer.LockManager.Engage();
             if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
                 return lockedResult;
@@ -209,7 +209,7 @@ namespace Alvoro.MobileService
         /// </summary>
         public async Task<EngagementEnumerations.EngageResult> DeleteAsync<T>(T model)
         {
-            _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            _iocContainer.LockManager.WaitForOfflineSyncIfNecessary();
             var lockedResult = _iocContainer.LockManager.Engage();
             if (lockedResult == EngagementEnumerations.EngageResult.TimeOut)
                 return lockedResult;

@@ -353,18 +353,18 @@ namespace GarveRen.Screens
                 cells += _model.Model.Cells + " cells";
             }
 
-            var currentVoltge = tappedItem.Voltage;
+            var currentVoltage = tappedItem.Voltage;
             // A reading of zero is treated as unset, so the dialog opens at the battery's minimum
             // voltage instead of 0.
-            if (currentVoltge == decimal.Zero)
+            if (currentVoltage == decimal.Zero)
             {
-                currentVoltge = _model.Model.MinVoltage;
+                currentVoltage = _model.Model.MinVoltage;
             }
 
             // Passing the cycle's own id and date makes this dialog edit an existing reading. Its
             // Selected and Deleted events route to the edit handlers.
             _voltageEditDialog = new VoltageSelectionDialog(tappedItem.Id, description,
-                                                            cells, currentVoltge, _model.Model.MaxVoltage,
+                                                            cells, currentVoltage, _model.Model.MaxVoltage,
                                                             _model.Model.MinVoltage,
                                                             tappedItem.VoltageDate);
 
@@ -476,16 +476,16 @@ namespace GarveRen.Screens
 
             // When no current voltage is stored (zero), the dialog starts at the battery's minimum
             // voltage.
-            var currentVoltge = _model.CurrentVoltage;
-            if (currentVoltge == decimal.Zero)
+            var currentVoltage = _model.CurrentVoltage;
+            if (currentVoltage == decimal.Zero)
             {
-                currentVoltge = _model.Model.MinVoltage;
+                currentVoltage = _model.Model.MinVoltage;
             }
 
             // An empty id marks a new reading. The edit dialog in Cycle_Tapped passes the tapped
             // cycle's id instead.
             _voltageSelectionDialog = new VoltageSelectionDialog(string.Empty, description,
-                                                                 cells, currentVoltge, _model.Model.MaxVoltage,
+                                                                 cells, currentVoltage, _model.Model.MaxVoltage,
                                                                  _model.Model.MinVoltage,
                                                                  DateTime.Now);
 

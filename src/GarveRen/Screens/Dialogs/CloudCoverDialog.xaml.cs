@@ -111,7 +111,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
             // Replaces any earlier detail dialog reference. Dispose only reaches the most recently
             // opened one.
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, weatherDataPointExtended.DayShortDescription.ToUpperInvariant(), true);
@@ -124,7 +124,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
             // The hourly heading combines day and hour, for example "MON 14:00".
             var heading = weatherDataPointExtended.DayShortDescription.ToUpperInvariant() + " " + weatherDataPointExtended.HourShortDescription.ToUpperInvariant();
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, heading, true);

@@ -180,7 +180,7 @@ namespace GarveRen.Screens.Dialogs
         {
             var weatherData = e.Item as WeatherDataPointExtended;
 
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(weatherData,
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(weatherData,
                 _iocContainer.DatabaseManager.CurrentUser());
 
             // Each tap replaces _weatherDialog. Dispose only reaches the dialog that was created
@@ -199,7 +199,7 @@ namespace GarveRen.Screens.Dialogs
         {
             var weatherData = e.Item as WeatherDataPointExtended;
 
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(weatherData,
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(weatherData,
                 _iocContainer.DatabaseManager.CurrentUser());
 
             // The title joins the day and the hour, for example "MON 14:00" when the descriptions

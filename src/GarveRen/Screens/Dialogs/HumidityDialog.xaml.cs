@@ -137,7 +137,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended dataPointExtended = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(dataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(dataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 
             // Only the most recently opened detail dialog is kept, and Dispose disposes that one.
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _weatherDialogViewModel.Location, dataPointExtended.DayShortDescription.ToUpperInvariant(), true);
@@ -149,7 +149,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended dataPointExtended = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(dataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(dataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _weatherDialogViewModel.Location,
                 dataPointExtended.DayShortDescription.ToUpperInvariant() + " " + dataPointExtended.HourShortDescription.ToUpperInvariant(),

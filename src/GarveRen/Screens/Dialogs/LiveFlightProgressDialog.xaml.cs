@@ -55,7 +55,7 @@ namespace GarveRen.Screens.Dialogs
 
             // Blocks until any offline sync finishes, so the save does not run while a sync is in
             // progress.
-            _iocContainer.LockManager.WaitForOfflineSyncIfNeccessary();
+            _iocContainer.LockManager.WaitForOfflineSyncIfNecessary();
             var result = await _model.Save();
             if (result.IsValid())
             {

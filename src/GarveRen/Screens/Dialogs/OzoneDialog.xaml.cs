@@ -131,7 +131,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var weatherDataPoint = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPoint, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPoint, _iocContainer.DatabaseManager.CurrentUser());
 
             // The latest dialog is kept in the field so Dispose can release it.
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _weatherDialogViewModel.Location, weatherDataPoint.DayShortDescription.ToUpperInvariant(), true);
@@ -144,7 +144,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var weatherDataPoint = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPoint, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPoint, _iocContainer.DatabaseManager.CurrentUser());
 
             // The title joins the day and hour descriptions with a single space, both upper-cased
             // with invariant culture so the result does not depend on the device locale.

@@ -162,7 +162,7 @@ namespace GarveRen.Screens.Dialogs
 		protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e) 
 		{
 			var dailyForecast = e.Item as WeatherDataPointExtended;
-			var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(dailyForecast, _iocContainer.DatabaseManager.CurrentUser());
+			var weatherItem = WeatherHelper.CreateExtendedWeatherItem(dailyForecast, _iocContainer.DatabaseManager.CurrentUser());
 
 			// The field holds the newest dialog so Dispose can release it. Each tap replaces the
 			// field, and only the last dialog is disposed.
@@ -178,7 +178,7 @@ namespace GarveRen.Screens.Dialogs
 		protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e) 
 		{
 			var hourlyForecast = e.Item as WeatherDataPointExtended;
-			var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(hourlyForecast, _iocContainer.DatabaseManager.CurrentUser());
+			var weatherItem = WeatherHelper.CreateExtendedWeatherItem(hourlyForecast, _iocContainer.DatabaseManager.CurrentUser());
 
 			_weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, hourlyForecast.DayShortDescription.ToUpperInvariant() + " " + hourlyForecast.HourShortDescription.ToUpperInvariant(), true);
 

@@ -121,7 +121,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var forecast = e.Item as Alvoro.DataObjects.WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(forecast, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(forecast, _iocContainer.DatabaseManager.CurrentUser());
 
             // Only the most recently opened WeatherDialog is kept, so Dispose releases just that
             // one.
@@ -137,7 +137,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var forecast = e.Item as Alvoro.DataObjects.WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(forecast, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(forecast, _iocContainer.DatabaseManager.CurrentUser());
 
             // The title joins day and hour, for example a day label followed by a space and an
             // hour label, both upper-cased.

@@ -169,7 +169,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var dataPoint = e.Item as WeatherDataPointExtended;
-            var item = WeatherHelper.CreatedExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
+            var item = WeatherHelper.CreateExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
             // Only the last detail dialog opened is kept in this field and disposed later. The
             // title shows the day in upper case.
             _weatherDialog = new WeatherDialog(_iocContainer, item, _weatherDialogViewModel.Location, dataPoint.DayShortDescription.ToUpperInvariant(), true);
@@ -181,7 +181,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var dataPoint = e.Item as WeatherDataPointExtended;
-            var item = WeatherHelper.CreatedExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
+            var item = WeatherHelper.CreateExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
             // Hourly detail titles join the day and hour, for example "MON 14:00", shown here with
             // made-up values.
             _weatherDialog = new WeatherDialog(_iocContainer, item, _weatherDialogViewModel.Location, $"{dataPoint.DayShortDescription.ToUpperInvariant()} {dataPoint.HourShortDescription.ToUpperInvariant()}", true);

@@ -136,21 +136,21 @@ namespace GarveRen.Screens.Dialogs
 
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
-            WeatherDataPointExtended buf = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(buf, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherDataPointExtended dataPoint = e.Item as WeatherDataPointExtended;
+            WeatherItemExtended weatherItem = WeatherHelper.CreateExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
             // Only the most recent details dialog is kept in _weatherDialog, so Dispose reaches
             // only that one. The title is the upper-cased day description.
-            _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, buf.DayShortDescription.ToUpperInvariant(), true);
+            _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, dataPoint.DayShortDescription.ToUpperInvariant(), true);
             Device.BeginInvokeOnMainThread(async () => await Navigation.PushPopupAsync(_weatherDialog));
         }
 
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
-            WeatherDataPointExtended buf = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(buf, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherDataPointExtended dataPoint = e.Item as WeatherDataPointExtended;
+            WeatherItemExtended weatherItem = WeatherHelper.CreateExtendedWeatherItem(dataPoint, _iocContainer.DatabaseManager.CurrentUser());
             // Title joins the day and hour descriptions with a space, for example "MON 14:00" for
             // an hour row.
-            _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, buf.DayShortDescription.ToUpperInvariant() + " " + buf.HourShortDescription.ToUpperInvariant(), true);
+            _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, dataPoint.DayShortDescription.ToUpperInvariant() + " " + dataPoint.HourShortDescription.ToUpperInvariant(), true);
             Device.BeginInvokeOnMainThread(async () => await Navigation.PushPopupAsync(_weatherDialog));
         }
 

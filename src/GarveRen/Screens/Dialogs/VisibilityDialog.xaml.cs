@@ -190,7 +190,7 @@ namespace GarveRen.Screens.Dialogs
             WeatherDataPointExtended selectedDataPoint = e.Item as WeatherDataPointExtended;
 
 			Alvoro.Models.LoginUser currentuser = _iocContainer.DatabaseManager.CurrentUser();
-			WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(selectedDataPoint, currentuser);
+			WeatherItemExtended weatherItem = WeatherHelper.CreateExtendedWeatherItem(selectedDataPoint, currentuser);
             string heading = selectedDataPoint.DayShortDescription.ToUpperInvariant();
 
             // _weatherDialog is replaced on each tap, so Dispose only reaches the dialog opened
@@ -213,7 +213,7 @@ namespace GarveRen.Screens.Dialogs
             WeatherDataPointExtended selectedDataPoint = e.Item as WeatherDataPointExtended;
 
             Alvoro.Models.LoginUser currentuser = _iocContainer.DatabaseManager.CurrentUser();
-			WeatherItemExtended weatherItem = WeatherHelper.CreatedExtendedWeatherItem(selectedDataPoint, currentuser);
+			WeatherItemExtended weatherItem = WeatherHelper.CreateExtendedWeatherItem(selectedDataPoint, currentuser);
 
 			string heading = selectedDataPoint.DayShortDescription.ToUpperInvariant() + " " + selectedDataPoint.HourShortDescription.ToUpperInvariant();
 

@@ -267,7 +267,7 @@ namespace GarveRen.Screens.Dialogs
 		protected void DailyForecast_Tapped(object sender, ItemTappedEventArgs e)
 		{
 			var weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-			WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+			WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 			// The nested dialog is a drill-down for the tapped day, titled with its upper-case
 			// short day name.
 			_weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _location, weatherDataPointExtended.DayShortDescription.ToUpperInvariant(), true);
@@ -280,7 +280,7 @@ namespace GarveRen.Screens.Dialogs
 		protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
 		{
 			var weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-			WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+			WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 			_weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _model.Location, weatherDataPointExtended.DayShortDescription.ToUpperInvariant() + " " + weatherDataPointExtended.HourShortDescription.ToUpperInvariant(), true);
 			Device.BeginInvokeOnMainThread(async () =>
 			{
@@ -356,7 +356,7 @@ namespace GarveRen.Screens.Dialogs
 			WeatherDayHoursExtended weatherDayHours = _weatherItem.WeatherDayHours[dayIndex];
 			WeatherDataPointExtended weatherDataPointExtended = weatherDayHours.HourlyDataPoints.FirstOrDefault(point => point.Time.Hour == hourIndex);
 			if (weatherDataPointExtended == null) return;
-			WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+			WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 			_weatherDialog = new WeatherDialog(_iocContainer, weatherItemExtended, _location, weatherDataPointExtended.DayShortDescription.ToUpperInvariant(), true);
 			Device.BeginInvokeOnMainThread(async () =>
 			{

@@ -146,7 +146,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended item = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
 
             // Each tap replaces the field, so only the most recent day or hour dialog is disposed
             // in Dispose.
@@ -160,7 +160,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended item = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
 
             // The title joins day and hour, for example "MON 14:00" when the two descriptions are
             // "Mon" and "14:00".

@@ -194,7 +194,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var item = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
 
             _weatherDialog = new WeatherDialog(_iocContainer, weatherItem, _weatherDialogViewModel.Location, item.DayShortDescription.ToUpperInvariant(), true);
 
@@ -208,7 +208,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             var item = e.Item as WeatherDataPointExtended;
-            var weatherItem = WeatherHelper.CreatedExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
+            var weatherItem = WeatherHelper.CreateExtendedWeatherItem(item, _iocContainer.DatabaseManager.CurrentUser());
 
             // The title joins the day and the hour, upper-cased with invariant culture, for
             // example "MON 14:00".

@@ -162,7 +162,7 @@ namespace GarveRen.Screens.Dialogs
         protected void DailyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 
             // A tapped day opens the full weather dialog titled with the uppercased short day
             // name.
@@ -175,7 +175,7 @@ namespace GarveRen.Screens.Dialogs
         protected void HourlyForecastList_Tapped(object sender, ItemTappedEventArgs e)
         {
             WeatherDataPointExtended weatherDataPointExtended = e.Item as WeatherDataPointExtended;
-            WeatherItemExtended weatherItemExtended = WeatherHelper.CreatedExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
+            WeatherItemExtended weatherItemExtended = WeatherHelper.CreateExtendedWeatherItem(weatherDataPointExtended, _iocContainer.DatabaseManager.CurrentUser());
 
             // A tapped hour is titled with the day and hour, for example "MON 14:00", both
             // uppercased.
