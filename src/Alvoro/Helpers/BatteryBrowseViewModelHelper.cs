@@ -175,8 +175,7 @@ namespace Alvoro.Helpers
                 batteryList.Add(batteryListItem);
             }
 
-            IEnumerable<BatteryListItem> result = batteryList;
-            return result;
+            return batteryList;
         }
     }
 }

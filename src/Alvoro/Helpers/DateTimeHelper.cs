@@ -214,8 +214,7 @@ namespace Alvoro.Helpers
                 int hour = Convert.ToInt32(dateTime.Substring(11, 2), CultureInfo.InvariantCulture);
                 int minute = Convert.ToInt32(dateTime.Substring(14, 2), CultureInfo.InvariantCulture);
                 int second = Convert.ToInt32(dateTime.Substring(17, 2), CultureInfo.InvariantCulture);
-                DateTime result = new DateTime(year, month, day, hour, minute, second);
-                return result;
+                return new DateTime(year, month, day, hour, minute, second);
             }
             catch
             {

@@ -72,8 +72,7 @@ namespace Alvoro.Helpers
                 runningIndex += 10;
             }
 
-            int safetyIndex = (int)(((double)runningIndex / (double)26) * (double)100);
-            return safetyIndex;
+            return (int)(((double)runningIndex / 26) * 100);
         }
 
         #endregion

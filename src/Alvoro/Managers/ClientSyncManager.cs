@@ -53,9 +53,7 @@ namespace Alvoro.Managers
                 engaged = false;
                 // Passing false caps the purge-and-retry at one attempt, so a second failure
                 // returns Error instead of recursing.
-                var result = await AircraftFlight_SyncWithCloud(false);
-
-                return result;
+                return await AircraftFlight_SyncWithCloud(false);
             }
             finally
             {
@@ -101,9 +99,7 @@ namespace Alvoro.Managers
                 engaged = false;
                 // The retry omits the photo arguments, so after a purge only the pull is repeated
                 // and photos are not transferred.
-                var result = await SyncWithCloud(type, false);
-
-                return result;
+                return await SyncWithCloud(type, false);
             }
             finally
             {

@@ -83,8 +83,7 @@ namespace Alvoro.Managers
 
 				using (BinaryReader br = new BinaryReader(stream))
 				{
-					byte[] bytes = br.ReadBytes((int)stream.Length);
-					return bytes;
+					return br.ReadBytes((int)stream.Length);
 				}
 			}
 			catch (Exception)
@@ -158,8 +157,7 @@ namespace Alvoro.Managers
 				byte[] blob = LoadPictureFromDevice(photoGuid, defaultPhoto);
 
 				//  Save the blob to the Cloud Blob storage
-				bool blobSaved = await _cloudBlobManager.SaveBlobToCloud(photoGuid, blob);				
-				return blobSaved;
+				return await _cloudBlobManager.SaveBlobToCloud(photoGuid, blob);
 			}
 			return true;
 		}

@@ -37,7 +37,7 @@ namespace Alvoro.Models
 
             // These nullable fields start as null. Assigning 0 changes them from null to 0, so a
             // new account reports zero rather than no value.
-            LastOperationType = (Int16)0;
+            LastOperationType = 0;
             LastWindDirection = 0;
             LastWindSpeed = 0;
             LastTemperature = 0;
@@ -45,7 +45,7 @@ namespace Alvoro.Models
 
             // UserType starts as 0, not null. Code that tests UserType for null will not see null
             // on a freshly built account.
-            UserType = (Int16)0;
+            UserType = 0;
 
             // The sign-up and last-login codes start at 0 here. LastLoginSource is not assigned in
             // the constructor and stays null.
@@ -91,11 +91,11 @@ namespace Alvoro.Models
 
             // Unit choices are stored as raw numeric codes. Nothing in this class checks their
             // range, so any Int16 value or null is accepted.
-            SpeedUnit = (Int16) 4;
-            AltitudeUnit = (Int16) 2;
-            VisibilityUnit = (Int16) 3;
-            TemperatureUnit = (Int16) 2;
-            PressureUnit = (Int16) 1;
+            SpeedUnit = 4;
+            AltitudeUnit = 2;
+            VisibilityUnit = 3;
+            TemperatureUnit = 2;
+            PressureUnit = 1;
 
             HonourRegulatoryMaxAltitude = true;
             // The limit is stored in metres regardless of AltitudeUnit, and the setter accepts

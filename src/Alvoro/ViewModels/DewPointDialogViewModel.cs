@@ -312,11 +312,11 @@ namespace Alvoro.ViewModels
             WindPlotModelHourly.Axes.Add(verticalAxis);
 
             //Add our safety annotations
-            var safeTop = UnitConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+            var safeTop = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.DewPointSafeDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
                            - UnitConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
             // The margins are differences stored in Celsius, converted to the display unit as differences so the
             // bands line up with the plotted differential.
-            var safeBottom = UnitConversionHelper.TemperatureConversion((float)WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
+            var safeBottom = UnitConversionHelper.TemperatureConversion(WeatherItem.DataPoint.DewPointMinDifferentialCelsius, 1, WeatherItem.DataPoint.TemperatureUnit)
                            - UnitConversionHelper.TemperatureConversion(0, 1, WeatherItem.DataPoint.TemperatureUnit);
 
             // The safe band runs from the safe margin up to the padded top of the axis.

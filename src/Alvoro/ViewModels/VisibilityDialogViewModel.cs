@@ -131,8 +131,8 @@ namespace Alvoro.ViewModels
             WindPlotModel8Day.Axes.Add(verticalAxis);
             // Thresholds are stored in metres and converted here so the bands use the same unit as
             // the plotted points.
-            double safeVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilitySafeMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
-            double minVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilityMinMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
+            double safeVisibility = UnitConversionHelper.DistanceConversion(WeatherItem.DataPoint.VisibilitySafeMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
+            double minVisibility = UnitConversionHelper.DistanceConversion(WeatherItem.DataPoint.VisibilityMinMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
             // The band edges share the converted threshold values. The top band runs up to the
             // padded axis maximum and the bottom band starts at the padded minimum, so the shading
             // covers the whole visible range.
@@ -248,8 +248,8 @@ namespace Alvoro.ViewModels
             }
             LinearAxis verticalAxis = GraphHelper.StandardGraphVerticalAxis(WeatherItem.DataPoint.DistanceUnitDescription, axisMaximum, axisMinimum, majorStep);
             WindPlotModelHourly.Axes.Add(verticalAxis);
-            double safeVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilitySafeMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
-            double minVisibility = UnitConversionHelper.DistanceConversion((float)WeatherItem.DataPoint.VisibilityMinMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
+            double safeVisibility = UnitConversionHelper.DistanceConversion(WeatherItem.DataPoint.VisibilitySafeMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
+            double minVisibility = UnitConversionHelper.DistanceConversion(WeatherItem.DataPoint.VisibilityMinMetres, 2, WeatherItem.DataPoint.VisibilityUnit);
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", safeVisibility, axisMaximum, OxyColor.FromAColor(99, OxyColors.Green)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", safeVisibility, minVisibility, OxyColor.FromAColor(99, OxyColors.Orange)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("UNSAFE", axisMinimum, minVisibility, OxyColor.FromAColor(99, OxyColors.Red)));

@@ -247,8 +247,8 @@ namespace Alvoro.ViewModels
 
             //Safety Band Intervals.
             //Do these in the same function as the graph setup because they are relative to the highest value
-            double lowerSafeBandTop = UnitConversionHelper.SpeedConversion((float)WeatherItem.DataPoint.WindSpeedGreenLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
-            double lowerRiskyBandTop = UnitConversionHelper.SpeedConversion((float)WeatherItem.DataPoint.WindSpeedAmberLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
+            double lowerSafeBandTop = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeedGreenLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
+            double lowerRiskyBandTop = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeedAmberLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
 
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", 0, lowerSafeBandTop, OxyColor.FromAColor(99, OxyColors.Green)));
             WindPlotModel8Day.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", lowerSafeBandTop, lowerRiskyBandTop, OxyColor.FromAColor(99, OxyColors.Orange)));
@@ -339,8 +339,8 @@ namespace Alvoro.ViewModels
 
             //Safety Band Intervals.
             //Do these in the same function as the graph setup because they are relative to the highest value
-            double lowerSafeBandTop = UnitConversionHelper.SpeedConversion((float)WeatherItem.DataPoint.WindSpeedGreenLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
-            double lowerRiskyBandTop = UnitConversionHelper.SpeedConversion((float)WeatherItem.DataPoint.WindSpeedAmberLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
+            double lowerSafeBandTop = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeedGreenLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
+            double lowerRiskyBandTop = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeedAmberLimitKmh, 3, WeatherItem.DataPoint.WindSpeedUnit);
 
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("SAFE", 0, lowerSafeBandTop, OxyColor.FromAColor(99, OxyColors.Green)));
             WindPlotModelHourly.Annotations.Add(GraphHelper.StandardGraphRectangleAnnotation("RISKY", lowerSafeBandTop, lowerRiskyBandTop, OxyColor.FromAColor(99, OxyColors.Orange)));
@@ -440,7 +440,7 @@ namespace Alvoro.ViewModels
             //Wind increases exponentionally with altitude..
 
             //Solve for high altitude
-            double windHigh = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeed, (short)1, (short)3);
+            double windHigh = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindSpeed, 1, 3);
             // Speed is in unit 3 (km/h here). Example: 10 km/h at 100 m gives (10 × 100)^0.35 ≈
             // 11.2, so the estimate is about 21.2 km/h. At 0 m the power term is 0 and the surface
             // speed is returned unchanged.
@@ -448,7 +448,7 @@ namespace Alvoro.ViewModels
             double windHighInWindSpeedUnit = UnitConversionHelper.SpeedConversion((float)calculatedWindSpeedKmhHigh, (short)3, WeatherItem.DataPoint.WindSpeedUnit);
 
             //Solve for gust
-            double windGust = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindGust, (short)1, (short)3);
+            double windGust = UnitConversionHelper.SpeedConversion(WeatherItem.DataPoint.WindGust, 1, 3);
             // The same formula applied to the gust: the gust estimate at altitude, passed to
             // SafetyIndex as the gust.
             double calculatedGustSpeedKmhHigh = Math.Pow(windGust * altitudeInMetres, 0.35) + windGust;

@@ -22,8 +22,7 @@ namespace GarveRen.Converters
                 byte[] imageAsBytes = (byte[])value;
                 // The factory creates a new stream each time it is called, so the image can be
                 // loaded more than once.
-                ImageSource imageSource = ImageSource.FromStream(() => new MemoryStream(imageAsBytes));
-                return imageSource;
+                return ImageSource.FromStream(() => new MemoryStream(imageAsBytes));
             }
             catch
             {

@@ -100,8 +100,7 @@ namespace GarveRen.Screens
                     {"exposePrivateInformation", StringHelper.BoolToString(exposePrivateInformation)},
                 };
 
-                var authenticationToken = await _iocContainer.DatabaseManager.FetchClientService().InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get, signUpParams);
-                return authenticationToken;
+                return await _iocContainer.DatabaseManager.FetchClientService().InvokeApiAsync<string>("SignUp/NewUserB", HttpMethod.Get, signUpParams);
             }
             catch
             {
