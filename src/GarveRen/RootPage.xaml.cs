@@ -5,6 +5,7 @@ namespace GarveRen
 	using Plugin.Permissions;
 	using Plugin.Permissions.Abstractions;
 	using System;
+	using Alvoro.Constants;
 	using Alvoro.Enumerations;
 	using Alvoro.Helpers;
 	using Alvoro.Interfaces;
@@ -132,7 +133,7 @@ namespace GarveRen
 
                 // The limit applies to the resized bytes, not the original file; a 75-pixel image
                 // normally stays well under 40000 bytes.
-                if (photo.Length > 40000)
+                if (photo.Length > ClientConstants.MaxPhotoSizeInBytes)
                 {
                     return "Photo is too large - choose / take another photo.";
                 }

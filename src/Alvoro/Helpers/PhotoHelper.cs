@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Alvoro.Constants;
 using Alvoro.Enumerations;
 using GarveRen;
 using Plugin.Media;
@@ -56,7 +57,7 @@ namespace Alvoro.Helpers
                     return "";
                 }
 
-                if (photo.Length > 40000)
+                if (photo.Length > ClientConstants.MaxPhotoSizeInBytes)
                 {
                     return "Photo is too large - choose / take another photo.";
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Alvoro.Constants;
 using Alvoro.DataObjects;
 using Alvoro.Models;
 using GarveRen.DataObjects;
@@ -138,7 +139,7 @@ namespace Alvoro.Helpers
         public static void ResetDewPointSafetyIndexSettings(WeatherItemExtended weatherItem, bool recalculate)
         {
             // Defaults here are 5 °C for the safe dew-point differential and 2 °C for the minimum.
-            SetDewPointDifferentialLimits(weatherItem, true, 5, 2);
+            SetDewPointDifferentialLimits(weatherItem, true, CommonConstants.DefaultDewPointSafeDifferentialCelsius, CommonConstants.DefaultDewPointMinDifferentialCelsius);
             if (recalculate) Recalculate(weatherItem);
 
         }
@@ -146,28 +147,28 @@ namespace Alvoro.Helpers
         public static void ResetPrecipitationProbabilitySafetyIndexSettings(WeatherItemExtended weatherItem, bool recalculate)
         {
             // Defaults here are 70 % for the green limit and 80 % for the amber limit.
-            SetPrecipitationProbabilityLimits(weatherItem, true, 70, 80);
+            SetPrecipitationProbabilityLimits(weatherItem, true, CommonConstants.DefaultPrecipitationProbabilityGreenLimitPerc, CommonConstants.DefaultPrecipitationProbabilityAmberLimitPerc);
             if (recalculate) Recalculate(weatherItem);
         }
 
         public static void ResetTemperatureSafetyIndexSettings(WeatherItemExtended weatherItem, bool recalculate)
         {
             // Defaults here are a range of -5 °C to 50 °C.
-            SetTemperatureSafetyLimits(weatherItem, true, -5, 50);
+            SetTemperatureSafetyLimits(weatherItem, true, CommonConstants.DefaultMinimumFlyableTemperatureCelsius, CommonConstants.DefaultMaximumFlyableTemperatureCelsius);
             if (recalculate) Recalculate(weatherItem);
         }
 
         public static void ResetVisibilitySafetyIndexSettings(WeatherItemExtended weatherItem, bool recalculate)
         {
             // Defaults here are 1000 m for safe visibility and 500 m for the minimum.
-            SetVisibilitySafetyLimits(weatherItem, true, 1000, 500);
+            SetVisibilitySafetyLimits(weatherItem, true, CommonConstants.DefaultVisibilitySafeMetres, CommonConstants.DefaultVisibilityMinMetres);
             if (recalculate) Recalculate(weatherItem);
         }
 
         public static void ResetWindGustSpeedSafetyIndexSettings(WeatherItemExtended weatherItem, bool recalculate)
         {
             // Defaults here are 20 % for the green gust differential and 30 % for the amber one.
-            SetGustDifferentialLimits(weatherItem, true, 20, 30);
+            SetGustDifferentialLimits(weatherItem, true, CommonConstants.DefaultGustDifferentialGreenLimitPerc, CommonConstants.DefaultGustDifferentialAmberLimitPerc);
             if (recalculate) Recalculate(weatherItem);
         }
 
@@ -175,7 +176,7 @@ namespace Alvoro.Helpers
         {
             // Defaults here are 10 km/h for green and 20 km/h for amber, with the index not
             // ignored.
-            SetWindSpeedSafetyLimits(weatherItem, false, 10, 20);
+            SetWindSpeedSafetyLimits(weatherItem, false, CommonConstants.DefaultWindSpeedGreenLimitKmh, CommonConstants.DefaultWindSpeedAmberLimitKmh);
             if (recalculate) Recalculate(weatherItem);
         }
 

@@ -1,3 +1,4 @@
+using Alvoro.Constants;
 using Alvoro.Interfaces;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Blob;
@@ -51,7 +52,7 @@ namespace Alvoro.Managers
 					await blob.FetchAttributesAsync();
 					// A blob counts as existing only when under 40000 bytes; larger blobs report
 					// false, so a save would upload and overwrite them.
-					if (blob.Properties.Length < 40000)
+					if (blob.Properties.Length < ClientConstants.MaxPhotoSizeInBytes)
 					{
 						return true;
 					}

@@ -1,3 +1,4 @@
+using Alvoro.Constants;
 using Alvoro.Interfaces;
 using Alvoro.Models;
 using Microsoft.WindowsAzure.MobileServices;
@@ -870,7 +871,7 @@ namespace Alvoro.Managers
             // positive value is kept as it is.
             if (LoginUser.MaxRegulatoryAltitudeInMetres == null || LoginUser.MaxRegulatoryAltitudeInMetres <= 0)
             {
-                LoginUser.MaxRegulatoryAltitudeInMetres = 121;
+                LoginUser.MaxRegulatoryAltitudeInMetres = CommonConstants.DefaultMaxRegulatoryAltitudeInMetres;
                 mustUpdate = true;
             }
 
@@ -885,13 +886,13 @@ namespace Alvoro.Managers
             // would skip the pair check.
             if (!LoginUser.OverallWeatherSafetyGreenLimitPerc.HasValue)
             {
-                LoginUser.OverallWeatherSafetyGreenLimitPerc = 100;
+                LoginUser.OverallWeatherSafetyGreenLimitPerc = CommonConstants.DefaultOverallSafetyGreenLimitPerc;
                 mustUpdate = true;
             }
 
             if (!LoginUser.OverallWeatherSafetyRedLimitPerc.HasValue)
             {
-                LoginUser.OverallWeatherSafetyRedLimitPerc = 80;
+                LoginUser.OverallWeatherSafetyRedLimitPerc = CommonConstants.DefaultOverallSafetyRedLimitPerc;
                 mustUpdate = true;
             }
 
@@ -900,8 +901,8 @@ namespace Alvoro.Managers
             // kept.
             if (LoginUser.OverallWeatherSafetyGreenLimitPerc < LoginUser.OverallWeatherSafetyRedLimitPerc || (LoginUser.OverallWeatherSafetyGreenLimitPerc == 0 && LoginUser.OverallWeatherSafetyRedLimitPerc == 0))
             {
-                LoginUser.OverallWeatherSafetyGreenLimitPerc = 100;
-                LoginUser.OverallWeatherSafetyRedLimitPerc = 80;
+                LoginUser.OverallWeatherSafetyGreenLimitPerc = CommonConstants.DefaultOverallSafetyGreenLimitPerc;
+                LoginUser.OverallWeatherSafetyRedLimitPerc = CommonConstants.DefaultOverallSafetyRedLimitPerc;
                 mustUpdate = true;
             }
 
@@ -913,13 +914,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherGustDifferentialAmberLimitPerc.HasValue)
             {
-                LoginUser.WeatherGustDifferentialAmberLimitPerc = 30;
+                LoginUser.WeatherGustDifferentialAmberLimitPerc = CommonConstants.DefaultGustDifferentialAmberLimitPerc;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherGustDifferentialGreenLimitPerc.HasValue)
             {
-                LoginUser.WeatherGustDifferentialGreenLimitPerc = 20;
+                LoginUser.WeatherGustDifferentialGreenLimitPerc = CommonConstants.DefaultGustDifferentialGreenLimitPerc;
                 mustUpdate = true;
             }
 
@@ -927,8 +928,8 @@ namespace Alvoro.Managers
             // 30/20. For example, amber 10 and green 20 becomes 30/20.
             if (LoginUser.WeatherGustDifferentialAmberLimitPerc < LoginUser.WeatherGustDifferentialGreenLimitPerc || (LoginUser.WeatherGustDifferentialAmberLimitPerc == 0 && LoginUser.WeatherGustDifferentialGreenLimitPerc == 0))
             {
-                LoginUser.WeatherGustDifferentialAmberLimitPerc = 30;
-                LoginUser.WeatherGustDifferentialGreenLimitPerc = 20;
+                LoginUser.WeatherGustDifferentialAmberLimitPerc = CommonConstants.DefaultGustDifferentialAmberLimitPerc;
+                LoginUser.WeatherGustDifferentialGreenLimitPerc = CommonConstants.DefaultGustDifferentialGreenLimitPerc;
                 mustUpdate = true;
             }
 
@@ -940,13 +941,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherWindSpeedAmberLimitKmh.HasValue)
             {
-                LoginUser.WeatherWindSpeedAmberLimitKmh = 20;
+                LoginUser.WeatherWindSpeedAmberLimitKmh = CommonConstants.DefaultWindSpeedAmberLimitKmh;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherWindSpeedGreenLimitKmh.HasValue)
             {
-                LoginUser.WeatherWindSpeedGreenLimitKmh = 10;
+                LoginUser.WeatherWindSpeedGreenLimitKmh = CommonConstants.DefaultWindSpeedGreenLimitKmh;
                 mustUpdate = true;
             }
 
@@ -954,8 +955,8 @@ namespace Alvoro.Managers
             // the pair is reset to 20/10.
             if (LoginUser.WeatherWindSpeedAmberLimitKmh < LoginUser.WeatherWindSpeedGreenLimitKmh || (LoginUser.WeatherWindSpeedAmberLimitKmh == 0 && LoginUser.WeatherWindSpeedGreenLimitKmh == 0))
             {
-                LoginUser.WeatherWindSpeedAmberLimitKmh = 20;
-                LoginUser.WeatherWindSpeedGreenLimitKmh = 10;
+                LoginUser.WeatherWindSpeedAmberLimitKmh = CommonConstants.DefaultWindSpeedAmberLimitKmh;
+                LoginUser.WeatherWindSpeedGreenLimitKmh = CommonConstants.DefaultWindSpeedGreenLimitKmh;
                 mustUpdate = true;
             }
 
@@ -967,13 +968,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherTemperatureMaximumCelsius.HasValue)
             {
-                LoginUser.WeatherTemperatureMaximumCelsius = 50;
+                LoginUser.WeatherTemperatureMaximumCelsius = CommonConstants.DefaultMaximumFlyableTemperatureCelsius;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherTemperatureMinimumCelsius.HasValue)
             {
-                LoginUser.WeatherTemperatureMinimumCelsius = -5;
+                LoginUser.WeatherTemperatureMinimumCelsius = CommonConstants.DefaultMinimumFlyableTemperatureCelsius;
                 mustUpdate = true;
             }
 
@@ -982,8 +983,8 @@ namespace Alvoro.Managers
             // becomes 50/-5.
             if (LoginUser.WeatherTemperatureMaximumCelsius < LoginUser.WeatherTemperatureMinimumCelsius || (LoginUser.WeatherTemperatureMaximumCelsius == 0 && LoginUser.WeatherTemperatureMinimumCelsius == 0))
             {
-                LoginUser.WeatherTemperatureMaximumCelsius = 50;
-                LoginUser.WeatherTemperatureMinimumCelsius = -5;
+                LoginUser.WeatherTemperatureMaximumCelsius = CommonConstants.DefaultMaximumFlyableTemperatureCelsius;
+                LoginUser.WeatherTemperatureMinimumCelsius = CommonConstants.DefaultMinimumFlyableTemperatureCelsius;
                 mustUpdate = true;
             }
 
@@ -995,13 +996,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherDewPointSafeDifferentialCelsius.HasValue)
             {
-                LoginUser.WeatherDewPointSafeDifferentialCelsius = 5;
+                LoginUser.WeatherDewPointSafeDifferentialCelsius = CommonConstants.DefaultDewPointSafeDifferentialCelsius;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherDewPointMinDifferentialCelsius.HasValue)
             {
-                LoginUser.WeatherDewPointMinDifferentialCelsius = 2;
+                LoginUser.WeatherDewPointMinDifferentialCelsius = CommonConstants.DefaultDewPointMinDifferentialCelsius;
                 mustUpdate = true;
             }
 
@@ -1009,8 +1010,8 @@ namespace Alvoro.Managers
             // to 5/2 °C.
             if (LoginUser.WeatherDewPointSafeDifferentialCelsius < LoginUser.WeatherDewPointMinDifferentialCelsius || (LoginUser.WeatherDewPointSafeDifferentialCelsius == 0 && LoginUser.WeatherDewPointMinDifferentialCelsius == 0))
             {
-                LoginUser.WeatherDewPointSafeDifferentialCelsius = 5;
-                LoginUser.WeatherDewPointMinDifferentialCelsius = 2;
+                LoginUser.WeatherDewPointSafeDifferentialCelsius = CommonConstants.DefaultDewPointSafeDifferentialCelsius;
+                LoginUser.WeatherDewPointMinDifferentialCelsius = CommonConstants.DefaultDewPointMinDifferentialCelsius;
                 mustUpdate = true;
             }
 
@@ -1028,13 +1029,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc.HasValue)
             {
-                LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc = 80;
+                LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc = CommonConstants.DefaultPrecipitationProbabilityAmberLimitPerc;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc.HasValue)
             {
-                LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc = 70;
+                LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc = CommonConstants.DefaultPrecipitationProbabilityGreenLimitPerc;
                 mustUpdate = true;
             }
 
@@ -1042,8 +1043,8 @@ namespace Alvoro.Managers
             // reset to 80/70.
             if (LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc < LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc || (LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc == 0 && LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc == 0))
             {
-                LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc = 80;
-                LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc = 70;
+                LoginUser.WeatherPrecipitationProbabilityAmberLimitPerc = CommonConstants.DefaultPrecipitationProbabilityAmberLimitPerc;
+                LoginUser.WeatherPrecipitationProbabilityGreenLimitPerc = CommonConstants.DefaultPrecipitationProbabilityGreenLimitPerc;
                 mustUpdate = true;
             }
 
@@ -1061,13 +1062,13 @@ namespace Alvoro.Managers
 
             if (!LoginUser.WeatherVisibilitySafeMetres.HasValue)
             {
-                LoginUser.WeatherVisibilitySafeMetres = 1000;
+                LoginUser.WeatherVisibilitySafeMetres = CommonConstants.DefaultVisibilitySafeMetres;
                 mustUpdate = true;
             }
 
             if (!LoginUser.WeatherVisibilityMinMetres.HasValue)
             {
-                LoginUser.WeatherVisibilityMinMetres = 500;
+                LoginUser.WeatherVisibilityMinMetres = CommonConstants.DefaultVisibilityMinMetres;
                 mustUpdate = true;
             }
 
@@ -1075,8 +1076,8 @@ namespace Alvoro.Managers
             // reset to 1000/500 metres.
             if (LoginUser.WeatherVisibilitySafeMetres < LoginUser.WeatherVisibilityMinMetres || (LoginUser.WeatherVisibilitySafeMetres == 0 && LoginUser.WeatherVisibilityMinMetres == 0))
             {
-                LoginUser.WeatherVisibilitySafeMetres = 1000;
-                LoginUser.WeatherVisibilityMinMetres = 500;
+                LoginUser.WeatherVisibilitySafeMetres = CommonConstants.DefaultVisibilitySafeMetres;
+                LoginUser.WeatherVisibilityMinMetres = CommonConstants.DefaultVisibilityMinMetres;
                 mustUpdate = true;
             }
 

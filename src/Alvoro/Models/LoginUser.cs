@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Alvoro.Constants;
 
 namespace Alvoro.Models
 {
@@ -100,7 +101,7 @@ namespace Alvoro.Models
             HonourRegulatoryMaxAltitude = true;
             // The limit is stored in metres regardless of AltitudeUnit, and the setter accepts
             // null or any integer.
-            MaxRegulatoryAltitudeInMetres = 121;
+            MaxRegulatoryAltitudeInMetres = CommonConstants.DefaultMaxRegulatoryAltitudeInMetres;
 
             // Of the weather indices, only the overall index and wind speed start enabled (Ignore
             // set to false). Every other Ignore flag below starts as true.
@@ -108,32 +109,32 @@ namespace Alvoro.Models
             // In this pair the green limit is higher than the red one, 100 against 80, unlike the
             // wind, gust and precipitation pairs where green is the lower number. Neither setter
             // checks the order of the two values.
-            OverallWeatherSafetyGreenLimitPerc = 100;
-            OverallWeatherSafetyRedLimitPerc = 80;
+            OverallWeatherSafetyGreenLimitPerc = CommonConstants.DefaultOverallSafetyGreenLimitPerc;
+            OverallWeatherSafetyRedLimitPerc = CommonConstants.DefaultOverallSafetyRedLimitPerc;
 
             IgnoreWeatherGustSafetyIndex = true;
             // Green starts below amber here, 20 against 30. The setters accept any pair, including
             // amber at or below green.
-            WeatherGustDifferentialAmberLimitPerc = 30;
-            WeatherGustDifferentialGreenLimitPerc = 20;
+            WeatherGustDifferentialAmberLimitPerc = CommonConstants.DefaultGustDifferentialAmberLimitPerc;
+            WeatherGustDifferentialGreenLimitPerc = CommonConstants.DefaultGustDifferentialGreenLimitPerc;
 
             IgnoreWeatherWindSpeedIndex = false;
             // The limits are in km/h whatever SpeedUnit is set to. Green 10 sits below amber 20,
             // and the setters do not enforce that order.
-            WeatherWindSpeedAmberLimitKmh = 20;
-            WeatherWindSpeedGreenLimitKmh = 10;
+            WeatherWindSpeedAmberLimitKmh = CommonConstants.DefaultWindSpeedAmberLimitKmh;
+            WeatherWindSpeedGreenLimitKmh = CommonConstants.DefaultWindSpeedGreenLimitKmh;
 
             IgnoreWeatherTemperatureSafetyIndex = true;
             // The range is -5 to 50 degrees Celsius whatever TemperatureUnit is set to. Nothing
             // here keeps the minimum below the maximum.
-            WeatherTemperatureMinimumCelsius = -5;
-            WeatherTemperatureMaximumCelsius = 50;
+            WeatherTemperatureMinimumCelsius = CommonConstants.DefaultMinimumFlyableTemperatureCelsius;
+            WeatherTemperatureMaximumCelsius = CommonConstants.DefaultMaximumFlyableTemperatureCelsius;
 
             IgnoreWeatherDewPointSafetyIndex = true;
             // The safe differential, 5, starts above the minimum differential, 2, both in degrees
             // Celsius. The setters do not enforce that relation.
-            WeatherDewPointSafeDifferentialCelsius = 5;
-            WeatherDewPointMinDifferentialCelsius = 2;
+            WeatherDewPointSafeDifferentialCelsius = CommonConstants.DefaultDewPointSafeDifferentialCelsius;
+            WeatherDewPointMinDifferentialCelsius = CommonConstants.DefaultDewPointMinDifferentialCelsius;
 
             IgnoreWeatherPrecipitationSafetyIndex = true;
             // There are two separate precipitation flags, one for the safety index and one for the
@@ -142,16 +143,16 @@ namespace Alvoro.Models
             // Amber 80 sits above green 70. Like the other pairs, this ordering exists only in the
             // defaults.
             WeatherPrecipitationProbabilityAmberLimitPerc =
-                80;
+                CommonConstants.DefaultPrecipitationProbabilityAmberLimitPerc;
             WeatherPrecipitationProbabilityGreenLimitPerc =
-                70;
+                CommonConstants.DefaultPrecipitationProbabilityGreenLimitPerc;
 
             IgnoreWeatherSunSafetyIndex = true;
             IgnoreWeatherVisibilitySafetyIndex = true;
             // The safe distance, 1000 m, starts above the minimum, 500 m. Both are in metres
             // regardless of VisibilityUnit.
-            WeatherVisibilitySafeMetres = 1000;
-            WeatherVisibilityMinMetres = 500;
+            WeatherVisibilitySafeMetres = CommonConstants.DefaultVisibilitySafeMetres;
+            WeatherVisibilityMinMetres = CommonConstants.DefaultVisibilityMinMetres;
 
             IgnoreWeatherUvSafetyIndex = true;
 

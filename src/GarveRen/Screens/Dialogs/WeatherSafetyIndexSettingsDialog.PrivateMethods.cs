@@ -1,3 +1,4 @@
+using Alvoro.Constants;
 using Alvoro.Helpers;
 using Alvoro.Managers;
 using Alvoro.ViewModels;
@@ -33,22 +34,22 @@ namespace GarveRen.Screens.Dialogs
 
         private void ResetDewPointSafetyIndexSettings()
         {
-            WeatherHelper.SetDewPointDifferentialLimits(_weatherItem, true, 5, 2);
+            WeatherHelper.SetDewPointDifferentialLimits(_weatherItem, true, CommonConstants.DefaultDewPointSafeDifferentialCelsius, CommonConstants.DefaultDewPointMinDifferentialCelsius);
         }
 
         private void ResetGustSafetyIndexSettings()
         {
-            WeatherHelper.SetGustDifferentialLimits(_weatherItem, true, 20, 30);
+            WeatherHelper.SetGustDifferentialLimits(_weatherItem, true, CommonConstants.DefaultGustDifferentialGreenLimitPerc, CommonConstants.DefaultGustDifferentialAmberLimitPerc);
         }
 
         private void ResetOverallSafetyIndexSettings()
         {
-            WeatherHelper.SetOverallSafetyLimits(_weatherItem, false, 100, 80);
+            WeatherHelper.SetOverallSafetyLimits(_weatherItem, false, CommonConstants.DefaultOverallSafetyGreenLimitPerc, CommonConstants.DefaultOverallSafetyRedLimitPerc);
         }
 
         private void ResetPrecipitationProbabilitySafetyIndexSettings()
         {
-            WeatherHelper.SetPrecipitationProbabilityLimits(_weatherItem, true, 70, 80);
+            WeatherHelper.SetPrecipitationProbabilityLimits(_weatherItem, true, CommonConstants.DefaultPrecipitationProbabilityGreenLimitPerc, CommonConstants.DefaultPrecipitationProbabilityAmberLimitPerc);
         }
 
         private void ResetPrecipitationSafetyIndexSettings()
@@ -67,7 +68,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void ResetTemperatureSafetyIndexSettings()
         {
-            WeatherHelper.SetTemperatureSafetyLimits(_weatherItem, true, -5, 50);
+            WeatherHelper.SetTemperatureSafetyLimits(_weatherItem, true, CommonConstants.DefaultMinimumFlyableTemperatureCelsius, CommonConstants.DefaultMaximumFlyableTemperatureCelsius);
         }
 
         private void ResetUvSafetyIndexSettings()
@@ -77,7 +78,7 @@ namespace GarveRen.Screens.Dialogs
 
         private void ResetVisibilitySafetyIndexSettings()
         {
-            WeatherHelper.SetVisibilitySafetyLimits(_weatherItem, true, 1000, 500);
+            WeatherHelper.SetVisibilitySafetyLimits(_weatherItem, true, CommonConstants.DefaultVisibilitySafeMetres, CommonConstants.DefaultVisibilityMinMetres);
         }
 
         /// <summary>
@@ -567,7 +568,7 @@ namespace GarveRen.Screens.Dialogs
                 "WIND-GUST SAFETY INDEX",
                 "The way the wind is gusting (varying) from the wind-speed is an important safety consideration before flying, because the greater the gusts (and momentary variance from the wind-speed), the more skill will be required in piloting your aircraft, since stable flight is less possible without automated stability augmentation. Even with automated stability augmentation, depending on the gust differential, automated stability augmentation systems may also struggle to keep your aircraft stable during flight. Wind gusts are also a form of wind-shear.",
                 "The wind-gust safety index is based on the % differential between the wind-speed and the wind-gust speed, expressed as a %. Below a safe differential results in an index of 0%. A marginal differential results in an index of 80%. A safe differential results in an index of 100%. If the wind and gust speeds are below " +
-                UnitConversionHelper.SpeedConversion(10f, 3, _weatherItem.DataPoint.WindSpeedUnit).ToString("##0", CultureInfo.InvariantCulture).Trim() + " " + _weatherItem.DataPoint.WindSpeedUnitDescription + ", it results in an index of 100%.");
+                UnitConversionHelper.SpeedConversion(ClientConstants.WindSpeedsInKmhBelowWhichGustIndexIsIgnored, 3, _weatherItem.DataPoint.WindSpeedUnit).ToString("##0", CultureInfo.InvariantCulture).Trim() + " " + _weatherItem.DataPoint.WindSpeedUnitDescription + ", it results in an index of 100%.");
 
             Device.BeginInvokeOnMainThread(async () => { await Navigation.PushPopupAsync(_weatherSafetyIndexHelpDialog); });
         }

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarveRen.DataObjects;
+using Alvoro.Constants;
 using Alvoro.DataObjects;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
@@ -217,7 +218,7 @@ namespace GarveRen.Screens.Dialogs
         {
             // The 10 km/h floor is converted into the item's wind-speed unit and shown with no
             // decimals using invariant culture. For example, in mph it appears as 6.
-            _weatherSafetyIndexHelpDialog = new WeatherSafetyIndexHelpDialog(_iocContainer, "WIND-GUST SAFETY INDEX", "The way the wind is gusting (varying) from the wind-speed is an important safety consideration before flying, because the greater the gusts (and momentary variance from the wind-speed), the more skill will be required in piloting your aircraft, since stable flight is less possible without automated stability augmentation. Even with automated stability augmentation, depending on the gust differential, automated stability augmentation systems may also struggle to keep your aircraft stable during flight. Wind gusts are also a form of wind-shear.", "The wind-gust safety index is based on the % differential between the wind-speed and the wind-gust speed, expressed as a %. Below a safe differential results in an index of 0%. A marginal differential results in an index of 80%. A safe differential results in an index of 100%. If the wind and gust speeds are below " + UnitConversionHelper.SpeedConversion(10, (short)Alvoro.Enumerations.UnitEnumerations.Speed.KilometresPerHour, _weatherItem.DataPoint.WindSpeedUnit).ToString("##0", System.Globalization.CultureInfo.InvariantCulture).Trim() + " " + _weatherItem.DataPoint.WindSpeedUnitDescription + ", it results in an index of 100%.");
+            _weatherSafetyIndexHelpDialog = new WeatherSafetyIndexHelpDialog(_iocContainer, "WIND-GUST SAFETY INDEX", "The way the wind is gusting (varying) from the wind-speed is an important safety consideration before flying, because the greater the gusts (and momentary variance from the wind-speed), the more skill will be required in piloting your aircraft, since stable flight is less possible without automated stability augmentation. Even with automated stability augmentation, depending on the gust differential, automated stability augmentation systems may also struggle to keep your aircraft stable during flight. Wind gusts are also a form of wind-shear.", "The wind-gust safety index is based on the % differential between the wind-speed and the wind-gust speed, expressed as a %. Below a safe differential results in an index of 0%. A marginal differential results in an index of 80%. A safe differential results in an index of 100%. If the wind and gust speeds are below " + UnitConversionHelper.SpeedConversion(ClientConstants.WindSpeedsInKmhBelowWhichGustIndexIsIgnored, (short)Alvoro.Enumerations.UnitEnumerations.Speed.KilometresPerHour, _weatherItem.DataPoint.WindSpeedUnit).ToString("##0", System.Globalization.CultureInfo.InvariantCulture).Trim() + " " + _weatherItem.DataPoint.WindSpeedUnitDescription + ", it results in an index of 100%.");
 
             Device.BeginInvokeOnMainThread(async () => {
                 await Navigation.PushPopupAsync(_weatherSafetyIndexHelpDialog);
