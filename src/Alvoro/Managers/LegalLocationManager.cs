@@ -96,19 +96,9 @@ namespace Alvoro.Managers
                 //  Invoke the azure api funcation in order to fetch the illegal locations close to the specified location
                 IEnumerable<LegalLocationItem> result = await _databaseManager.FetchClientService().InvokeApiAsync<IEnumerable<LegalLocationItem>>("Legality/IsLocationLegal", System.Net.Http.HttpMethod.Get, new Dictionary<string, string>() { { "latitude", latitude }, { "longitude", longitude } });
 
-                //  If no illegal locations are found, return
-                if (result == null)
-                {
-                    // A null result means no illegal locations: the list is emptied and the
-                    // location is legal, as after an empty answer.
-                    IllegalLocations = new List<LegalLocationItem>();
-                    IsLegalLocation = true;
-                    ProblemEstablishingIfLegalLocation = false;
-                    return;
-                }
-
-                //  Update any listening UI components of the legal locations that were found
-                IllegalLocations = result;
+                //  Update any listening UI components of the legal locations that were found; no
+                //  content (a null result) means none were found
+                IllegalLocations = result ?? new List<LegalLocationItem>();
 
                 //  If no illegal locations are found it must mean the aircraft is in a legal location
                 IsLegalLocation = !IllegalLocations.Any();
