@@ -428,14 +428,13 @@ namespace GarveRen.Host
         }
 
         /// <summary>
-        /// Back: the top popup, then the top modal page, is asked to handle it; an open side menu closes; on the detail
-        /// pane's navigation the bar's back arrow goes back a page; else the main page is asked.
+        /// Back: the top popup, then the top modal page, is asked to handle it; an open side menu closes; else the main
+        /// page is asked, which goes back a page or, at the first page, offers to close the app.
         /// </summary>
         private void Back()
         {
             var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
             var main = Application.Current.MainPage;
-            var navigation = ((main as FlyoutPage)?.Detail ?? main) as NavigationPage;
             if (popup != null)
             {
                 popup.SendBackButtonPressed();
@@ -448,10 +447,6 @@ namespace GarveRen.Host
             else if (MenuOpen())
             {
                 ((FlyoutPage)main).IsPresented = false;
-            }
-            else if (navigation != null && navigation.StackDepth > 1)
-            {
-                navigation.PopAsync();
             }
             else
             {
