@@ -142,7 +142,8 @@ namespace GarveRen.Tests
         [Fact]
         public async Task PhotoSavedToTheCloudComesBackFromAzurite()
         {
-            var photo = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
+            // A photo of the largest size the app stores.
+            var photo = Enumerable.Range(0, ClientConstants.MaxPhotoSizeInBytes).Select(i => (byte)i).ToArray();
             var guid = Guid.NewGuid().ToString();
 
             Assert.True(await new CloudBlobManager(await Azurite.ContainerSas(), new Online()).SaveBlobToCloud(guid, photo));

@@ -50,9 +50,9 @@ namespace Alvoro.Managers
 				if (await blob.ExistsAsync())
 				{
 					await blob.FetchAttributesAsync();
-					// A blob counts as existing only when under 40000 bytes; larger blobs report
-					// false, so a save would upload and overwrite them.
-					if (blob.Properties.Length < ClientConstants.MaxPhotoSizeInBytes)
+					// A blob counts as existing only when it is within the photo size limit, the
+					// largest photo the app stores; larger blobs report false.
+					if (blob.Properties.Length <= ClientConstants.MaxPhotoSizeInBytes)
 					{
 						return true;
 					}
