@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Alvoro.Constants;
 using Alvoro.DataObjects;
@@ -89,6 +90,35 @@ namespace GarveRen.Tests
             Assert.Equal(Alvoro.Enumerations.EngagementEnumerations.EngageResult.Error, result);
             Assert.Equal(0, device.DatabaseManager.PendingOperations());
             Assert.False(device.LockManager.IsLocked());
+        }
+
+        [Fact]
+        public void OfTwoThreadsThatFindTheLockFreeOnlyOneEngages()
+        {
+            var together = 0;
+            for (var round = 0; round < 100; round++)
+            {
+                var locks = new LockManager();
+                var go = false;
+                var inside = 0;
+                var threads = Enumerable.Range(0, 2).Select(_ => new Thread(() =>
+                {
+                    while (!Volatile.Read(ref go))
+                    {
+                    }
+                    locks.Engage();
+                    if (Interlocked.Increment(ref inside) > 1)
+                        Interlocked.Increment(ref together);
+                    Thread.Sleep(5);
+                    Interlocked.Decrement(ref inside);
+                    locks.Disengage();
+                })).ToList();
+                threads.ForEach(thread => thread.Start());
+                Thread.Sleep(2);
+                Volatile.Write(ref go, true);
+                threads.ForEach(thread => thread.Join());
+            }
+            Assert.Equal(0, together);
         }
 
         [Fact]

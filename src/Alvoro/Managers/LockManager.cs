@@ -13,6 +13,8 @@ namespace Alvoro.Managers
 		/// </summary>
 		private const int EngagementTimeout = 10;
 
+		private readonly object _engageGate = new object();
+
 		private bool IsBusy { get; set; }
 		private bool IsBusySyncing { get; set; }
 		private bool IsSyncingAllowed { get; set; }
@@ -28,16 +30,19 @@ namespace Alvoro.Managers
 		}
 		
 		/// <summary>
-		/// The busy check and set are not atomic, so two threads can both see the lock free and
-		/// both engage.
+		/// The busy check and set are made under one lock, so of two threads that find the lock free
+		/// only one engages.
 		/// </summary>
 		public EngageResult Engage()
 		{
 			//	If this object is not busy, then we are free to use it
-			if (!IsBusy)
+			lock (_engageGate)
 			{
-				IsBusy = true;
-				return EngageResult.Successful;
+				if (!IsBusy)
+				{
+					IsBusy = true;
+					return EngageResult.Successful;
+				}
 			}
 
 			//	This object is busy, we need to test it continously until it is available
@@ -48,10 +53,13 @@ namespace Alvoro.Managers
 				Task.Delay(50).Wait();
 
 				//	Test if the object has become free in the meantime
-				if (!IsBusy)
+				lock (_engageGate)
 				{
-					IsBusy = true;
-					return EngageResult.Successful;
+					if (!IsBusy)
+					{
+						IsBusy = true;
+						return EngageResult.Successful;
+					}
 				}
 
 				//	The object has not become free in the meantime, test for the time out condition
