@@ -258,6 +258,11 @@ namespace GarveRen.Tests
             TapText(weather, "Current");
             Assert.Equal(new[] { "4 kn", "288K", "16.1 km", "762.21 Torr" }, new[] { 1, 5, 11, 21 }.Select(index => Texts(weather).SkipWhile(text => text != "Wind").ElementAt(index)));
             Close(weather);
+            // A closed dialog's model is no longer updated every second.
+            var closed = (WeatherDialogViewModel)weather.BindingContext;
+            closed.BottomHeadingDescription = "";
+            _platform.RunUntil(() => false, TimeSpan.FromSeconds(1.5));
+            Assert.Equal("", closed.BottomHeadingDescription);
             var profile = Profile();
             Assert.Equal(new short?[] { 5, 3, 5, 7, 1 }, new[] { profile.SpeedUnit, profile.TemperatureUnit, profile.PressureUnit, profile.VisibilityUnit, profile.AltitudeUnit });
 

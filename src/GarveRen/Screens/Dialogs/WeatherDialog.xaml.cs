@@ -237,10 +237,12 @@ namespace GarveRen.Screens.Dialogs
 		private async void CloseDialog()
 		{
 			// Syncing is allowed again before the save; the pop-up is closed only once the
-			// settings save has finished.
+			// settings save has finished, and is then disposed, which stops its timers, since
+			// a closed weather dialog is never shown again.
 			_iocContainer.LockManager.SetSynchingIsAllowed(true);
 			await _model.SaveUserSettingsIfNecessary();
 			await Navigation.PopPopupAsync();
+			Dispose();
 		}
 
 		private void RemoveMasterLayoutChildren()
