@@ -484,8 +484,9 @@ namespace Alvoro.ViewModels
 
         #region Methods
         /// <summary>
-        /// Copies the two display options onto the current user only when one of them differs. The
-        /// save call sits outside the null check, so it also runs when CurrentUser is null.
+        /// Copies the two display options onto the current user only when one of them differs, then
+        /// saves the user, whose other settings the derived dialogs copy before calling this. With no
+        /// user nothing is saved.
         /// </summary>
         public virtual async Task SaveUserSettingsIfNecessary()
         {
@@ -496,9 +497,9 @@ namespace Alvoro.ViewModels
                     this.CurrentUser.DayLightHoursOnly = this.DayLightHoursOnly;
                     this.CurrentUser.TwentyFourHourClock = this.TwentyFourHourClock;
                 }
-            }
 
-            await IocContainer.AlvoroMobileClient.SaveAsync<LoginUser>(CurrentUser);
+                await IocContainer.AlvoroMobileClient.SaveAsync<LoginUser>(CurrentUser);
+            }
         }
 
         /// <summary>

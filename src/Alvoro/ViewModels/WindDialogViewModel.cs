@@ -126,7 +126,7 @@ namespace Alvoro.ViewModels
 
         /// <summary>
         /// Copies the sort order, speed unit and wind limits to CurrentUser only when at least one
-        /// of them differs. The base save always runs, even with no user.
+        /// of them differs. The base then saves the user.
         /// </summary>
         public override async Task SaveUserSettingsIfNecessary()
         {
