@@ -82,7 +82,7 @@ namespace GarveRen.Screens.Dialogs
             _weatherDialog = null;
             // The model is disposed last, after every child dialog that was built with the same
             // container.
-            _model.Dispose();
+            _model?.Dispose();
         }
 
         /// <summary>
